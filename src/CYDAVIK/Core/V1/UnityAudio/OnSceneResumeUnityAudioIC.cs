@@ -1,0 +1,27 @@
+using System.Collections.Generic;
+using CYDAVIK.Core.V1.Frameworks.MonoMVC;
+
+namespace CYDAVIK.Core.V1.UnityAudio
+{
+	/// <summary>
+	/// On scene resume unity audio input command.
+	/// </summary>
+	public class OnSceneResumeUnityAudioIC : InputCommand
+	{
+		/// <summary>
+		/// Creates no model state; it only forwards the scene resume to the output side.
+		/// </summary>
+		protected override List<OutputCommand> Execute(Model model)
+		{
+			List<OutputCommand> outputCommands = new List<OutputCommand>();
+			outputCommands.Add(new OnSceneResumeUnityAudioOC());
+			return outputCommands;
+		}
+
+		public override string ToString()
+		{
+			string result = string.Format("{0}", GetType().Name);
+			return result;
+		}
+	}
+}
