@@ -1,0 +1,5 @@
+// Namespaces that the scripts import and that hold nothing of their own.
+namespace CYDAVIK.Core.V1.Frameworks.MonoMVC.Interfaces { }
+namespace CYDAVIK.Core.V1.Frameworks.Runner.Format { }
+namespace CYDAVIK.Core.V1.Frameworks.Logger.Core.Unity { }
+namespace CYDAVIK.Core.V1.Frameworks.SimpleJSON { }
