@@ -31,7 +31,8 @@ namespace BestHTTP
         public OnRequestFinishedDelegate Callback { get; set; }
         volatile HTTPResponse m_response;
         public HTTPResponse Response { get { return m_response; } }
-        public HTTPRequestStates State { get; internal set; }
+        public HTTPRequestStates State { get { return m_state; } internal set { m_state = value; } }
+        volatile HTTPRequestStates m_state;
         public Exception Exception { get; private set; }
         public TimeSpan Timeout { get; set; } = TimeSpan.FromSeconds(60);
         public TimeSpan ConnectTimeout { get; set; } = TimeSpan.FromSeconds(20);
@@ -53,6 +54,7 @@ namespace BestHTTP
         public HTTPRequest Send()
         {
             State = HTTPRequestStates.Processing;
+            System.Threading.Interlocked.Increment(ref Engine.s_pendingIO);
             Task.Run(async () =>
             {
                 try
@@ -68,12 +70,13 @@ namespace BestHTTP
                         var headers = reply.Headers.Concat(reply.Content.Headers)
                             .ToDictionary(h => h.Key.ToLowerInvariant(), h => h.Value.ToList());
                         var data = await reply.Content.ReadAsByteArrayAsync();
-                        State = HTTPRequestStates.Finished;
                         m_response = new HTTPResponse((int)reply.StatusCode, reply.ReasonPhrase, data, headers);
+                        State = HTTPRequestStates.Finished;
                     }
                 }
                 catch (OperationCanceledException e) { Exception = e; State = HTTPRequestStates.TimedOut; }
                 catch (Exception e) { Exception = e; State = HTTPRequestStates.Error; }
+                System.Threading.Interlocked.Decrement(ref Engine.s_pendingIO);
                 if (Callback != null) Engine.Post(() => Callback(this, m_response));
             });
             return this;

@@ -15,6 +15,13 @@ namespace UnityEngine
         public bool playOnAwake { get; set; } = true;
         public int priority { get; set; } = 128;
         public float spatialBlend { get; set; }
+        public float panStereo { get; set; }
+        [System.Obsolete] public float pan { get { return panStereo; } set { panStereo = value; } }
+        public int timeSamples
+        {
+            get { return clip == null ? 0 : (int)(time * clip.frequency); }
+            set { if (clip != null) time = (float)value / clip.frequency; }
+        }
 
         public bool isPlaying
         {

@@ -59,17 +59,25 @@ namespace UnityEngine
 
         public static void RunFrames(int count) { for (int i = 0; i < count; i++) Step(); }
         /// <summary>Runs frames until the condition holds; false when the frame limit came first.</summary>
-        public static bool RunUntil(Func<bool> condition, int maxFrames = 3000, int realMillisPerFrame = 0)
+        public static bool RunUntil(Func<bool> condition, int maxFrames = 3000, int realMillisPerFrame = 1)
         {
             for (int i = 0; i < maxFrames; i++)
             {
                 if (condition()) return true;
                 Step();
-                if (realMillisPerFrame > 0 && s_pendingIO > 0) System.Threading.Thread.Sleep(realMillisPerFrame);
+                if (s_pendingIO > 0) System.Threading.Thread.Sleep(realMillisPerFrame);
             }
             return condition();
         }
         internal static int s_pendingIO;
+
+        /// <summary>A prefab: an object kept out of the scene (no messages) that Instantiate copies.</summary>
+        public static GameObject CreatePrefab(string name)
+        {
+            var go = new GameObject(name);
+            go.m_isAsset = true;
+            return go;
+        }
 
         /// <summary>One frame: main-thread work, Start, Update, coroutines, timed calls, LateUpdate, end of frame.</summary>
         public static void Step()
@@ -123,7 +131,7 @@ namespace UnityEngine
         // ---- objects ----
         internal static void Register(GameObject go) { s_objects.Add(go); }
         internal static IEnumerable<GameObject> AllObjects() { return s_objects.Where(g => !g.m_destroyed).ToList(); }
-        internal static IEnumerable<GameObject> Roots() { return AllObjects().Where(g => g.transform.parent == null); }
+        internal static IEnumerable<GameObject> Roots() { return AllObjects().Where(g => g.transform.parent == null && !g.m_isAsset); }
         internal static IEnumerable<MonoBehaviour> Behaviours()
         {
             return Roots().SelectMany(r => Subtree(r.transform, true)).SelectMany(t => t.gameObject.m_components.OfType<MonoBehaviour>()).Where(b => !b.m_destroyed);
@@ -259,6 +267,9 @@ namespace UnityEngine
         static GameObject CloneTree(GameObject src, Dictionary<object, object> map)
         {
             var dst = new GameObject(src.name, src.transform is RectTransform);
+            var srcRect = src.transform as RectTransform;
+            if (srcRect != null) { var r = (RectTransform)dst.transform; r.anchorMin = srcRect.anchorMin; r.anchorMax = srcRect.anchorMax; r.pivot = srcRect.pivot; r.sizeDelta = srcRect.sizeDelta; }
+            dst.transform.localPosition = src.transform.localPosition; dst.transform.localRotation = src.transform.localRotation; dst.transform.localScale = src.transform.localScale;
             dst.m_activeSelf = src.m_activeSelf;
             dst.tag = src.tag; dst.layer = src.layer;
             map[src] = dst;

@@ -14,6 +14,7 @@ namespace UnityEngine
         internal readonly List<Component> m_components = new List<Component>();
         internal bool m_activeSelf = true;
         internal bool m_dontDestroy;
+        internal bool m_isAsset;
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, new Type[0]) { }
@@ -50,7 +51,7 @@ namespace UnityEngine
             get
             {
                 for (var t = transform; t != null; t = t.parent)
-                    if (!t.gameObject.m_activeSelf) return false;
+                    if (!t.gameObject.m_activeSelf || t.gameObject.m_isAsset) return false;
                 return !m_destroyed;
             }
         }

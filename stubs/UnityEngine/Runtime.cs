@@ -126,6 +126,12 @@ namespace UnityEngine
         public static float GetFloat(string key, float defaultValue) { object v; return Values.TryGetValue(key, out v) && v is double ? (float)(double)v : defaultValue; }
     }
 
+    public class MissingReferenceException : Exception
+    {
+        public MissingReferenceException() { }
+        public MissingReferenceException(string message) : base(message) { }
+    }
+
     public class TextAsset : Object
     {
         readonly byte[] m_bytes;

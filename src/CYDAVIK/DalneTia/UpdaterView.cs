@@ -61,7 +61,7 @@ namespace CYDAVIK.DalneTia
         {
             switch (downloadedAssetType)
             {
-                case (DownloadedAssetType.NONE):
+                case (DownloadedAssetType.MANIFEST_ZIP):
                     return "Preparing your customized experience";
                 case (DownloadedAssetType.BUNDLES):
                     return "Preparing your customized experience";

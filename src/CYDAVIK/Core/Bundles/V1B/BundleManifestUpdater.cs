@@ -32,7 +32,7 @@ namespace CYDAVIK.Core.Bundles.V1B
 
 		BundleManifest[] GetBundleManifests(Uri url)
 		{
-			DownloadedData data = url.DownloadContent();
+			var data = url.DownloadContent();
 			return JsonConvert.DeserializeObject<BundleManifest[]>(data.DataAsText);
 		}
 

@@ -38,7 +38,7 @@ namespace CYDAVIK.Core.Bundles.V2
 
 		BundleManifest[] GetBundleManifests(Uri url)
 		{
-			DownloadedData data = url.DownloadContent();
+			var data = url.DownloadContent();
 			return JsonConvert.DeserializeObject<BundleManifest[]>(data.DataAsText);
 		}
 

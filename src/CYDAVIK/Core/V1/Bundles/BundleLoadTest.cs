@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using System.Runtime.Remoting.Messaging;
 using UnityEngine;
 using CYDAVIK.Core.V1.Frameworks;
 using CYDAVIK.Core.V1.Bundles;

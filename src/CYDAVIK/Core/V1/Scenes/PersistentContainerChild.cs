@@ -1,0 +1,21 @@
+using UnityEngine;
+
+namespace CYDAVIK.Core.V1.Scenes
+{
+    /// <summary>
+    /// One persistent scene under the container, named after the scene; its page reports when it
+    /// is ready to show.
+    /// </summary>
+    public class PersistentContainerChild : MonoBehaviour
+    {
+        public bool isReady { get; private set; }
+
+        public bool isSuccess { get; private set; }
+
+        public void SetReady(bool isSuccess)
+        {
+            this.isSuccess = isSuccess;
+            isReady = true;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace CYDAVIK.Core.V1.Settings
+{
+    public enum HandheldType
+    {
+        NONE,
+        PHONE,
+        TABLET
+    }
+}

@@ -1,0 +1,57 @@
+// Stand-in for the Unity engine (not the engine): events that hold their listeners and call them in order.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+    public delegate void UnityAction<T0>(T0 arg0);
+    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
+
+    public abstract class UnityEventBase
+    {
+        protected readonly List<Delegate> m_listeners = new List<Delegate>();
+        public void RemoveAllListeners() { m_listeners.Clear(); }
+        public int GetPersistentEventCount() { return 0; }
+        /// <summary>Not Unity API: how many listeners were added (for hosts and tests).</summary>
+        public int ListenerCount { get { return m_listeners.Count; } }
+        protected void Call(params object[] args)
+        {
+            foreach (var d in m_listeners.ToList()) d.DynamicInvoke(args);
+        }
+    }
+
+    [Serializable]
+    public class UnityEvent : UnityEventBase
+    {
+        public void AddListener(UnityAction call) { m_listeners.Add(call); }
+        public void RemoveListener(UnityAction call) { m_listeners.Remove(call); }
+        public void Invoke() { foreach (var d in m_listeners.ToList()) ((UnityAction)d)(); }
+    }
+
+    [Serializable]
+    public abstract class UnityEvent<T0> : UnityEventBase
+    {
+        public void AddListener(UnityAction<T0> call) { m_listeners.Add(call); }
+        public void RemoveListener(UnityAction<T0> call) { m_listeners.Remove(call); }
+        public void Invoke(T0 arg0) { foreach (var d in m_listeners.ToList()) ((UnityAction<T0>)d)(arg0); }
+    }
+
+    [Serializable]
+    public abstract class UnityEvent<T0, T1> : UnityEventBase
+    {
+        public void AddListener(UnityAction<T0, T1> call) { m_listeners.Add(call); }
+        public void RemoveListener(UnityAction<T0, T1> call) { m_listeners.Remove(call); }
+        public void Invoke(T0 arg0, T1 arg1) { foreach (var d in m_listeners.ToList()) ((UnityAction<T0, T1>)d)(arg0, arg1); }
+    }
+
+    [Serializable]
+    public abstract class UnityEvent<T0, T1, T2> : UnityEventBase
+    {
+        public void AddListener(UnityAction<T0, T1, T2> call) { m_listeners.Add(call); }
+        public void RemoveListener(UnityAction<T0, T1, T2> call) { m_listeners.Remove(call); }
+        public void Invoke(T0 arg0, T1 arg1, T2 arg2) { foreach (var d in m_listeners.ToList()) ((UnityAction<T0, T1, T2>)d)(arg0, arg1, arg2); }
+    }
+}
