@@ -51,6 +51,8 @@ namespace UnityEngine
             PlayerPrefs.Reload();
             ResetHooks?.Invoke();
         }
+        /// <summary>Called at the start of every frame (for the hosts' own timing).</summary>
+        public static event Action OnFrame;
         /// <summary>Other stand-ins clear their own statics here.</summary>
         public static event Action ResetHooks;
 
@@ -83,6 +85,7 @@ namespace UnityEngine
         public static void Step()
         {
             Time.Advance(FrameTime);
+            if (OnFrame != null) Guard(OnFrame);
             Action a;
             int n = s_mainThread.Count;
             while (n-- > 0 && s_mainThread.TryDequeue(out a)) Guard(a);

@@ -92,7 +92,8 @@ namespace UnityEngine
         public AudioClip GetAudioClip(bool threeD) { return GetAudioClip(); }
         public AudioClip GetAudioClip(bool threeD, bool stream) { return GetAudioClip(); }
         public AudioClip GetAudioClip(bool threeD, bool stream, AudioType audioType) { return GetAudioClip(); }
-        public AssetBundle assetBundle { get { return m_error == null ? AssetBundle.LoadFromMemory(bytes) : null; } }
+        AssetBundle m_assetBundle;
+        public AssetBundle assetBundle { get { return m_done && m_error == null ? (m_assetBundle ?? (m_assetBundle = AssetBundle.LoadFromMemory(bytes))) : null; } }
         public void Dispose() { }
 
         public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
@@ -239,7 +240,7 @@ namespace UnityEngine
     /// <summary>The Android bridge: calls go to the stand-in registered for the Java class name.</summary>
     public class AndroidJavaObject : IDisposable
     {
-        /// <summary>Not Unity API: the stand-ins for Java classes, by class name.</summary>
+        /// <summary>Not Unity API: the stand-ins for Java classes, by class name (or its last part).</summary>
         public static readonly Dictionary<string, Func<object[], object>> Classes = new Dictionary<string, Func<object[], object>>();
         readonly object m_target;
         readonly string m_className;
@@ -247,8 +248,8 @@ namespace UnityEngine
         public AndroidJavaObject(string className, params object[] args)
         {
             m_className = className;
-            Func<object[], object> factory;
-            if (Classes.TryGetValue(className, out factory)) m_target = factory(args);
+            var factory = Classes.Where(c => className == c.Key || className.EndsWith("." + c.Key)).Select(c => c.Value).FirstOrDefault();
+            if (factory != null) m_target = factory(args);
             else Debug.LogError("AndroidJavaObject: no Java class " + className + " on this platform");
         }
 

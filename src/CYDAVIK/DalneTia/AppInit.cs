@@ -126,7 +126,8 @@ namespace CYDAVIK.DalneTia
 		void OnInitialized(bool success) 
 		{
             Debug.Log("Client Initialized");
-            PrepBundleDownload();
+            // The manifest's zips come first; OnManifestDownload goes on to the bundles.
+            m_client.ApiRequest("download_assets", OnManifestDownload);
          }
 
 		private void OnLogin(bool success)
@@ -212,13 +213,18 @@ namespace CYDAVIK.DalneTia
 			m_totalBundleCount = m_bundles.Length;
 			
 			GatePackage<ApiResponse<MultiBundlePathPayload>, MultiBundlePathPayload> package = JsonConvert.DeserializeObject<GatePackage<ApiResponse<MultiBundlePathPayload>, MultiBundlePathPayload>>(payload);
+			if (package == null || package.m_response == null)
+			{
+				OnBundleRequestFailure ();
+				return;
+			}
 			ApiResponse<MultiBundlePathPayload> response = package.m_response;
 			
 			if ( !response.m_success )
 			{
 				Debug.LogError ("Request for bundles was unsuccessful");
-				// On failure nothing else runs, so the persistent container is never created along
-				// this path.
+				// The start goes on without bundles.
+				OnBundleRequestFailure ();
 				return;
 			}
 			
@@ -266,7 +272,7 @@ namespace CYDAVIK.DalneTia
 		/// <returns>The target directory name.</returns>
 		string GetTargetDirectoryName ()
 		{
-			string targetDirName = string.Empty;
+			string targetDirName = Application.persistentDataPath;
 			
 			return targetDirName;
 		}

@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Linq;
 using CYDAVIK.Core.Synapse.V1;
 using UnityEngine;
@@ -37,20 +36,11 @@ namespace CYDAVIK.Core.V1.Scenes
         }
 
         /// <summary>
-        /// Lets every persistent scene build itself and calls back once all report ready.
+        /// The container is ready once made: it calls back with its name. Its scenes build
+        /// themselves and report through their PersistentContainerChild.
         /// </summary>
         public void InitPersistentObject(Action<string> onFinished)
         {
-            StartCoroutine(WaitForChildren(onFinished));
-        }
-
-        private IEnumerator WaitForChildren(Action<string> onFinished)
-        {
-            PersistentContainerChild[] children = GetComponentsInChildren<PersistentContainerChild>(true);
-            while (children.Any(child => child != null && !child.isReady))
-            {
-                yield return null;
-            }
             if (onFinished != null)
             {
                 onFinished(gameObject.name);

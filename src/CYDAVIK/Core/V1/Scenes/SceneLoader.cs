@@ -115,10 +115,11 @@ namespace CYDAVIK.Core.V1.Scenes
             }
             else
             {
+                AddLastSceneToStack(parameters.m_scene);
                 m_lastSceneName = parameters.m_scene;
-                // A persistent scene returns early, so navigateParameters keep their previous
-                // value and nothing else loads.
-                if (PersistentContainer.instance.IsPersistantScene(parameters.m_scene)) { return; }
+                // A persistent scene returns early (the container shows it), so
+                // navigateParameters keep their previous value and nothing else loads.
+                if (PersistentContainer.instance != null && PersistentContainer.instance.IsPersistantScene(parameters.m_scene)) { return; }
 
             }
 

@@ -101,7 +101,7 @@ namespace CYDAVIK.Core.V1.UI
 
 			// Turning multi-touch off is global and affects every touch input in the game, not
 			// only this gizmo.
-			Input.multiTouchEnabled = false;
+			UnityEngine.Input.multiTouchEnabled = false;
 		}
 
 		public static RotationGizmo Create()

@@ -1,0 +1,78 @@
+using System.Collections.Generic;
+using System.Reflection;
+using CYDAVIK.Core.V1.Scenes;
+using CYDAVIK.Core.V1.WebServices;
+using CYDAVIK.DalneTia;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Player
+{
+    /// <summary>
+    /// The objects the scene AppInitMain holds, with their serialized values (the engine's part:
+    /// scene files are not part of the scripts).
+    /// </summary>
+    public static class AppInitScene
+    {
+        public const string NAME = "AppInitMain";
+        public static readonly string[] Bundles = { "StartupUI", "StartupAudio" };
+        public static readonly string[] PersistentScenes = { "StudentHomepageMain", "ClassroomMain" };
+
+        /// <summary>The persistent container prefab: one child per persistent scene.</summary>
+        public static PersistentContainer BuildPersistentContainerPrefab()
+        {
+            var prefab = Engine.CreatePrefab("PersistentContainer");
+            var container = prefab.AddComponent<PersistentContainer>();
+            foreach (var scene in PersistentScenes)
+            {
+                var child = new GameObject(scene);
+                child.transform.SetParent(prefab.transform, false);
+                child.AddComponent<PersistentContainerChild>();
+            }
+            return container;
+        }
+
+        public static AppInit Build()
+        {
+            var loading = new GameObject("LoadingScreen");
+            loading.AddComponent<Canvas>();
+            foreach (var market in new[] { "com", "cn" })
+            {
+                Child(loading.transform, "abc_logo_" + market).AddComponent<Image>();
+                Child(loading.transform, "ela_text_" + market).AddComponent<Text>();
+            }
+            var button = Child(Child(loading.transform, "generic_popup").transform, "Button");
+            Child(button.transform, "retry_com");
+            Child(button.transform, "retry_cn");
+            var updater = Child(loading.transform, "Updater");
+            var slider = updater.AddComponent<Slider>();
+            Set(updater.AddComponent<UpdaterView>(), "m_slider", slider);
+            loading.AddComponent<LoadingScreenInit>();
+
+            var appInitObject = new GameObject("AppInit");
+            appInitObject.SetActive(false);
+            var appInit = appInitObject.AddComponent<AppInit>();
+            var bundles = new List<BundleArguments>();
+            foreach (var key in Bundles)
+            {
+                bundles.Add(new BundleArguments(key, null));
+            }
+            appInit.m_bundles = bundles.ToArray();
+            Set(appInit, "m_persistentContainerPrefab", BuildPersistentContainerPrefab());
+            appInitObject.SetActive(true);
+            return appInit;
+        }
+
+        static GameObject Child(Transform parent, string name)
+        {
+            var child = new GameObject(name);
+            child.transform.SetParent(parent, false);
+            return child;
+        }
+
+        static void Set(object target, string field, object value)
+        {
+            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+        }
+    }
+}
