@@ -36,14 +36,15 @@ namespace Player
         {
             var loading = new GameObject("LoadingScreen");
             loading.AddComponent<Canvas>();
+            var button = Child(Child(loading.transform, "generic_popup").transform, "Button");
             foreach (var market in new[] { "com", "cn" })
             {
-                Child(loading.transform, "abc_logo_" + market).AddComponent<Image>();
-                Child(loading.transform, "ela_text_" + market).AddComponent<Text>();
+                // The default market's set is the one shown in the scene.
+                var shown = market == "com";
+                Child(loading.transform, "abc_logo_" + market).AddComponent<Image>().gameObject.SetActive(shown);
+                Child(loading.transform, "ela_text_" + market).AddComponent<Text>().gameObject.SetActive(shown);
+                Child(button.transform, "retry_" + market).SetActive(shown);
             }
-            var button = Child(Child(loading.transform, "generic_popup").transform, "Button");
-            Child(button.transform, "retry_com");
-            Child(button.transform, "retry_cn");
             var updater = Child(loading.transform, "Updater");
             var slider = updater.AddComponent<Slider>();
             Set(updater.AddComponent<UpdaterView>(), "m_slider", slider);

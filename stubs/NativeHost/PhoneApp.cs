@@ -110,6 +110,7 @@ namespace NativeHost
             public void requestApiPayload(string requestId, string endpoint, string parameters)
             {
                 var app = m_app;
+                app.Record("requestApiPayload " + requestId + " " + endpoint);
                 Task.Run(async () =>
                 {
                     JToken message = JValue.CreateNull();

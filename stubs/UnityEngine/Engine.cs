@@ -159,8 +159,15 @@ namespace UnityEngine
         internal static object Create(Type type)
         {
             if (type.IsAbstract) throw new ArgumentException("Cannot create an abstract class: " + type);
-            var ctor = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
-            return ctor != null ? ctor.Invoke(null) : RuntimeHelpers.GetUninitializedObject(type);
+            var flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+            var ctor = type.GetConstructor(flags, null, Type.EmptyTypes, null);
+            if (ctor != null) return ctor.Invoke(null);
+            // No parameterless constructor: an uninitialised object whose engine part is still set up.
+            var obj = RuntimeHelpers.GetUninitializedObject(type);
+            var engineBase = type.BaseType;
+            while (engineBase.Assembly != typeof(Engine).Assembly) engineBase = engineBase.BaseType;
+            engineBase.GetConstructor(flags, null, Type.EmptyTypes, null).Invoke(obj, null);
+            return obj;
         }
 
         internal static void ComponentAdded(Component c)
@@ -352,7 +359,7 @@ namespace UnityEngine
 
         internal static bool Message(MonoBehaviour mb, string name, object arg, bool sendMessage)
         {
-            var methods = Methods(mb.GetType(), name);
+            var methods = Methods(mb.GetType(), name).Where(x => Accepts(x, arg)).ToArray();
             if (methods.Length == 0) return false;
             var m = methods.FirstOrDefault(x => x.GetParameters().Length == (arg == null ? 0 : 1)) ?? methods[0];
             if (sendMessage && !mb.isActiveAndEnabled) return false;
@@ -365,6 +372,13 @@ namespace UnityEngine
             }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
             return true;
+        }
+
+        static bool Accepts(MethodInfo m, object arg)
+        {
+            var ps = m.GetParameters();
+            if (ps.Length == 0) return true;
+            return arg == null || ps[0].ParameterType.IsInstanceOfType(arg);
         }
 
         internal static object CallMethod(MonoBehaviour mb, string name, object arg)

@@ -1,0 +1,79 @@
+using System;
+using System.IO;
+using System.Linq;
+using CYDAVIK.Core.V1.Scenes;
+using CYDAVIK.DalneTia;
+using GameServer;
+using NativeHost;
+using Player;
+using UnityEngine;
+
+namespace Game.Tests
+{
+    /// <summary>A test with the game-server and phone-app stand-ins running, as the start has them.</summary>
+    public abstract class StartupTest : SceneTest
+    {
+        protected ContentServer Server;
+        protected PhoneApp App;
+
+        protected StartupTest() { Serve(ContentServer.DefaultDataDir); }
+
+        /// <summary>Serves a copy of the default data, changed by the test.</summary>
+        protected string ServeCopy(Action<string> change)
+        {
+            var dir = Path.Combine(DataDir, "server");
+            foreach (var file in Directory.GetFiles(ContentServer.DefaultDataDir, "*", SearchOption.AllDirectories))
+            {
+                var target = Path.Combine(dir, Path.GetRelativePath(ContentServer.DefaultDataDir, file));
+                Directory.CreateDirectory(Path.GetDirectoryName(target));
+                File.Copy(file, target);
+            }
+            change(dir);
+            Serve(dir);
+            return dir;
+        }
+
+        void Serve(string dataDir)
+        {
+            if (Server != null) Server.Dispose();
+            Server = ContentServer.Start("http://127.0.0.1:0", dataDir);
+            App = PhoneApp.Start(Server.Url);
+        }
+
+        public override void Dispose()
+        {
+            base.Dispose();
+            Server.Dispose();
+        }
+
+        /// <summary>Loads AppInitMain as the player does.</summary>
+        protected AppInit LoadAppInitScene()
+        {
+            Engine.BuildScenes.Add(AppInitScene.NAME);
+            Engine.BuildScenes.AddRange(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "scenes.txt")).Split('\n'));
+            AppInit appInit = null;
+            Engine.SceneBuilders[AppInitScene.NAME] = () => appInit = AppInitScene.Build();
+            Application.LoadLevel(AppInitScene.NAME);
+            Engine.Step();
+            return appInit;
+        }
+
+        /// <summary>The phone app's AppInit(goTo), then frames until the start-up is over.</summary>
+        protected AppInit StartApp(string goTo)
+        {
+            var appInit = LoadAppInitScene();
+            PhoneApp.SendMessageToGame("AppInit", goTo);
+            Engine.RunUntil(() => Field<bool>(appInit, "m_wasInitialized"), 5000);
+            Engine.Step();
+            return appInit;
+        }
+
+        protected static string ShownPersistentScene()
+        {
+            var container = PersistentContainer.instance;
+            return container == null || container.lastNavigatePersistentSceneSC == null ? null : container.lastNavigatePersistentSceneSC.scene;
+        }
+
+        protected int CallCount(string prefix) { return App.Calls.Count(c => c.StartsWith(prefix)); }
+    }
+}
