@@ -213,11 +213,6 @@ namespace CYDAVIK.DalneTia
 			m_totalBundleCount = m_bundles.Length;
 			
 			GatePackage<ApiResponse<MultiBundlePathPayload>, MultiBundlePathPayload> package = JsonConvert.DeserializeObject<GatePackage<ApiResponse<MultiBundlePathPayload>, MultiBundlePathPayload>>(payload);
-			if (package == null || package.m_response == null)
-			{
-				OnBundleRequestFailure ();
-				return;
-			}
 			ApiResponse<MultiBundlePathPayload> response = package.m_response;
 			
 			if ( !response.m_success )
