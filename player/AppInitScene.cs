@@ -32,6 +32,18 @@ namespace Player
             return container;
         }
 
+        /// <summary>Lists the build's scenes and loads AppInitMain, as the engine does at launch.</summary>
+        public static AppInit Load()
+        {
+            Engine.BuildScenes.Add(NAME);
+            Engine.BuildScenes.AddRange(System.IO.File.ReadAllText(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Resources", "scenes.txt")).Split('\n'));
+            AppInit appInit = null;
+            Engine.SceneBuilders[NAME] = () => appInit = Build();
+            Application.LoadLevel(NAME);
+            Engine.Step();
+            return appInit;
+        }
+
         public static AppInit Build()
         {
             var loading = new GameObject("LoadingScreen");

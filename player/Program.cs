@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using CYDAVIK.Core.V1.Scenes;
 using GameServer;
@@ -26,11 +25,7 @@ namespace Player
             {
                 var app = PhoneApp.Start(server.Url);
                 Engine.Reset();
-                Engine.BuildScenes.Add(AppInitScene.NAME);
-                Engine.BuildScenes.AddRange(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "scenes.txt")).Split('\n'));
-                Engine.SceneBuilders[AppInitScene.NAME] = () => AppInitScene.Build();
-                Application.LoadLevel(AppInitScene.NAME);
-                Engine.Step();
+                AppInitScene.Load();
 
                 PhoneApp.SendMessageToGame("AppInit", scene);
                 bool arrived = Engine.RunUntil(() => Arrived(app, scene), 20000);

@@ -1,4 +1,4 @@
-// Stand-in for the EasyTouch plug-in (not the plug-in): its static gesture events, raised by the host.
+// Stand-in for the EasyTouch plug-in (not the plug-in): its static gesture events.
 public class Gesture
 {
     public EasyTouch.SwipeDirection swipe;
@@ -23,8 +23,4 @@ public class EasyTouch : UnityEngine.MonoBehaviour
     public static event PinchOutHandler On_PinchOut;
     public static event SwipeHandler On_Swipe;
 
-    /// <summary>Not the plug-in's API: the host raises a gesture, as a touch would.</summary>
-    public static void RaisePinchIn(Gesture g) { if (On_PinchIn != null) On_PinchIn(g); }
-    public static void RaisePinchOut(Gesture g) { if (On_PinchOut != null) On_PinchOut(g); }
-    public static void RaiseSwipe(Gesture g) { if (On_Swipe != null) On_Swipe(g); }
 }

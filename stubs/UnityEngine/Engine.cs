@@ -352,11 +352,6 @@ namespace UnityEngine
         /// <summary>Calls an engine message (Awake, Start, ...); a coroutine message is started as one.</summary>
         internal static void CallMessage(MonoBehaviour mb, string name, object arg = null) { Message(mb, name, arg, false); }
 
-        public static void SendToAll(string name, object arg = null)
-        {
-            foreach (var b in Behaviours().ToList()) if (b.isActiveAndEnabled) Message(b, name, arg, false);
-        }
-
         internal static bool Message(MonoBehaviour mb, string name, object arg, bool sendMessage)
         {
             var methods = Methods(mb.GetType(), name).Where(x => Accepts(x, arg)).ToArray();

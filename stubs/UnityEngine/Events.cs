@@ -15,12 +15,6 @@ namespace UnityEngine.Events
         protected readonly List<Delegate> m_listeners = new List<Delegate>();
         public void RemoveAllListeners() { m_listeners.Clear(); }
         public int GetPersistentEventCount() { return 0; }
-        /// <summary>Not Unity API: how many listeners were added (for hosts and tests).</summary>
-        public int ListenerCount { get { return m_listeners.Count; } }
-        protected void Call(params object[] args)
-        {
-            foreach (var d in m_listeners.ToList()) d.DynamicInvoke(args);
-        }
     }
 
     [Serializable]

@@ -49,13 +49,7 @@ namespace Game.Tests
         /// <summary>Loads AppInitMain as the player does.</summary>
         protected AppInit LoadAppInitScene()
         {
-            Engine.BuildScenes.Add(AppInitScene.NAME);
-            Engine.BuildScenes.AddRange(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "scenes.txt")).Split('\n'));
-            AppInit appInit = null;
-            Engine.SceneBuilders[AppInitScene.NAME] = () => appInit = AppInitScene.Build();
-            Application.LoadLevel(AppInitScene.NAME);
-            Engine.Step();
-            return appInit;
+            return AppInitScene.Load();
         }
 
         /// <summary>The phone app's AppInit(goTo), then frames until the start-up is over.</summary>
