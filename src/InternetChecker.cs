@@ -54,11 +54,11 @@ public static class InternetChecker {
     yield return true;
     WWW response = new WWW(Client.instance.resources.m_apiDomains["api_root_url"]);
     System.DateTime checkEnd = System.DateTime.Now.AddSeconds (timeout);
-    // Success only means the request finished before the timeout. A request that finishes with an
-    // error still counts as reachable.
+    // Reachable means the server answered before the timeout: an error reply from it still counts,
+    // a request that got no reply at all does not.
     while (System.DateTime.Now < checkEnd) {
       if (response.isDone) {
-        isInternetAvailable = true;
+        isInternetAvailable = response.responseHeaders.Count > 0;
         if (OnInternetReachabilityChange != null) OnInternetReachabilityChange(isInternetAvailable);
         lastCheck = System.DateTime.Now;
         yield break;

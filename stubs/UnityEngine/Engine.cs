@@ -59,6 +59,12 @@ namespace UnityEngine
         /// <summary>Runs an action on the main thread at the start of the next frame (thread-safe).</summary>
         public static void Post(Action action) { s_mainThread.Enqueue(action); }
 
+        /// <summary>The app going to the background or coming back: OnApplicationPause on every active behaviour.</summary>
+        public static void ApplicationPause(bool paused)
+        {
+            foreach (var b in Behaviours().ToList()) if (b.isActiveAndEnabled) Message(b, "OnApplicationPause", paused, false);
+        }
+
         public static void RunFrames(int count) { for (int i = 0; i < count; i++) Step(); }
         /// <summary>Runs frames until the condition holds; false when the frame limit came first.</summary>
         public static bool RunUntil(Func<bool> condition, int maxFrames = 3000, int realMillisPerFrame = 1)
