@@ -62,6 +62,8 @@ namespace Player
             Set(updater.AddComponent<UpdaterView>(), "m_slider", slider);
             loading.AddComponent<LoadingScreenInit>();
 
+            new GameObject("GateManager").AddComponent<CYDAVIK.Core.V1.Gate.GateManager>();
+
             var appInitObject = new GameObject("AppInit");
             appInitObject.SetActive(false);
             var appInit = appInitObject.AddComponent<AppInit>();

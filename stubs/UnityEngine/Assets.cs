@@ -191,11 +191,22 @@ namespace UnityEngine
 
     public sealed class AudioClip : Object
     {
-        public float length { get; private set; }
+        float m_length;
+        int m_frequency = 44100, m_channels = 1;
+        /// <summary>A download still under way: the clip takes its sound from it when it is done.</summary>
+        internal WWW m_source;
+        void Fill()
+        {
+            if (m_source == null || !m_source.isDone) return;
+            var loaded = FromBytes(name, m_source.bytes);
+            m_source = null;
+            m_length = loaded.m_length; m_frequency = loaded.m_frequency; m_channels = loaded.m_channels;
+        }
+        public float length { get { Fill(); return m_length; } private set { m_length = value; } }
         public int samples { get { return (int)(length * frequency); } }
-        public int frequency { get; private set; } = 44100;
-        public int channels { get; private set; } = 1;
-        public bool isReadyToPlay { get { return true; } }
+        public int frequency { get { Fill(); return m_frequency; } private set { m_frequency = value; } }
+        public int channels { get { Fill(); return m_channels; } private set { m_channels = value; } }
+        public bool isReadyToPlay { get { Fill(); return m_source == null; } }
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
             return new AudioClip { name = name, length = frequency > 0 ? (float)lengthSamples / frequency : 0, channels = channels, frequency = frequency };
@@ -213,11 +224,11 @@ namespace UnityEngine
                     int size = BitConverter.ToInt32(data, pos + 4);
                     if (id == "fmt ")
                     {
-                        clip.channels = BitConverter.ToInt16(data, pos + 10);
-                        clip.frequency = BitConverter.ToInt32(data, pos + 12);
+                        clip.m_channels = BitConverter.ToInt16(data, pos + 10);
+                        clip.m_frequency = BitConverter.ToInt32(data, pos + 12);
                         byteRate = BitConverter.ToInt32(data, pos + 16);
                     }
-                    if (id == "data") { clip.length = byteRate > 0 ? (float)size / byteRate : 0; break; }
+                    if (id == "data") { clip.m_length = byteRate > 0 ? (float)size / byteRate : 0; break; }
                     pos += 8 + size + (size & 1);
                 }
             }

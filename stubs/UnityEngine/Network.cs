@@ -88,7 +88,12 @@ namespace UnityEngine
         public Texture2D textureNonReadable { get { return texture; } }
         public void LoadImageIntoTexture(Texture2D tex) { tex.LoadImage(bytes); }
         public AudioClip audioClip { get { return GetAudioClip(); } }
-        public AudioClip GetAudioClip() { return AudioClip.FromBytes(Path.GetFileName(url), bytes); }
+        public AudioClip GetAudioClip()
+        {
+            var clip = AudioClip.FromBytes(Path.GetFileName(url), bytes);
+            if (!m_done) clip.m_source = this;
+            return clip;
+        }
         public AudioClip GetAudioClip(bool threeD) { return GetAudioClip(); }
         public AudioClip GetAudioClip(bool threeD, bool stream) { return GetAudioClip(); }
         public AudioClip GetAudioClip(bool threeD, bool stream, AudioType audioType) { return GetAudioClip(); }

@@ -54,6 +54,27 @@ namespace UnityEngine
         public void SetFloat(string name, float value) { }
     }
 
+    public class Font : Object
+    {
+        public Material material { get; set; }
+        public static Font CreateDynamicFontFromOSFont(string fontname, int size) { return new Font { name = fontname }; }
+    }
+    public class Renderer : Component
+    {
+        public Material material { get; set; }
+    }
+    public sealed class MeshRenderer : Renderer { }
+
+    [RequireComponent(typeof(MeshRenderer))]
+    public sealed class TextMesh : Component
+    {
+        public Font font { get; set; }
+        public int fontSize { get; set; }
+        public float characterSize { get; set; } = 1f;
+        public bool richText { get; set; } = true;
+        public string text { get; set; }
+    }
+
     public sealed class Shader : Object
     {
         public static Shader Find(string name) { return new Shader { name = name }; }
@@ -266,10 +287,6 @@ namespace UnityEngine.UI
         public override Texture mainTexture { get { return texture; } }
     }
 
-    public class Font : Object
-    {
-        public static Font CreateDynamicFontFromOSFont(string fontname, int size) { return new Font { name = fontname }; }
-    }
     public enum HorizontalWrapMode { Wrap = 0, Overflow = 1 }
     public enum VerticalWrapMode { Truncate = 0, Overflow = 1 }
 

@@ -476,6 +476,7 @@ namespace CYDAVIK.Core.V1.UnityAudio
             m_audioSrc = m_parent.AddComponent<AudioSource>();
             m_clip = clip;
             m_audioSrc.clip = m_clip;
+            m_audioSrc.loop = m_isLooped;
             m_audioSrc.volume = volume;
             m_audioSrc.pitch = pitch;
             m_isStreamed = setStreamed;

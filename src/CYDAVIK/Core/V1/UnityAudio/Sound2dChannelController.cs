@@ -17,6 +17,7 @@ namespace CYDAVIK.Core.V1.UnityAudio
 
             GameObject go = new GameObject(channelName);
             Sound2dChannelController channel = go.AddComponent<Sound2dChannelController>();
+            channel.channelType = channelType;
 
             return channel;
         }
