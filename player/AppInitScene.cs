@@ -39,6 +39,7 @@ namespace Player
             Engine.BuildScenes.AddRange(System.IO.File.ReadAllText(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Resources", "scenes.txt")).Split('\n'));
             AppInit appInit = null;
             Engine.SceneBuilders[NAME] = () => appInit = Build();
+            Engine.SceneBuilders[DrawingExampleScene.NAME] = DrawingExampleScene.Build;
             Application.LoadLevel(NAME);
             Engine.Step();
             return appInit;

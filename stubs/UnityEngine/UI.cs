@@ -57,8 +57,23 @@ namespace UnityEngine
     public class Font : Object
     {
         public Material material { get; set; }
+        /// <summary>The glyphs of the font's atlas (Unity's characterInfo).</summary>
+        public CharacterInfo[] characterInfo { get; set; } = new CharacterInfo[0];
+        public bool GetCharacterInfo(char ch, out CharacterInfo info, int size)
+        {
+            foreach (var glyph in characterInfo) if (glyph.index == ch) { info = glyph; return true; }
+            info = default(CharacterInfo);
+            return false;
+        }
         public static Font CreateDynamicFontFromOSFont(string fontname, int size) { return new Font { name = fontname }; }
     }
+    public struct CharacterInfo
+    {
+        public int index;
+        public int advance, glyphWidth, glyphHeight, minX, minY;
+        public Vector2 uvBottomLeft;
+    }
+
     public class Renderer : Component
     {
         public Material material { get; set; }
@@ -226,7 +241,9 @@ namespace UnityEngine.UI
     {
         public virtual Color color { get; set; } = Color.white;
         public virtual bool raycastTarget { get; set; } = true;
-        public virtual Material material { get; set; }
+        Material m_Material;
+        /// <summary>The graphic's material; one of its own when none was set.</summary>
+        public virtual Material material { get { return m_Material ?? (m_Material = new Material((Shader)null)); } set { m_Material = value; } }
         public virtual Texture mainTexture { get { return null; } }
         public RectTransform rectTransform { get { return transform as RectTransform; } }
         public Canvas canvas { get { return GetComponentInParent<Canvas>(); } }

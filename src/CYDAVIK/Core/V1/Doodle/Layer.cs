@@ -210,8 +210,8 @@ namespace CYDAVIK.Core.V1.Doodle
             {
                 for (int y = y1; y < y2; y++)
                 {
-                    float ux = (x - upRect.x) / upRect.width;
-                    float uy = (y - upRect.y) / upRect.height;
+                    float ux = (x + 0.5f - upRect.x) / upRect.width;
+                    float uy = (y + 0.5f - upRect.y) / upRect.height;
                     float tux = texUVsRect.x + ux * texUVsRect.width;
                     float tuy = texUVsRect.y + uy * texUVsRect.height;
                     texMerged.SetPixel(x, y, texture.GetPixelBilinear(tux, tuy));
@@ -252,8 +252,8 @@ namespace CYDAVIK.Core.V1.Doodle
             {
                 for (int y = y1; y < y2; y++)
                 {
-                    float ux = (x - upRect.x) / upRect.width;
-                    float uy = (y - upRect.y) / upRect.height;
+                    float ux = (x + 0.5f - upRect.x) / upRect.width;
+                    float uy = (y + 0.5f - upRect.y) / upRect.height;
                     float tux = texUVsRect.x + ux * texUVsRect.width;
                     float tuy = texUVsRect.y + uy * texUVsRect.height;
                     Color c = MixPixel(texture.GetPixelBilinear(tux, tuy),

@@ -81,9 +81,8 @@ namespace CYDAVIK.Core.V1.Doodle
         }
         
         /// <summary>
-        /// Every layer at or above the selected layer is shifted up one, including the selected
-        /// layer itself, and the new layer is placed at the selected layer's old zOrder + 1, which
-        /// is the selected layer's zOrder after the shift.
+        /// Every layer above the selected layer is shifted up one, and the new layer is placed at
+        /// the selected layer's zOrder + 1.
         /// </summary>
         public void InsertLayerAboveLayer(Layer newLayer, int selectedLayerId)
         {
@@ -98,7 +97,7 @@ namespace CYDAVIK.Core.V1.Doodle
             foreach (var ch in children.Values)
             {
                 var layer = ch as Layer;
-                if (layer.zOrder < selectedLayer.zOrder) continue;
+                if (layer.zOrder <= selectedLayer.zOrder) continue;
                 layer.zOrder++;
             }
             newLayer.zOrder = selectedLayer.zOrder + 1;

@@ -102,6 +102,14 @@ namespace CYDAVIK.Core.V1.Frameworks.MonoMVC
         }
 
         /// <summary>
+        /// Undoes a command that ran on the model and plays what that gives.
+        /// </summary>
+        public void Undo(InputCommand inputCommand)
+        {
+            PlayCallBackOutputCommand(inputCommand.Revoke(m_model));
+        }
+
+        /// <summary>
         /// Plays output commands that arrive later, from an input command that waited for data.
         /// </summary>
         public void PlayCallBackOutputCommand(List<OutputCommand> outputCommands)

@@ -19,6 +19,14 @@ namespace CYDAVIK.Core.V1.Frameworks.MonoMVC
             return Execute(model) ?? new List<OutputCommand>();
         }
 
+        /// <summary>
+        /// Undoes the command; one that cannot be undone gives an empty list.
+        /// </summary>
+        public List<OutputCommand> Revoke(Model model)
+        {
+            return UnExecute(model) ?? new List<OutputCommand>();
+        }
+
         protected virtual List<OutputCommand> Execute(Model model)
         {
             return new List<OutputCommand>();
