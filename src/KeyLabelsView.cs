@@ -96,7 +96,7 @@ public class KeyLabelsView : BindedObject, IAnalyticsItem, IMonoListener<ShowLab
 			if (Keyboard.CURRENT_GATE_KEY.Contains ("zhs")) {
 				analyticsId = "native subject hub:native music:keyboard:name of notes " + state;
 			} else if (Keyboard.CURRENT_GATE_KEY.Contains ("-fi-")) {
-				analyticsId = "native subject hub:native first grade art and musics:keyboard:name of notes " + state;
+				analyticsId = "native subject hub:native first grade art and music:keyboard:name of notes " + state;
 			} else {
 				analyticsId = "native subject hub:native music and songs:keyboard:name of notes " + state;
 			}

@@ -1,11 +1,14 @@
 // Stand-in for the game's API and content server (not the server): a small HttpListener on 127.0.0.1.
-// POST /api/<endpoint> answers data/api/<endpoint>.json; GET /cdn/<path> serves data/cdn/<path>; anything
-// else is a 404.
+// POST /api/<endpoint> answers data/api/<endpoint>.json; where its payload holds tables keyed by what was
+// asked (bundle_paths, bundle_info, asset_info), only the keys named in the request's arguments are
+// given. GET /cdn/<path> serves data/cdn/<path>; anything else is a 404.
 using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading.Tasks;
+using System.Linq;
+using Newtonsoft.Json.Linq;
 
 namespace GameServer
 {
@@ -62,9 +65,32 @@ namespace GameServer
                 return;
             }
             var bytes = File.ReadAllBytes(full);
+            if (context.Request.HttpMethod == "POST") bytes = AnswerForArguments(bytes, context);
             context.Response.ContentType = full.EndsWith(".json") ? "application/json" : "application/octet-stream";
             context.Response.ContentLength64 = bytes.Length;
             context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+        }
+
+        static readonly string[] s_keyedTables = { "bundle_paths", "bundle_info", "asset_info" };
+
+        /// <summary>Keeps, of the keyed tables in the payload, the entries the arguments name.</summary>
+        static byte[] AnswerForArguments(byte[] file, HttpListenerContext context)
+        {
+            string body;
+            using (var reader = new StreamReader(context.Request.InputStream)) body = reader.ReadToEnd();
+            var arguments = body.Split('&').Select(p => p.Split(new[] { '=' }, 2))
+                .Where(p => p.Length == 2 && p[0] == "arguments").Select(p => WebUtility.UrlDecode(p[1])).FirstOrDefault();
+            var answer = JObject.Parse(System.Text.Encoding.UTF8.GetString(file));
+            var payload = answer["payload"] as JObject;
+            if (string.IsNullOrEmpty(arguments) || payload == null || !s_keyedTables.Any(t => payload[t] is JObject)) return file;
+            JToken asked;
+            try { asked = JToken.Parse(arguments); } catch (Exception) { return file; }
+            var values = asked is JContainer ? ((JContainer)asked).Descendants().OfType<JValue>() : new[] { (JValue)asked };
+            var names = values.Select(v => v.ToString()).ToList();
+            foreach (var table in s_keyedTables.Select(t => payload[t]).OfType<JObject>())
+                foreach (var entry in table.Properties().ToList())
+                    if (!names.Contains(entry.Name)) entry.Remove();
+            return System.Text.Encoding.UTF8.GetBytes(answer.ToString());
         }
 
         public void Dispose()

@@ -17,6 +17,7 @@ namespace UnityEngine
         public float spatialBlend { get; set; }
         public float panStereo { get; set; }
         [System.Obsolete] public float pan { get { return panStereo; } set { panStereo = value; } }
+        [System.Obsolete] public float panLevel { get { return spatialBlend; } set { spatialBlend = value; } }
         public int timeSamples
         {
             get { return clip == null ? 0 : (int)(time * clip.frequency); }

@@ -352,7 +352,8 @@ namespace UnityEngine.UI
             }
             return interactable && isActiveAndEnabled;
         }
-        public virtual void OnPointerDown(PointerEventData eventData) { }
+        /// <summary>A press selects it, as the engine's selectables do.</summary>
+        public virtual void OnPointerDown(PointerEventData eventData) { if (IsInteractable() && EventSystem.current != null) EventSystem.current.SetSelectedGameObject(gameObject, eventData); }
         public virtual void OnPointerUp(PointerEventData eventData) { }
         public virtual void OnPointerEnter(PointerEventData eventData) { }
         public virtual void OnPointerExit(PointerEventData eventData) { }

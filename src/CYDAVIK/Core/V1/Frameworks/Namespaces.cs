@@ -3,3 +3,6 @@ namespace CYDAVIK.Core.V1.Frameworks.MonoMVC.Interfaces { }
 namespace CYDAVIK.Core.V1.Frameworks.Runner.Format { }
 namespace CYDAVIK.Core.V1.Frameworks.Logger.Core.Unity { }
 namespace CYDAVIK.Core.V1.Frameworks.SimpleJSON { }
+namespace CYDAVIK.State.V1 { }
+namespace CYDAVIK.SubjectPagesKeyboard.V1.Utils { }
+namespace Core.Localization.LinguaFranca.Runtime.Core.Localization.LinguaFranca.Unity.Utils { }
