@@ -96,6 +96,8 @@ namespace BestHTTP
         public bool IsSuccess { get { return StatusCode >= 200 && StatusCode < 300; } }
         public byte[] Data { get; private set; }
         public string DataAsText { get { return Data == null ? null : System.Text.Encoding.UTF8.GetString(Data); } }
+        /// <summary>The image as a texture of its size (the engine stand-in keeps it blank).</summary>
+        public UnityEngine.Texture2D DataAsTexture2D { get { var t = new UnityEngine.Texture2D(0, 0); t.LoadImage(Data); return t; } }
         public Dictionary<string, List<string>> Headers { get; private set; }
         public List<string> GetHeaderValues(string name) { List<string> v; return Headers.TryGetValue(name.ToLowerInvariant(), out v) ? v : null; }
         public string GetFirstHeaderValue(string name) { var v = GetHeaderValues(name); return v == null ? null : v.FirstOrDefault(); }

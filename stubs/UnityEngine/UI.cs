@@ -77,6 +77,7 @@ namespace UnityEngine
     public class Renderer : Component
     {
         public Material material { get; set; }
+        public bool enabled { get; set; } = true;
     }
     public sealed class MeshRenderer : Renderer { }
 
@@ -352,6 +353,8 @@ namespace UnityEngine.UI
             }
             return interactable && isActiveAndEnabled;
         }
+        protected enum SelectionState { Normal = 0, Highlighted = 1, Pressed = 2, Selected = 3, Disabled = 4 }
+        protected virtual void DoStateTransition(SelectionState state, bool instant) { }
         /// <summary>A press selects it, as the engine's selectables do.</summary>
         public virtual void OnPointerDown(PointerEventData eventData) { if (IsInteractable() && EventSystem.current != null) EventSystem.current.SetSelectedGameObject(gameObject, eventData); }
         public virtual void OnPointerUp(PointerEventData eventData) { }

@@ -6,3 +6,7 @@ namespace CYDAVIK.Core.V1.Frameworks.SimpleJSON { }
 namespace CYDAVIK.State.V1 { }
 namespace CYDAVIK.SubjectPagesKeyboard.V1.Utils { }
 namespace Core.Localization.LinguaFranca.Runtime.Core.Localization.LinguaFranca.Unity.Utils { }
+namespace CYDAVIK.Core.V1.Log { }
+namespace CYDAVIK.Core.Bundles.V2A { }
+namespace CYDAVIK.Core.V1.WebServices.Types { }
+namespace Core.Transition.V1 { }

@@ -1,0 +1,79 @@
+// Stand-in for the Unity engine (not the engine): no physics simulation. A ray looking down z hits the
+// enabled collider whose box holds the ray's x and y: the object's rect where it has a RectTransform,
+// else its collider's size around its position; the nearest along the ray wins. Animation components hold
+// their clips and parameters; nothing is animated.
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public class Collider : Component
+    {
+        public bool enabled { get; set; } = true;
+        public bool isTrigger { get; set; }
+        /// <summary>The box's width and height in world units, where the object has no RectTransform.</summary>
+        public Vector2 size { get; set; } = Vector2.one;
+
+        internal bool Contains(Vector3 point)
+        {
+            var rect = transform as RectTransform;
+            Vector2 half = rect != null ? new Vector2(rect.rect.width * transform.lossyScale.x, rect.rect.height * transform.lossyScale.y) / 2f : size / 2f;
+            Vector3 centre = transform.position;
+            return Mathf.Abs(point.x - centre.x) <= half.x && Mathf.Abs(point.y - centre.y) <= half.y;
+        }
+    }
+    public class BoxCollider : Collider { }
+    public class MeshCollider : Collider { public bool convex { get; set; } }
+
+    public struct RaycastHit
+    {
+        public Collider collider { get; internal set; }
+        public Transform transform { get { return collider == null ? null : collider.transform; } }
+        public Vector3 point { get; internal set; }
+        public float distance { get; internal set; }
+    }
+
+    public static class Physics
+    {
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray, out hitInfo, float.PositiveInfinity); }
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
+        {
+            hitInfo = default(RaycastHit);
+            var hits = new List<RaycastHit>();
+            foreach (var c in Object.FindObjectsOfType<Collider>())
+            {
+                if (!c.enabled || !c.gameObject.activeInHierarchy) continue;
+                float distance = ray.direction.z == 0 ? 0 : (c.transform.position.z - ray.origin.z) / ray.direction.z;
+                if (distance < 0 || distance > maxDistance) continue;
+                var point = ray.GetPoint(distance);
+                if (c.Contains(point)) hits.Add(new RaycastHit { collider = c, point = point, distance = distance });
+            }
+            if (hits.Count == 0) return false;
+            hitInfo = hits.OrderBy(h => h.distance).First();
+            return true;
+        }
+    }
+
+    public sealed class AnimationClip : Object
+    {
+        public float length { get; set; } = 1f;
+    }
+
+    public sealed class Animation : Behaviour
+    {
+        readonly Dictionary<string, AnimationClip> m_clips = new Dictionary<string, AnimationClip>();
+        public AnimationClip clip { get; set; }
+        public bool isPlaying { get; private set; }
+        public void AddClip(AnimationClip c, string newName) { m_clips[newName] = c; }
+        public AnimationClip GetClip(string name) { AnimationClip c; return m_clips.TryGetValue(name, out c) ? c : null; }
+        public bool Play() { isPlaying = clip != null; return isPlaying; }
+        public void Stop() { isPlaying = false; }
+    }
+
+    public class Animator : Behaviour
+    {
+        readonly Dictionary<string, int> m_integers = new Dictionary<string, int>();
+        public void SetInteger(string name, int value) { m_integers[name] = value; }
+        public int GetInteger(string name) { int v; return m_integers.TryGetValue(name, out v) ? v : 0; }
+    }
+}
