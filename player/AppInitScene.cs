@@ -40,6 +40,7 @@ namespace Player
             AppInit appInit = null;
             Engine.SceneBuilders[NAME] = () => appInit = Build();
             Engine.SceneBuilders[DrawingExampleScene.NAME] = DrawingExampleScene.Build;
+            SubjectPageMainScene.Register();
             Application.LoadLevel(NAME);
             Engine.Step();
             return appInit;

@@ -1,7 +1,7 @@
 // Stand-in for the game's API and content server (not the server): a small HttpListener on 127.0.0.1.
 // POST /api/<endpoint> answers data/api/<endpoint>.json; where its payload holds tables keyed by what was
 // asked (bundle_paths, bundle_info, asset_info), only the keys named in the request's arguments are
-// given. GET /cdn/<path> serves data/cdn/<path>; anything else is a 404.
+// given. GET /cdn/<path> serves data/cdn/<path>; anything else is a 404. Repeated slashes count as one.
 using System;
 using System.IO;
 using System.Net;
@@ -54,7 +54,8 @@ namespace GameServer
 
         void Answer(HttpListenerContext context)
         {
-            var path = Uri.UnescapeDataString(context.Request.Url.AbsolutePath).TrimStart('/');
+            // Repeated slashes are merged, as common web servers do.
+            var path = System.Text.RegularExpressions.Regex.Replace(Uri.UnescapeDataString(context.Request.Url.AbsolutePath), "/+", "/").TrimStart('/');
             string file = null;
             if (context.Request.HttpMethod == "POST" && path.StartsWith("api/")) file = Path.Combine(DataDir, "api", path.Substring(4) + ".json");
             if (context.Request.HttpMethod == "GET" && path.StartsWith("cdn/")) file = Path.Combine(DataDir, "cdn", path.Substring(4));

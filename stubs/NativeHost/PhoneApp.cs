@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
+using System.Threading;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -26,6 +27,10 @@ namespace NativeHost
         public string ActiveUserId { get; set; } = "1";
         public readonly Dictionary<string, string> Preferences = new Dictionary<string, string>();
         public readonly Dictionary<string, string> Cookies = new Dictionary<string, string>();
+        int m_pendingRequests;
+        /// <summary>API requests sent to the server whose reply has not been handed to the game yet.</summary>
+        public int PendingRequests { get { return m_pendingRequests; } }
+
         /// <summary>What the scripts asked of the app (navigation, tracking, lifecycle, sounds), in order.</summary>
         public readonly List<string> Calls = new List<string>();
         bool m_subscribed;
@@ -97,6 +102,7 @@ namespace NativeHost
                     switch (key)
                     {
                         case "api_root_url": return m_app.ServerUrl + "/api/";
+                        case "cdn_root_url":
                         case "cdn_content_root_url":
                         case "real_cdn_root_url": return m_app.ServerUrl + "/cdn";
                         case "userart_root_url": return m_app.ServerUrl + "/cdn/userart";
@@ -111,6 +117,7 @@ namespace NativeHost
             {
                 var app = m_app;
                 app.Record("requestApiPayload " + requestId + " " + endpoint);
+                Interlocked.Increment(ref app.m_pendingRequests);
                 Task.Run(async () =>
                 {
                     JToken message = JValue.CreateNull();
@@ -125,7 +132,7 @@ namespace NativeHost
                     }
                     catch (Exception e) { Engine.Post(() => Debug.LogWarning("[PhoneApp] " + endpoint + " failed: " + e.Message)); }
                     var envelope = new JObject { ["requestId"] = requestId, ["message"] = message };
-                    Engine.Post(() => SendMessageToGame("ReceiveApiPayload", envelope.ToString(Formatting.None)));
+                    Engine.Post(() => { Interlocked.Decrement(ref app.m_pendingRequests); SendMessageToGame("ReceiveApiPayload", envelope.ToString(Formatting.None)); });
                 });
             }
 

@@ -29,6 +29,9 @@ namespace UnityEngine
         public static readonly Dictionary<string, Action> SceneBuilders = new Dictionary<string, Action>();
         /// <summary>The scenes in build order, for loading by index.</summary>
         public static readonly List<string> BuildScenes = new List<string>();
+        /// <summary>The prefabs Resources.Load finds by path, built by the host the first time they are asked for.</summary>
+        public static readonly Dictionary<string, Func<GameObject>> ResourcePrefabs = new Dictionary<string, Func<GameObject>>();
+        internal static readonly Dictionary<string, GameObject> s_builtResourcePrefabs = new Dictionary<string, GameObject>();
         public static string SceneName { get; internal set; } = "";
         public static IList<string> Log { get { return s_log; } }
         public static bool Quiet { get; set; }
@@ -36,13 +39,16 @@ namespace UnityEngine
         /// <summary>Empties the scene and the engine's state; data go to the given folder.</summary>
         public static void Reset(string dataDir = null)
         {
-            foreach (var go in s_objects.ToList()) DestroyNow(go, false);
+            // As the app quitting: every object goes, with its OnDisable and OnDestroy.
+            foreach (var go in s_objects.ToList()) DestroyNow(go, true);
             s_objects.Clear();
             s_toDestroy.Clear();
             Action a;
             while (s_mainThread.TryDequeue(out a)) { }
             SceneBuilders.Clear();
             BuildScenes.Clear();
+            ResourcePrefabs.Clear();
+            s_builtResourcePrefabs.Clear();
             s_log.Clear();
             s_pendingScene = null;
             SceneName = "";
@@ -311,7 +317,8 @@ namespace UnityEngine
             for (var t = src.GetType(); t != null && t != typeof(Object); t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsInitOnly && (t == typeof(Transform) || t == typeof(MonoBehaviour) || t == typeof(GameObject))) continue;
+                    // The engine's own read-only state (collections it fills at run time) is made anew by each copy.
+                    if (f.IsInitOnly && t.Assembly == typeof(Engine).Assembly) continue;
                     if (f.Name == "m_gameObject" || f.Name == "m_parent" || f.Name == "m_awoken" || f.Name == "m_started") continue;
                     f.SetValue(dst, Remap(f.GetValue(src), map));
                 }
@@ -330,6 +337,16 @@ namespace UnityEngine
                 return copy;
             }
             var type = value.GetType();
+            // Serialized by value: each copy gets its own. An event keeps no listener added at run time.
+            if (value is UnityEngine.Events.UnityEventBase) return map[value] = Activator.CreateInstance(type, true);
+            if (type.IsClass && !(value is Object) && type.IsDefined(typeof(SerializableAttribute), false) && type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+            {
+                var copy = map[value] = Activator.CreateInstance(type, true);
+                for (var t = type; t != null && t != typeof(object); t = t.BaseType)
+                    foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        if (!f.IsInitOnly) f.SetValue(copy, Remap(f.GetValue(value), map));
+                return copy;
+            }
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
             {
                 var list = (IList)Activator.CreateInstance(type);

@@ -151,6 +151,15 @@ namespace UnityEngine
         public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
         public static Object Load(string path, Type type)
         {
+            Func<GameObject> build;
+            if (Engine.ResourcePrefabs.TryGetValue(path, out build))
+            {
+                GameObject prefab;
+                if (!Engine.s_builtResourcePrefabs.TryGetValue(path, out prefab) || prefab == null)
+                    Engine.s_builtResourcePrefabs[path] = prefab = build();
+                if (type.IsAssignableFrom(typeof(GameObject))) return prefab;
+                return typeof(Component).IsAssignableFrom(type) ? prefab.GetComponent(type) : null;
+            }
             var file = FindFile(path);
             return file == null ? null : EngineFiles.Load(file, type, Path.GetFileName(path));
         }

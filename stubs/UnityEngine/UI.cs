@@ -342,7 +342,9 @@ namespace UnityEngine.UI
         public Transition transition { get; set; } = Transition.ColorTint;
         public ColorBlock colors { get; set; } = ColorBlock.defaultColorBlock;
         public SpriteState spriteState { get; set; } = new SpriteState();
-        public Graphic targetGraphic { get; set; }
+        Graphic m_TargetGraphic;
+        /// <summary>The graphic it tints; unset, the one on its object, as the editor assigns when it is added.</summary>
+        public Graphic targetGraphic { get { return m_TargetGraphic != null ? m_TargetGraphic : (m_TargetGraphic = GetComponent<Graphic>()); } set { m_TargetGraphic = value; } }
         public Image image { get { return targetGraphic as Image; } set { targetGraphic = value; } }
         public bool IsInteractable()
         {

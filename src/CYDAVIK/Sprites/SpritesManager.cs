@@ -82,11 +82,10 @@ namespace CYDAVIK.Sprites {
         }
 
         /// <summary>
-        /// This could remove a different manager's entry, because the destroyed duplicate shares
-        /// the name of the one kept in the registry.
+        /// Only the registered manager removes its entry; a destroyed duplicate leaves it.
         /// </summary>
         void OnDestroy() {
-            if (instances != null && instances.ContainsKey(gameObject.name)) {
+            if (instances != null && instances.ContainsKey(gameObject.name) && instances[gameObject.name] == this) {
                 instances.Remove(gameObject.name);
             }
         }

@@ -1603,8 +1603,6 @@ namespace CYDAVIK.SubjectPage {
                     // through OnGradeSelected with its prefix.
                     if (m_subjectPageController.classroomKey == "T-K Classroom") {
 
-                        m_gradeSelectButton.onClick.AddListener(OnGradeSelectOpen);
-
                         Button selectButtonPreschool = Instantiate(m_gradeSelectButtonPrefab) as Button;
                         GradeSelectButton preschoolGradeSelectButton = selectButtonPreschool.gameObject.AddComponent<GradeSelectButton>();
                         preschoolGradeSelectButton.Initialize("Preschool", "pres");
@@ -1743,7 +1741,7 @@ namespace CYDAVIK.SubjectPage {
                                 node.m_childNodes.Add(keyboardMenu);
                             } else if (node.m_key == "en-tk-mu-pres") {
                                 NavigationNode keyboardMenu = new NavigationNode();
-                                keyboardMenu.m_key = "en-tk-mu-kb-prek";
+                                keyboardMenu.m_key = "en-tk-mu-kb-pres";
                                 keyboardMenu.m_label = "Keyboard";
                                 node.m_childNodes.Add(keyboardMenu);
                             }else if (node.m_key == "zhs-tk-mu") {
@@ -1753,7 +1751,7 @@ namespace CYDAVIK.SubjectPage {
                                 node.m_childNodes.Add(keyboardMenu);
                             } else if (node.m_key == "en-tk-mu-prek") {
                                 NavigationNode keyboardMenu = new NavigationNode();
-                                keyboardMenu.m_key = "en-tk-mu-kb-pres";
+                                keyboardMenu.m_key = "en-tk-mu-kb-prek";
                                 keyboardMenu.m_label = "Keyboard";
                                 node.m_childNodes.Add(keyboardMenu);
                             }
@@ -1944,7 +1942,7 @@ namespace CYDAVIK.SubjectPage {
 
             // Finish off the preload case by forcefully calling the load function just for IAP keyboards
             if(m_shouldPreloadKeyboard)
-                Keyboard.LoadBundle(null);
+                Keyboard.LoadBundle(m_multipleBundle);
 
         }
 
