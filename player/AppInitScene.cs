@@ -41,6 +41,7 @@ namespace Player
             Engine.SceneBuilders[NAME] = () => appInit = Build();
             Engine.SceneBuilders[DrawingExampleScene.NAME] = DrawingExampleScene.Build;
             SubjectPageMainScene.Register();
+            Engine.SceneBuilders[BasicsLandingMainScene.NAME] = BasicsLandingMainScene.Build;
             Application.LoadLevel(NAME);
             Engine.Step();
             return appInit;

@@ -5,6 +5,7 @@ using UnityEngine.EventSystems;
 using CYDAVIK.Core.V1.Audio;
 using CYDAVIK.BasicsLandingPage.MonoMVC.V1;
 using CYDAVIK.Core.V1.Gate;
+using CYDAVIK.BasicsSubpages.Utils;
 
 /// <summary>
 /// Activity button that subscribes itself and adds a hover sound taken from its own cell on Start.

@@ -12,6 +12,7 @@ namespace GAFInternal.Core
     {
         uint getCurrentSequenceIndex();
         uint sequenceNameToIndex(string name);
+        void setSequence(string name, bool playImmediately);
     }
 }
 

@@ -145,7 +145,8 @@ namespace NativeHost
                 m_app.Record("addSound " + id + " " + url);
                 var sound = new Sound { looping = looping };
                 m_app.m_sounds[id] = sound;
-                var www = new WWW(url);
+                // A content path without a host is the content server's.
+                var www = new WWW(url != null && url.StartsWith("/") ? m_app.ServerUrl + "/cdn" + url : url);
                 Task.Run(async () =>
                 {
                     while (!www.isDone) await Task.Delay(5);

@@ -197,3 +197,6 @@ namespace UnityEngine
         public int priority { get; set; }
     }
 }
+
+// A namespace the scripts import and use nothing of.
+namespace UnityEngine.SceneManagement { internal sealed class NamespaceAnchor { } }

@@ -66,8 +66,8 @@ namespace CYDAVIK.BasicsLandingPage.MonoMVC.V1
 			}
 			// look for Gate in the scene ... we need for 
 			// translations
-			if( Gate.Gate.Find() == null ){
-				Gate.Gate.Create(); 
+			if( Gate.Find() == null ){
+				Gate.Create(); 
 			}
 			// Starts the request chain: the model fills the asset list and sets AssetListLoaded,
 			// which releases WaitAssetListBeLoaded.
@@ -101,7 +101,7 @@ namespace CYDAVIK.BasicsLandingPage.MonoMVC.V1
 			}
 			// The gate reads pendingJsonParams when the request is sent, so it must be set
 			// immediately before ApiRequest.
-			Gate.Gate.Find().pendingJsonParams = "[[{\"bundle_key\":\"" + BUNDLE_KEY + "\",\"variant\":\"" + m_variant + "\",\"platform\":\"android\"}]]";
+			Gate.Find().pendingJsonParams = "[[{\"bundle_key\":\"" + BUNDLE_KEY + "\",\"variant\":\"" + m_variant + "\",\"platform\":\"android\"}]]";
 			Client.instance.ApiRequest (BUNDLE_PATH_PAYLOAD, OnBundlePathRequestComplete);
 		}
 		
@@ -123,7 +123,7 @@ namespace CYDAVIK.BasicsLandingPage.MonoMVC.V1
 			// Relies on the earlier payload having been stored; if deserializing failed,
 			// m_bundlePayload keeps its previous value.
 			var inPayload = m_bundlePayload.m_bundleInfo [BUNDLE_KEY];
-			decompiledPath = Gate.Gate.Find().GetResource("api_domains", "cdn_content_root_url") + "/" + m_bundlePayload.m_bundlePaths[BUNDLE_KEY];
+			decompiledPath = Gate.Find().GetResource("api_domains", "cdn_content_root_url") + "/" + m_bundlePayload.m_bundlePaths[BUNDLE_KEY];
 			// The file name of the download URL is the key under which the loaded package is
 			// looked up later in OnBundleLoaded.
 			m_bundleName = Path.GetFileName (decompiledPath); 

@@ -10,3 +10,6 @@ namespace CYDAVIK.Core.V1.Log { }
 namespace CYDAVIK.Core.Bundles.V2A { }
 namespace CYDAVIK.Core.V1.WebServices.Types { }
 namespace Core.Transition.V1 { }
+namespace Core.Localization.LinguaFranca.Editor { }
+namespace CYDAVIK.Core.V1.Tween { }
+namespace CYDAVIK.Core.Animations.V1 { }
