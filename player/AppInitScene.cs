@@ -28,6 +28,7 @@ namespace Player
                 var child = new GameObject(scene);
                 child.transform.SetParent(prefab.transform, false);
                 child.AddComponent<PersistentContainerChild>();
+                if (scene == ClassroomMainScene.NAME) ClassroomMainScene.Build(child.transform);
             }
             return container;
         }

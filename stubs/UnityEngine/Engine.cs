@@ -71,6 +71,9 @@ namespace UnityEngine
             foreach (var b in Behaviours().ToList()) if (b.isActiveAndEnabled) Message(b, "OnApplicationPause", paused, false);
         }
 
+        /// <summary>The app asleep in the background for this long: real time passes, no frame runs.</summary>
+        public static void Sleep(float seconds) { Time.s_asleep += seconds; }
+
         public static void RunFrames(int count) { for (int i = 0; i < count; i++) Step(); }
         /// <summary>Runs frames until the condition holds; false when the frame limit came first.</summary>
         public static bool RunUntil(Func<bool> condition, int maxFrames = 3000, int realMillisPerFrame = 1)

@@ -126,7 +126,8 @@ namespace UnityEngine
     /// A bundle file of the stand-in is a JSON document:
     /// {"main": name, "assets": [{"name", "type": GameObject|Texture2D|Sprite|AudioClip|TextAsset, ...}]}.
     /// A GameObject asset has "components": [{"type": full type name, "fields": {...}}] and "children";
-    /// a field that holds an engine object names an asset of the bundle. Textures and sprites have
+    /// a field that holds an engine object names an asset of the bundle (or "asset/child/path"); "tag" and
+    /// "active" set the object's. Textures and sprites have
     /// "width" and "height" (blank), clips "length" in seconds, text assets "text".
     /// </summary>
     public sealed class AssetBundle : Object
@@ -173,6 +174,7 @@ namespace UnityEngine
             var go = parent == null ? Engine.CreatePrefab(name) : new GameObject(name);
             if (parent != null) go.transform.SetParent(parent, false);
             if (a["active"] != null) go.m_activeSelf = (bool)a["active"];
+            if (a["tag"] != null) go.tag = (string)a["tag"];
             foreach (JObject c in a["components"] ?? new JArray())
             {
                 var ct = AppDomain.CurrentDomain.GetAssemblies().Select(x => x.GetType((string)c["type"])).FirstOrDefault(t => t != null);

@@ -41,12 +41,14 @@ namespace UnityEngine
         public static float unscaledTime { get { return time; } }
         public static float unscaledDeltaTime { get { return deltaTime; } }
         public static float timeSinceLevelLoad { get { return time; } }
-        public static float realtimeSinceStartup { get { return time; } }
+        /// <summary>Simulated time plus the time the app spent asleep in the background (Engine.Sleep).</summary>
+        public static float realtimeSinceStartup { get { return time + s_asleep; } }
+        internal static float s_asleep;
         public static float fixedDeltaTime { get; set; } = Engine.FrameTime;
         public static float smoothDeltaTime { get { return deltaTime; } }
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
-        internal static void Reset() { time = 0; deltaTime = 0; frameCount = 0; timeScale = 1f; }
+        internal static void Reset() { time = 0; deltaTime = 0; frameCount = 0; timeScale = 1f; s_asleep = 0; }
         internal static void Advance(float dt) { deltaTime = dt; time += dt; frameCount++; }
     }
 

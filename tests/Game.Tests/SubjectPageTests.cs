@@ -24,9 +24,11 @@ namespace Game.Tests
             return Booted();
         }
 
+        /// <summary>Frames until the page that is loading has its activities.</summary>
         SubjectPageController Booted()
         {
-            Engine.RunUntil(() => Logged("Download completed!") && App.PendingRequests == 0, 3000);
+            int loaded = Engine.Log.Count(l => l.Contains("Download completed!"));
+            Engine.RunUntil(() => Engine.Log.Count(l => l.Contains("Download completed!")) > loaded && App.PendingRequests == 0, 3000);
             Engine.RunFrames(40);
             return Object.FindObjectOfType<SubjectPageController>();
         }

@@ -125,15 +125,19 @@ namespace CYDAVIK.Classroom.V1
             // m_teacherAudioID is still empty.
             if (classroom != null && !classroom.firstTimeEnabled)
             {
-                string newSoundPath = Client.instance.cdnContentRootUrl + classroom.GetAudioAsset (TEACHER_VOS [m_currentAudioIndex], false);
+                // A voiceover key with no path requests no sound (not the bare CDN root).
+                string voiceoverPath = classroom.GetAudioAsset (TEACHER_VOS [m_currentAudioIndex], false);
+                string newSoundPath = Client.instance.cdnContentRootUrl + voiceoverPath;
 
                 m_teacherVoSound = new Sound(OnCharacterAudioReady, newSoundPath, "CONTENT", false, false);
                 m_classroomBgSound = new Sound (OnBGAudioReady, BG_AUDIO_URL, "BACKGROUND", false, true);
 
+				if (!string.IsNullOrEmpty(voiceoverPath)) {
 				AudioPlayerController.instance.AddAudio(m_teacherVoSound);
 				// RetryAddSound registers the key that the ready callback checks, so a callback
 				// arriving for a key not yet added is dropped.
 				StartCoroutine (RetryAddSound (m_teacherVoSound, CHARACTER_SOUND_KEY));
+				}
 				AudioPlayerController.instance.AddAudio(m_classroomBgSound);
 				StartCoroutine (RetryAddSound (m_classroomBgSound, BACKGROUND_SOUND_KEY));
             }
@@ -310,10 +314,10 @@ namespace CYDAVIK.Classroom.V1
             // Taps are ignored while the clip is playing, so a tap cannot restart the greeting
             // partway through.
             if (!m_teacherGafClip.isPlaying()) {
-                // The loop count is the number of Began touches, but it indexes all touches, so
-                // the touches checked may not be the ones that began.
-                for (var i = 0; i < Input.touches.Where(t => (t.phase == TouchPhase.Began)).Count(); i++) {
-                    if (IsHit (Input.touches[i].position) && m_isReadyForTap) {
+                // Each touch that began this frame is tested.
+                Touch[] beganTouches = Input.touches.Where(t => (t.phase == TouchPhase.Began)).ToArray();
+                for (var i = 0; i < beganTouches.Length; i++) {
+                    if (IsHit (beganTouches[i].position) && m_isReadyForTap) {
                         PlayCharacterAnimation ();
                     }
                 }
