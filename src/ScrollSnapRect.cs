@@ -152,7 +152,7 @@ public class ScrollSnapRect : MonoBehaviour, IEventSystemHandler, IDragHandler, 
         float pageStepY = 0;
 
         StudentHomepageControl control = StudentHomepageControl.Find();
-        if ((control != null) && (control.m_homepageLocation == StudentHomepageLocation.THINGS_TO_DO))//just for the 'things to do' list
+        if ((control != null) && (StudentHomepageButtonViewController.Find(StudentHomepageButtonType.THINGS_TO_DO) != null) && transform.IsChildOf(StudentHomepageButtonViewController.Find(StudentHomepageButtonType.THINGS_TO_DO).transform))//just for the 'things to do' list
         {
             // The page step is the viewport width plus a gap between pages.
             width = m_scrollRectRectangle.rect.width + 5f; // space between pages
@@ -247,7 +247,7 @@ public class ScrollSnapRect : MonoBehaviour, IEventSystemHandler, IDragHandler, 
         // Goes from 0 to -1, so the first SetPageSelection has no earlier dot to clear.
         m_previousPageSelectedIndex--;
 
-        for (int i = 0; i < m_pageSelectionIcons.childCount; ++i)
+        for (int i = 0; m_pageSelectionIcons != null && i < m_pageSelectionIcons.childCount; ++i)
         {
             Image image = m_pageSelectionIcons.GetChild(i).GetComponent<Image>();
             if (image == null)

@@ -5,6 +5,7 @@ namespace UnityEngine
 {
     public struct Vector2 : IEquatable<Vector2>
     {
+        public static float SqrMagnitude(Vector2 a) { return a.x * a.x + a.y * a.y; }
         public float x, y;
         public Vector2(float x, float y) { this.x = x; this.y = y; }
         public float this[int i] { get { return i == 0 ? x : y; } set { if (i == 0) x = value; else y = value; } }

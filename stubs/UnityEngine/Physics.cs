@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine (not the engine): no physics simulation. A ray looking down z hits the
 // enabled collider whose box holds the ray's x and y: the object's rect where it has a RectTransform,
 // else its collider's size around its position; the nearest along the ray wins. Animation components hold
-// their clips and parameters; nothing is animated.
+// their clips and parameters; nothing is animated. Animation curves are evaluated between their keys.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -75,5 +75,30 @@ namespace UnityEngine
         readonly Dictionary<string, int> m_integers = new Dictionary<string, int>();
         public void SetInteger(string name, int value) { m_integers[name] = value; }
         public int GetInteger(string name) { int v; return m_integers.TryGetValue(name, out v) ? v : 0; }
+    }
+}
+
+namespace UnityEngine
+{
+    public struct Keyframe
+    {
+        public float time, value;
+        public Keyframe(float time, float value) { this.time = time; this.value = value; }
+    }
+
+    /// <summary>A curve through its keys, evaluated as straight segments between them (the stand-in ignores tangents).</summary>
+    public class AnimationCurve
+    {
+        public Keyframe[] keys;
+        public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
+        public float Evaluate(float time)
+        {
+            if (keys == null || keys.Length == 0) return 0f;
+            if (time <= keys[0].time) return keys[0].value;
+            for (int i = 1; i < keys.Length; i++)
+                if (time <= keys[i].time)
+                    return Mathf.Lerp(keys[i - 1].value, keys[i].value, (time - keys[i - 1].time) / (keys[i].time - keys[i - 1].time));
+            return keys[keys.Length - 1].value;
+        }
     }
 }

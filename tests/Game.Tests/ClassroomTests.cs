@@ -86,10 +86,11 @@ namespace Game.Tests
             var voice = Field<string>(teacher, "m_teacherAudioID");
             Assert.Contains("playSound " + voice, App.Calls);
             Assert.Equal(clip.sequenceNameToIndex("welcome_next"), clip.getCurrentSequenceIndex());
-            var music = Field<CYDAVIK.Core.V1.Audio.Sound>(teacher, "m_classroomBgSound").uniqueId;
-            Engine.RunUntil(() => App.Calls.Contains("playSound " + music), 300);
+            // The teacher may be set up more than once; whichever music request is ready first plays.
+            var music = App.Calls.Where(c => c.StartsWith("addSound ") && c.EndsWith("classroom_music.mp3")).Select(c => "playSound " + c.Split(' ')[1]).ToList();
+            Engine.RunUntil(() => App.Calls.Any(music.Contains), 300);
             Assert.False(clip.isPlaying());
-            Assert.True(App.Calls.IndexOf("playSound " + voice) < App.Calls.IndexOf("playSound " + music));
+            Assert.True(App.Calls.IndexOf("playSound " + voice) < App.Calls.FindIndex(music.Contains));
 
             // A tap on the teacher plays the greeting again.
             int voices = App.Calls.Count(c => c == "playSound " + voice);

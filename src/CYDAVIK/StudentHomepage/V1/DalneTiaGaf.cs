@@ -62,11 +62,11 @@ namespace CYDAVIK.StudentHomepage.V1
 		private void CreateSound(StudentHomepageControl control)
 		{
 			m_audioPlayer = AudioPlayerController.Find();
-			// The CDN root is prepended before the emptiness check, so path is empty only when the
-			// root and the asset are both empty.
-			string path = Client.instance.cdnContentRootUrl + control.GetAsset(m_voiceovers[m_currentIndex]);
+			// A voiceover with no asset path requests no sound.
+			string path = control.GetAsset(m_voiceovers[m_currentIndex]);
 			if (string.IsNullOrEmpty(path))
 				return;
+			path = Client.instance.cdnContentRootUrl + path;
 
 			m_voiceoverSound = new Sound(OnAudioReady, path, "CONTENT", false, false);
 			m_audioPlayer.AddAudio(m_voiceoverSound);

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using CYDAVIK.Core.V1.Utils;
+using CYDAVIK.Classroom.V1;
 using UnityEngine;
 using UnityEngine.UI;
 

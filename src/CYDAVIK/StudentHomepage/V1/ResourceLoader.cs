@@ -1,6 +1,5 @@
 using System;
 using CYDAVIK.Core.Bundles.V1B;
-using CYDAVIK.Core.Sound.V1B;
 using UnityEngine;
 
 namespace CYDAVIK.StudentHomepage.V1

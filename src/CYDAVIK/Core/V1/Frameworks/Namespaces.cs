@@ -13,3 +13,9 @@ namespace Core.Transition.V1 { }
 namespace Core.Localization.LinguaFranca.Editor { }
 namespace CYDAVIK.Core.V1.Tween { }
 namespace CYDAVIK.Core.Animations.V1 { }
+namespace CYDAVIK.Analytics { }
+namespace CYDAVIK.Analytics.V1 { }
+namespace CYDAVIK.WebServices.V1 { }
+namespace CYDAVIK.Core.V1.Global { }
+namespace CYDAVIK.World.V1.Processors { }
+namespace CYDAVIK.Core.V1.WebServices.ClassroomGroup { }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using CYDAVIK.Core.V1.Analytics;
+using CYDAVIK.Classroom.V1;
 using UnityEngine;
 
 namespace CYDAVIK.StudentHomepage.V1
@@ -8,7 +9,7 @@ namespace CYDAVIK.StudentHomepage.V1
 	/// Inspector data asset that holds the sprites, texts, ids and link type one homepage button
 	/// shows and uses.
 	/// </summary>
-	public class StudentHomepageButtonPropetries : ScriptableObject
+	public class StudentHomepageItemPropetries : ScriptableObject
 	{
 		public List<Sprite> m_backgroundSprites;
 

@@ -1,0 +1,6 @@
+/// <summary>
+/// A part of the homepage payload (StudentHomepageInfoPayload).
+/// </summary>
+public class StudentHomepageWelcomeBackInfo
+{
+}
