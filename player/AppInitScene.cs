@@ -29,6 +29,7 @@ namespace Player
                 child.transform.SetParent(prefab.transform, false);
                 child.AddComponent<PersistentContainerChild>();
                 if (scene == ClassroomMainScene.NAME) ClassroomMainScene.Build(child.transform);
+                if (scene == StudentHomepageMainScene.NAME) StudentHomepageMainScene.Build(child.transform);
             }
             return container;
         }
@@ -42,6 +43,7 @@ namespace Player
             Engine.SceneBuilders[NAME] = () => appInit = Build();
             Engine.SceneBuilders[DrawingExampleScene.NAME] = DrawingExampleScene.Build;
             SubjectPageMainScene.Register();
+            StudentHomepageMainScene.Register();
             Engine.SceneBuilders[BasicsLandingMainScene.NAME] = BasicsLandingMainScene.Build;
             Application.LoadLevel(NAME);
             Engine.Step();

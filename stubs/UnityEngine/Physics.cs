@@ -63,11 +63,13 @@ namespace UnityEngine
     {
         readonly Dictionary<string, AnimationClip> m_clips = new Dictionary<string, AnimationClip>();
         public AnimationClip clip { get; set; }
-        public bool isPlaying { get; private set; }
+        float m_stopsAt = -1f;
+        /// <summary>True while the clip played last has not run its length in simulated time.</summary>
+        public bool isPlaying { get { return Time.time < m_stopsAt; } }
         public void AddClip(AnimationClip c, string newName) { m_clips[newName] = c; }
         public AnimationClip GetClip(string name) { AnimationClip c; return m_clips.TryGetValue(name, out c) ? c : null; }
-        public bool Play() { isPlaying = clip != null; return isPlaying; }
-        public void Stop() { isPlaying = false; }
+        public bool Play() { m_stopsAt = clip != null ? Time.time + clip.length : -1f; return isPlaying; }
+        public void Stop() { m_stopsAt = -1f; }
     }
 
     public class Animator : Behaviour

@@ -93,6 +93,7 @@ namespace Game.Tests
             Assert.True(App.Calls.IndexOf("playSound " + voice) < App.Calls.FindIndex(music.Contains));
 
             // A tap on the teacher plays the greeting again.
+            voice = Field<string>(teacher, "m_teacherAudioID");
             int voices = App.Calls.Count(c => c == "playSound " + voice);
             Input.touches = new[] { new Touch { phase = TouchPhase.Began, position = new Vector2(Screen.width / 2f, Screen.height / 2f) } };
             Engine.Step();

@@ -16,7 +16,12 @@ namespace Game.Tests
     public class GateTests : StartupTest
     {
         /// <summary>AppInitMain after start-up, on the homepage.</summary>
-        void Started() { StartApp("StudentHomepageMain"); }
+        void Started()
+        {
+            StartApp("StudentHomepageMain");
+            // The homepage, built from the server's answer, selects its language when it is made.
+            Engine.RunUntil(() => CYDAVIK.StudentHomepage.V1.StudentHomepageControl.homepageInstance != null, 3000);
+        }
 
         [Fact]
         public void J04_PhoneAppMessages_BecomeCommandsAndCalls()

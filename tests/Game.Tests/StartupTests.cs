@@ -25,7 +25,7 @@ namespace Game.Tests
             Assert.Equal(1f, GameObject.Find("LoadingScreen").GetComponentInChildren<Slider>().value);
             Assert.True(Active("abc_logo_com") && Active("ela_text_com"));
             Assert.False(Active("abc_logo_cn"));
-            Assert.Equal(1, CallCount("toggleProgressIndicator False"));
+            Assert.Equal("toggleProgressIndicator False", App.Calls[0]);
 
             // A load command that names the market switches the loading screen to it.
             PhoneApp.SendMessageToGame("NavigateWithParameters", "{\"scene\":\"BasicsLandingMain\",\"parameters\":{\"market\":\"cn\"}}");

@@ -349,7 +349,9 @@ namespace CYDAVIK.StudentHomepage.V1
             // Client.instance is assumed to exist; InitializeWebServices waits for it except in
             // local mode.
             int numRetries = 1;
-            client.ApiRequest(REQUEST_API_AUDIO_ASSET_INFO, OnRequestCompleteAudioAssetInfo, numRetries);
+            // Keyed by its own id: the classroom asks the same endpoint at the same time, and a
+            // request keyed by the endpoint would take the other's reply.
+            client.ApiRequest(REQUEST_API_AUDIO_ASSET_INFO, OnRequestCompleteAudioAssetInfo, "homepage_assets", numRetries);
         }
 
 		void ToggleGateProgressIndicator(bool value)
