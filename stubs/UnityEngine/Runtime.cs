@@ -202,3 +202,5 @@ namespace UnityEngine
 
 // A namespace the scripts import and use nothing of.
 namespace UnityEngine.SceneManagement { internal sealed class NamespaceAnchor { } }
+namespace UnityEngine.SpecialEffects { internal sealed class NamespaceAnchor { } }
+namespace UnityEngine.SpecialEffects.UI { internal sealed class NamespaceAnchor { } }

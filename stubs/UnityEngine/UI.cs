@@ -40,6 +40,7 @@ namespace UnityEngine
         public float GetAlpha() { return m_alpha; }
         float m_alpha = 1f;
         public bool cull { get; set; }
+        public bool isMask { get; set; }
     }
 
     public class Material : Object
@@ -52,6 +53,7 @@ namespace UnityEngine
         public void SetTexture(string name, Texture value) { if (name == "_MainTex") mainTexture = value; }
         public void SetColor(string name, Color value) { if (name == "_Color") color = value; }
         public void SetFloat(string name, float value) { }
+        public void SetVector(string name, Vector4 value) { }
     }
 
     public class Font : Object

@@ -13,7 +13,7 @@ namespace CYDAVIK.PA.V1
         public int responsedQuestions { get; set; }
         public int totalQuestions { get; set; }
 
-        public ChangeProgressBarOC(int responsedQuestions, int totalQuestions, int correctAnswers, int incorrectAnswers)
+        public ChangeProgressBarOC(int responsedQuestions, int totalQuestions, int correctAnswers = 0, int incorrectAnswers = 0)
         {
             this.responsedQuestions = responsedQuestions;
             this.totalQuestions = totalQuestions;

@@ -19,3 +19,5 @@ namespace CYDAVIK.WebServices.V1 { }
 namespace CYDAVIK.Core.V1.Global { }
 namespace CYDAVIK.World.V1.Processors { }
 namespace CYDAVIK.Core.V1.WebServices.ClassroomGroup { }
+namespace CYDAVIK.Core.V1.Network { }
+namespace CYDAVIK.Core.V1.Requests { }

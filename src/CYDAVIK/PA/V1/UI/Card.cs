@@ -63,6 +63,22 @@ namespace CYDAVIK.PA.V1.UI
             return card;
         }
 
+        /// <summary>
+        /// Slides the card from its start to the centre while it turns face up; animateInDone runs
+        /// when the tween ends, on a later frame.
+        /// </summary>
+        public void animateIn()
+        {
+            GetComponent<RectTransform>().DOAnchorPos(Vector2.zero, 0.5f);
+            transform.DORotate(new Vector3(0, 180, 0), 0.5f, RotateMode.LocalAxisAdd).OnComplete(animateInDone);
+        }
+
+        /// <summary>Slides the card to the discarded deck's spot; animateOutDone runs when it ends.</summary>
+        public void animateOut()
+        {
+            GetComponent<RectTransform>().DOAnchorPos(new Vector2(200, 0), 0.5f).OnComplete(animateOutDone);
+        }
+
         void animateInDone()
         {
             EnablePanel();
