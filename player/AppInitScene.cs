@@ -44,6 +44,7 @@ namespace Player
             Engine.SceneBuilders[DrawingExampleScene.NAME] = DrawingExampleScene.Build;
             SubjectPageMainScene.Register();
             StudentHomepageMainScene.Register();
+            ParentAssessmentMainScene.Register();
             Engine.SceneBuilders[BasicsLandingMainScene.NAME] = BasicsLandingMainScene.Build;
             Application.LoadLevel(NAME);
             Engine.Step();

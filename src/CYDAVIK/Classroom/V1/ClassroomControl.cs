@@ -306,7 +306,9 @@ namespace CYDAVIK.Classroom.V1
             // [["Classroom_Audio_en","Classroom_Audio_en"]] in the US.
             CYDAVIK.Core.V1.Gate.Gate.Find().pendingJsonParams = string.Format("[[\"{0}\",\"{1}\"]]", m_audioGroupKeyA, m_audioGroupKeyB );
 
-            Client.instance.ApiRequest(REQUEST_API_AUDIO_ASSET_INFO, OnRequestCompleteAudioAssetInfo, MAX_CLASSROOMAUDIO_FAILURES);        
+            // Keyed by its own id, as the bundle request is: the classroom stays in the persistent
+            // container, and a request keyed by the endpoint would take the open scene's reply.
+            Client.instance.ApiRequest(REQUEST_API_AUDIO_ASSET_INFO, OnRequestCompleteAudioAssetInfo, "classroom_assets", MAX_CLASSROOMAUDIO_FAILURES);
          }
 
         private void RequestLocalAssetsInfo()

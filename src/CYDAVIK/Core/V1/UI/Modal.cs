@@ -22,8 +22,13 @@ namespace CYDAVIK.Core.V1.UI
 
         public event Action LoseFocus;
 
+        /// <summary>The accept button closes the modal through OnAcceptButton.</summary>
         internal virtual void Awake()
         {
+            if (m_acceptButton != null)
+            {
+                m_acceptButton.onClick.AddListener(OnAcceptButton);
+            }
         }
 
         public virtual void Show()

@@ -1,0 +1,211 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using CYDAVIK.Core.V1.UI;
+using CYDAVIK.PA.V1;
+using CYDAVIK.PA.V1.Lists.Assessments;
+using CYDAVIK.PA.V1.Lists.Results;
+using CYDAVIK.PA.V1.UI;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace Player
+{
+    /// <summary>
+    /// The objects the scene ParentAssessmentMain holds (the UILayer with its modal canvas, the
+    /// ParentAssessmentControl with its serialized references) and the prefabs the parent-assessment
+    /// scripts load from Resources. A prefab's serialized references that the scripts fill from the
+    /// inspector are children named for the field, holding what the field refers to. Pictures are blank.
+    /// </summary>
+    public static class ParentAssessmentMainScene
+    {
+        public const string NAME = "ParentAssessmentMain";
+
+        public static void Register()
+        {
+            Engine.SceneBuilders[NAME] = Build;
+            Engine.ResourcePrefabs["TabElement"] = BuildTab;
+            Engine.ResourcePrefabs["LoadingIndicator"] = () => { var p = Prefab<LoadingIndicator>("LoadingIndicator"); Child(p.transform, "Spinner").AddComponent<Image>(); return p; };
+            Engine.ResourcePrefabs[ProfileComboBox.PREFAB_PATH] = BuildProfileComboBox;
+            Engine.ResourcePrefabs[TakeAssessmentListElement.PREFAB_NAME] = () => ListElement<TakeAssessmentListElement, TakeAssessmentComprehensiveAssessment>(TakeAssessmentListElement.PREFAB_NAME);
+            Engine.ResourcePrefabs[TakeAssessmentSkillGroup.PREFAB_NAME] = () => Prefab<TakeAssessmentSkillGroup>(TakeAssessmentSkillGroup.PREFAB_NAME);
+            Engine.ResourcePrefabs[TakeAssessmentIndividualSkill.PREFAB_NAME] = () => Prefab<TakeAssessmentIndividualSkill>(TakeAssessmentIndividualSkill.PREFAB_NAME);
+            Engine.ResourcePrefabs[ResultAssessmentListElement.PREFAB_NAME] = () => ListElement<ResultAssessmentListElement, ResultComprehensiveAssessment>(ResultAssessmentListElement.PREFAB_NAME);
+            Engine.ResourcePrefabs[ResultAssessmentSkillGroup.PREFAB_NAME] = () => Prefab<ResultAssessmentSkillGroup>(ResultAssessmentSkillGroup.PREFAB_NAME);
+            Engine.ResourcePrefabs[ResultAssessmentIndividualSkill.PREFAB_NAME] = () => Prefab<ResultAssessmentIndividualSkill>(ResultAssessmentIndividualSkill.PREFAB_NAME);
+            Engine.ResourcePrefabs[ResultsBarControl.BAR_PREFAB_NAME] = () => Prefab<ResultSkillProgressBar>(ResultsBarControl.BAR_PREFAB_NAME);
+            Engine.ResourcePrefabs[ResultsBarControl.LABEL_PREFAB_NAME] = BuildResultLabel;
+            Engine.ResourcePrefabs[ConfirmPopup.PREFAB_NAME] = () => Prefab<ConfirmPopup>(ConfirmPopup.PREFAB_NAME);
+            Engine.ResourcePrefabs["InfoModal"] = () => Prefab<InfoModal>("InfoModal");
+            Engine.ResourcePrefabs["AssessmentInfoModal"] = () => Prefab<AssessmentInfoModal>("AssessmentInfoModal");
+            Engine.ResourcePrefabs[MembershipModal.PREFAB_NAME] = () => Prefab<MembershipModal>(MembershipModal.PREFAB_NAME);
+        }
+
+        public static void Build()
+        {
+            new GameObject("EventSystem").AddComponent<EventSystem>();
+            var layer = new GameObject(UILayer.CONTAINER_NAME, typeof(RectTransform));
+            layer.SetActive(false);
+            var uiLayer = layer.AddComponent<UILayer>();
+            Set(uiLayer, "m_modalCanvas", Child(layer.transform, "ModalCanvas"));
+            uiLayer.modalCanvas.AddComponent<Canvas>();
+            Fill(uiLayer);
+            layer.SetActive(true);
+
+            var screen = new GameObject("ParentAssessmentControl", typeof(RectTransform));
+            screen.SetActive(false);
+            var control = screen.AddComponent<ParentAssessmentControl>();
+            var tabs = Child(screen.transform, "Tabs");
+            var tabMenu = tabs.AddComponent<TabMenu>();
+            Set(tabMenu, "m_tabMenuContainer", tabs.transform, "m_tabGroup", tabs.GetComponent<ToggleGroup>() ?? tabs.AddComponent<ToggleGroup>());
+            var scroll = Child(screen.transform, "Scroll");
+            scroll.AddComponent<ScrollRect>();
+            var navigation = Child(scroll.transform, "Navigation");
+            scroll.GetComponent<ScrollRect>().content = (RectTransform)navigation.transform;
+            Set(control, "m_tabs", tabMenu, "m_navigationContainer", navigation,
+                "m_skillZebraColorSet", new[] { Color.white, Color.gray });
+            Fill(control);
+            screen.SetActive(true);
+        }
+
+        static GameObject BuildTab()
+        {
+            var prefab = Engine.CreatePrefab("TabElement");
+            prefab.AddComponent<RectTransform>();
+            prefab.AddComponent<CanvasGroup>();
+            prefab.AddComponent<LayoutElement>();
+            prefab.AddComponent<Image>();
+            var tab = prefab.AddComponent<TabElement>();
+            Child(prefab.transform, "Label").AddComponent<Text>();
+            Set(tab, "m_button", prefab.GetComponent<Toggle>() ?? prefab.AddComponent<Toggle>());
+            return prefab;
+        }
+
+        /// <summary>An attempt's label, with the (more)/(less) button as its first child.</summary>
+        static GameObject BuildResultLabel()
+        {
+            var prefab = Engine.CreatePrefab("ResultLabel");
+            prefab.AddComponent<RectTransform>();
+            prefab.AddComponent<Text>();
+            var more = Child(prefab.transform, "More");
+            more.AddComponent<Text>().text = "(more)";
+            more.AddComponent<Button>();
+            return prefab;
+        }
+
+        static GameObject BuildProfileComboBox()
+        {
+            var item = Prefab<ProfileComboBoxItem>("ProfileComboBoxItem");
+            // The items sit in a list panel, which the combo box shows and hides.
+            var prefab = Engine.CreatePrefab(ProfileComboBox.PREFAB_PATH);
+            prefab.AddComponent<RectTransform>();
+            var items = Child(Child(prefab.transform, "List").transform, "Items");
+            var comboBox = prefab.AddComponent<ProfileComboBox>();
+            Set(comboBox, "m_itemPrefab", item.GetComponent<ProfileComboBoxItem>(), "m_ItemContainer", items.transform, "m_valueItem", item.GetComponent<ProfileComboBoxItem>());
+            Fill(comboBox);
+            Set(comboBox, "m_valueItem", null);
+            return prefab;
+        }
+
+        /// <summary>
+        /// An assessment row: a header that stays shown, and the list of skill groups, each an accordion
+        /// whose first child is its header.
+        /// </summary>
+        static GameObject ListElement<T, TComprehensive>(string path) where T : Component where TComprehensive : Component
+        {
+            var prefab = Engine.CreatePrefab(path.Split('/').Last());
+            prefab.AddComponent<RectTransform>();
+            var header = Child(prefab.transform, "Header").transform;
+            var individual = Child(prefab.transform, "IndividualList");
+            Accordion(individual, Child(individual.transform, "IndividualHeader").transform);
+            var element = prefab.AddComponent<T>();
+            var comprehensiveObject = Child(header, "ComprehensiveAssessment");
+            comprehensiveObject.AddComponent<LayoutElement>();
+            var comprehensive = comprehensiveObject.AddComponent<TComprehensive>();
+            Fill(comprehensive, 1);
+            Set(element, "m_skillGroupParent", Child(individual.transform, "SkillGroups"), "m_comprehensiveAssessment", comprehensive);
+            Fill(element, 0, header);
+            Accordion(prefab, header);
+            return prefab;
+        }
+
+        static void Accordion(GameObject target, Transform header)
+        {
+            var chevron = Child(header, "Chevron");
+            chevron.AddComponent<Image>();
+            Set(target.AddComponent<UICollapsibleAccordion>(), "m_chevron", chevron, "m_hitArea", chevron.AddComponent<Toggle>());
+        }
+
+        /// <summary>A prefab of the component, its other serialized references given first, the rest filled.</summary>
+        static GameObject Prefab<T>(string path, params object[] fieldsAndValues) where T : Component
+        {
+            var prefab = Engine.CreatePrefab(path.Split('/').Last());
+            prefab.AddComponent<RectTransform>();
+            var component = prefab.AddComponent<T>();
+            Set(component, fieldsAndValues);
+            Fill(component);
+            return prefab;
+        }
+
+        /// <summary>
+        /// Gives each empty serialized reference of the component a child named for the field that holds
+        /// what it refers to (the child's own references filled the same way, two levels down).
+        /// </summary>
+        static void Fill(Component component, int depth = 0, Transform parent = null)
+        {
+            for (var type = component.GetType(); type != typeof(MonoBehaviour) && type != null; type = type.BaseType)
+            {
+                foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (!field.IsPublic && !field.IsDefined(typeof(SerializeField))) continue;
+                    var value = field.GetValue(component) as UnityEngine.Object;
+                    if (value != null) continue;
+                    var fieldType = field.FieldType;
+                    if (fieldType != typeof(GameObject) && !(typeof(Component).IsAssignableFrom(fieldType) && !fieldType.IsAbstract && !fieldType.ContainsGenericParameters)) continue;
+                    var name = field.Name.StartsWith("m_") ? field.Name.Substring(2) : field.Name;
+                    // Progress bars and reset buttons sit in a panel of their own, which the scripts hide.
+                    bool panel = fieldType.Name.EndsWith("ProgressBar") || name.Contains("eset");
+                    var child = Child(panel ? Child(parent ?? component.transform, name + "Panel").transform : parent ?? component.transform, name);
+                    if (fieldType.Name.EndsWith("ProgressBar")) Slider(child);
+                    if (name.EndsWith("Parent")) child.AddComponent<VerticalLayoutGroup>();
+                    if (fieldType == typeof(GameObject)) { field.SetValue(component, child); continue; }
+                    if (typeof(Selectable).IsAssignableFrom(fieldType)) { child.AddComponent<Image>(); Child(child.transform, "Text").AddComponent<Text>(); }
+                    var reference = typeof(Transform).IsAssignableFrom(fieldType) ? child.transform : fieldType == typeof(Slider) ? Slider(child) : child.AddComponent(fieldType);
+                    field.SetValue(component, reference);
+                    if (depth < 2 && reference is MonoBehaviour) Fill(reference, depth + 1);
+                }
+            }
+        }
+
+        /// <summary>A slider with its fill.</summary>
+        static Slider Slider(GameObject target)
+        {
+            var fill = Child(target.transform, "Fill");
+            fill.AddComponent<Image>();
+            fill.AddComponent<LayoutElement>();
+            target.AddComponent<LayoutElement>();
+            var slider = target.AddComponent<Slider>();
+            slider.fillRect = (RectTransform)fill.transform;
+            return slider;
+        }
+
+        static GameObject Child(Transform parent, string name)
+        {
+            var child = new GameObject(name, typeof(RectTransform));
+            child.transform.SetParent(parent, false);
+            return child;
+        }
+
+        static void Set(object target, params object[] fieldsAndValues)
+        {
+            for (int i = 0; i < fieldsAndValues.Length; i += 2)
+            {
+                FieldInfo field = null;
+                for (var type = target.GetType(); field == null; type = type.BaseType)
+                    field = type.GetField((string)fieldsAndValues[i], BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+                field.SetValue(target, fieldsAndValues[i + 1]);
+            }
+        }
+    }
+}

@@ -1,0 +1,157 @@
+using System.IO;
+using System.Linq;
+using CYDAVIK.Core.V1.UI;
+using CYDAVIK.PA.V1;
+using CYDAVIK.PA.V1.Lists.Assessments;
+using CYDAVIK.PA.V1.Lists.Results;
+using CYDAVIK.PA.V1.UI;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class ParentAssessmentTests : StartupTest
+    {
+        ParentAssessmentControl Control;
+
+        /// <summary>The start-up on the parent-assessment scene, until the family, the child's tabs and the lessons are in.</summary>
+        void OpenScreen()
+        {
+            StartApp("ParentAssessmentMain");
+            new GameObject("EventSystem").AddComponent<EventSystem>();
+            Engine.RunUntil(() => App.PendingRequests == 0 && CallCount("requestApiPayload assessment_get_lesson_recommendations") > 0, 3000);
+            Engine.RunFrames(10);
+            Control = Object.FindObjectOfType<ParentAssessmentControl>();
+        }
+
+        Transform Navigation { get { return Control.transform.Find("Scroll/Navigation"); } }
+
+        static void Click(Button button) { button.OnPointerClick(new PointerEventData(EventSystem.current)); Engine.RunUntil(() => true, 1); }
+
+        void ShowTab(int index)
+        {
+            Field<TabMenu>(Control, "m_tabs").tabItemsList[index].tabButton.isOn = true;
+            Engine.RunFrames(5);
+        }
+
+        static Button Accept(Modal modal) { return Field<Button>(modal.m_acceptButton, "m_baseButton"); }
+
+        static Modal OpenModal() { return UILayer.Find().modalCanvas.GetComponentsInChildren<Modal>().SingleOrDefault(); }
+
+        [Fact]
+        public void J44_OpenAndChooseAChild_TabsChildrenAvatarAndReload()
+        {
+            OpenScreen();
+            Assert.Equal(new[] { "Assessments", "Results & Recommendations" }, Field<TabMenu>(Control, "m_tabs").tabItemsList.Select(t => t.label).ToArray());
+            // Only the child accounts, the active user preselected.
+            var comboBox = Control.GetComponentInChildren<ProfileComboBox>();
+            var items = comboBox.transform.Find("List/Items").GetComponentsInChildren<ProfileComboBoxItem>(true);
+            Assert.Equal(new[] { "ann", "ben" }, items.Select(i => i.GetComponentInChildren<TextMeshProUGUI>(true).text).ToArray());
+            Assert.Equal("1", Field<string>(Control, "m_currentChildID"));
+            Assert.NotNull(Field<Image>(Control, "m_userAvatarSprite").sprite);
+            Assert.False(UILayer.Find().modalCanvas.activeSelf);
+
+            // The other child: both tabs asked again for that child.
+            int assessments = CallCount("requestApiPayload user_get_assessment_info"), results = CallCount("requestApiPayload user_get_assessment_skill_results");
+            Click(comboBox.transform.Find("ControlBtn").GetComponent<Button>());
+            Click(items[1].GetComponentInChildren<Button>());
+            Assert.Equal("2", Field<string>(Control, "m_currentChildID"));
+            Engine.RunUntil(() => App.PendingRequests == 0, 300);
+            Assert.Equal(assessments + 1, CallCount("requestApiPayload user_get_assessment_info"));
+            Assert.Equal(results + 1, CallCount("requestApiPayload user_get_assessment_skill_results"));
+        }
+
+        [Fact]
+        public void J45_AssessmentsTab_GroupsAssessmentsAndSkillsWithTheirStatus()
+        {
+            OpenScreen();
+            var element = Navigation.GetComponentInChildren<TakeAssessmentListElement>();
+            Assert.Equal("Reading", element.transform.Find("Header/headerLabel").GetComponent<Text>().text);
+            var comprehensive = element.comprehensiveAssessment;
+            Assert.Equal("Completed: December 01, 2026", comprehensive.skillProgressBar.skillStateLabel.text);
+            Assert.True(comprehensive.retakeAssessmentButton.gameObject.activeSelf);
+            Assert.False(comprehensive.resumeAssessmentButton.gameObject.activeSelf);
+
+            var skills = element.GetComponentsInChildren<TakeAssessmentIndividualSkill>(true);
+            Assert.Equal(new[] { "Letter Names", "Letter Sounds" }, skills.Select(s => s.transform.Find("skillNameLabel").GetComponent<Text>().text).ToArray());
+            var bar = skills[0].transform.Find("progressBarPanel/progressBar");
+            Assert.Equal("PAUSED: December 05, 2026", bar.GetComponent<SkillProgressBar>().skillStateLabel.text);
+            Assert.Equal(0.4f, bar.GetComponent<Slider>().value, 3);
+            Assert.True(skills[0].transform.Find("resumeAssessmentButton").gameObject.activeSelf);
+            Assert.True(skills[0].transform.Find("resetButtonPanel").gameObject.activeSelf);
+            // Not started: no bar, no reset.
+            Assert.False(skills[1].transform.Find("progressBarPanel").gameObject.activeSelf);
+            Assert.False(skills[1].transform.Find("resetButtonPanel").gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void J46_ResultsTab_AttemptsBarsLabelsAndTheMoreToggle()
+        {
+            OpenScreen();
+            ShowTab(1);
+            var bars = Navigation.GetComponentInChildren<ResultComprehensiveAssessment>().GetComponentInChildren<ResultsBarControl>();
+            // Newest first: 2 of 2 skills proficient, then 0 of 2; the third attempt hidden behind (more).
+            Assert.Equal(new[] { "2 of 2", "0 of 2", "0 of 2" }, bars.GetComponentsInChildren<ResultSkillProgressBar>(true).Select(b => b.skillProgressLabel.text).ToArray());
+            var labels = bars.transform.Find("labelsParent");
+            Assert.Equal("Latest:", labels.GetChild(0).GetComponent<Text>().text);
+            Assert.False(labels.GetChild(2).gameObject.activeSelf);
+
+            Click(labels.GetChild(1).GetChild(0).GetComponent<Button>());
+            Assert.True(labels.GetChild(2).gameObject.activeSelf);
+            Assert.Equal("2026-11-01", labels.GetChild(1).GetComponent<Text>().text);
+            Assert.Equal("(less)", labels.GetChild(2).GetChild(0).GetComponent<Text>().text);
+        }
+
+        [Fact]
+        public void J47_InfoPopups_TheScreensAndAnAssessmentsWithItsMarkup()
+        {
+            OpenScreen();
+            Click(Field<Button>(Control, "m_infoButton"));
+            Assert.IsType<InfoModal>(OpenModal());
+            Assert.True(UILayer.Find().modalCanvas.activeSelf);
+            Click(Accept(OpenModal()));
+            Engine.Step();
+            Assert.Null(OpenModal());
+
+            Click(Navigation.GetComponentInChildren<TakeAssessmentListElement>().infoButton);
+            var modal = Assert.IsType<AssessmentInfoModal>(OpenModal());
+            Assert.Equal("How well <b>Reading Assessment</b> is known.", Field<TextMeshProUGUI>(modal, "m_messageText").text.Trim());
+        }
+
+        [Fact]
+        public void J50_ResetAnAssessmentInProgress_ConfirmCancelsTheInstanceAndReloads()
+        {
+            OpenScreen();
+            // The skills' list opened, then the reset of the one in progress.
+            Navigation.Find("TakeAssessmentListElement(Clone)/IndividualList/IndividualHeader/Chevron").GetComponent<Toggle>().isOn = true;
+            var skill = Navigation.GetComponentsInChildren<TakeAssessmentIndividualSkill>()[0];
+            Click(skill.transform.Find("resetButtonPanel/resetButton").GetComponent<Button>());
+            var confirm = Assert.IsType<ConfirmPopup>(OpenModal());
+            Assert.Equal(ParentAssessmentControl.CONFIRM_RESET_MESSAGE, confirm.m_message.text);
+            int reloads = CallCount("requestApiPayload user_get_assessment_info");
+            Click(Accept(confirm));
+            Engine.RunUntil(() => App.PendingRequests == 0 && CallCount("requestApiPayload user_get_assessment_info") > reloads, 300);
+            Assert.Equal(1, CallCount("requestApiPayload user_cancel_assessment_instance"));
+            Assert.Equal(reloads + 1, CallCount("requestApiPayload user_get_assessment_info"));
+        }
+
+        [Fact]
+        public void Replies_AnEmptyReplyIsSentAgain_AndSkillsWithNoQuestionsAreLeftOut()
+        {
+            // The family's first answer is empty (the server does not answer): asked again until it comes.
+            int asked = 0;
+            var dir = ServeCopy(d => File.Move(Path.Combine(d, "api", "user_get_family_info.json"), Path.Combine(d, "family.json")));
+            System.Action restore = () => { if (CallCount("requestApiPayload user_get_family_info") > 1 && asked++ == 0) File.Move(Path.Combine(dir, "family.json"), Path.Combine(dir, "api", "user_get_family_info.json")); };
+            Engine.OnFrame += restore;
+            try { OpenScreen(); } finally { Engine.OnFrame -= restore; }
+            Assert.True(CallCount("requestApiPayload user_get_family_info") >= 2);
+            Assert.Equal("1", Field<string>(Control, "m_currentChildID"));
+
+            var results = Field<CYDAVIK.Core.V1.WebServices.AssessmentSkillResultInfoPayload>(Control, "m_resultsInfo");
+            Assert.Equal(new[] { "201", "202" }, results.m_instanceInfo["301"].m_skillResults.Keys.ToArray());
+        }
+    }
+}
