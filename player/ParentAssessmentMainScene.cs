@@ -36,6 +36,18 @@ namespace Player
             Engine.ResourcePrefabs[ResultAssessmentIndividualSkill.PREFAB_NAME] = () => Prefab<ResultAssessmentIndividualSkill>(ResultAssessmentIndividualSkill.PREFAB_NAME);
             Engine.ResourcePrefabs[ResultsBarControl.BAR_PREFAB_NAME] = () => Prefab<ResultSkillProgressBar>(ResultsBarControl.BAR_PREFAB_NAME);
             Engine.ResourcePrefabs[ResultsBarControl.LABEL_PREFAB_NAME] = BuildResultLabel;
+            Engine.ResourcePrefabs[AssignLessonsModal.PREFAB_NAME_TABLET] = () => Prefab<AssignLessonsModal>(AssignLessonsModal.PREFAB_NAME_TABLET);
+            Engine.ResourcePrefabs[LessonListElement.PREFAB_TABLET] = () => AccordionPrefab<LessonListElement>(LessonListElement.PREFAB_TABLET);
+            Engine.ResourcePrefabs[AssignedLesson.PREFAB_NAME_TABLET] = () => AccordionPrefab<AssignedLesson>(AssignedLesson.PREFAB_NAME_TABLET);
+            Engine.ResourcePrefabs[ActivityLesson.PREFAB_NAME_TABLET] = () => Prefab<ActivityLesson>(ActivityLesson.PREFAB_NAME_TABLET);
+            Engine.ResourcePrefabs[AssignLessonConfirmPopup.PREFAB_NAME] = () => Prefab<AssignLessonConfirmPopup>(AssignLessonConfirmPopup.PREFAB_NAME,
+                "m_lessonNamePrefab", Prefab<AssignLessonConfirmLessonName>("AssignLessonConfirmLessonName"));
+            Engine.ResourcePrefabs[ConfirmLessonAssignPopup.PREFAB_NAME] = () => Prefab<ConfirmLessonAssignPopup>(ConfirmLessonAssignPopup.PREFAB_NAME);
+            Engine.ResourcePrefabs[ResultScreen.PREFAB_NAME] = BuildResultWindow;
+            Engine.ResourcePrefabs["RotateList"] = () => Prefab<RotateList>("RotateList");
+            Engine.ResourcePrefabs[TableGraph.PREFAB_NAME] = () => Prefab<TableGraph>(TableGraph.PREFAB_NAME);
+            Engine.ResourcePrefabs[BarGraph.PREFAB_NAME] = () => Prefab<BarGraph>(BarGraph.PREFAB_NAME);
+            Engine.ResourcePrefabs[LineGraph.PREFAB_NAME] = () => Prefab<LineGraph>(LineGraph.PREFAB_NAME);
             Engine.ResourcePrefabs[ConfirmPopup.PREFAB_NAME] = () => Prefab<ConfirmPopup>(ConfirmPopup.PREFAB_NAME);
             Engine.ResourcePrefabs["InfoModal"] = () => Prefab<InfoModal>("InfoModal");
             Engine.ResourcePrefabs["AssessmentInfoModal"] = () => Prefab<AssessmentInfoModal>("AssessmentInfoModal");
@@ -79,6 +91,31 @@ namespace Player
             var tab = prefab.AddComponent<TabElement>();
             Child(prefab.transform, "Label").AddComponent<Text>();
             Set(tab, "m_button", prefab.GetComponent<Toggle>() ?? prefab.AddComponent<Toggle>());
+            return prefab;
+        }
+
+        /// <summary>The detailed results window: its table, bar and line tabs, each with its line, the attempts list and the graph area.</summary>
+        static GameObject BuildResultWindow()
+        {
+            var prefab = Engine.CreatePrefab(ResultScreen.PREFAB_NAME);
+            prefab.AddComponent<RectTransform>();
+            var menu = Child(prefab.transform, "Menu");
+            var tabMenu = menu.AddComponent<TabMenu>();
+            Set(tabMenu, "m_tabMenuContainer", menu.transform, "m_tabGroup", menu.GetComponent<ToggleGroup>() ?? menu.AddComponent<ToggleGroup>());
+            var names = new[] { "Table", "Bar", "Line" };
+            var tabs = names.Select(name =>
+            {
+                var tab = Child(menu.transform, name);
+                tab.AddComponent<CanvasGroup>();
+                tab.AddComponent<Image>();
+                var element = tab.AddComponent<TabElement>();
+                Child(tab.transform, "Label").AddComponent<Text>().text = name;
+                Set(element, "m_button", tab.GetComponent<Toggle>() ?? tab.AddComponent<Toggle>());
+                return element;
+            }).ToArray();
+            var screen = prefab.AddComponent<ResultScreen>();
+            Set(screen, "m_menu", tabMenu, "m_tabElements", tabs, "m_tabLinesElements", names.Select(name => Child(prefab.transform, name + "Line")).ToArray());
+            Fill(screen);
             return prefab;
         }
 
@@ -127,6 +164,17 @@ namespace Player
             Set(element, "m_skillGroupParent", Child(individual.transform, "SkillGroups"), "m_comprehensiveAssessment", comprehensive);
             Fill(element, 0, header);
             Accordion(prefab, header);
+            return prefab;
+        }
+
+        /// <summary>A prefab of the component that opens and closes under a header of its own.</summary>
+        static GameObject AccordionPrefab<T>(string path) where T : Component
+        {
+            var prefab = Engine.CreatePrefab(path.Split('/').Last());
+            prefab.AddComponent<RectTransform>();
+            var header = Child(prefab.transform, "Header").transform;
+            Accordion(prefab, header);
+            Fill(prefab.AddComponent<T>());
             return prefab;
         }
 

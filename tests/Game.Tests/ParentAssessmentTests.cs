@@ -139,6 +139,66 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J51_AssignLessons_MembersConfirmAndAssign_OthersAreOfferedMembership()
+        {
+            OpenScreen();
+            ShowTab(1);
+            var assign = Field<Button>(Navigation.GetComponentInChildren<ResultComprehensiveAssessment>(), "m_assignLessonsButton");
+            Click(assign);
+            var modal = Assert.IsType<AssignLessonsModal>(OpenModal());
+            var skills = modal.GetComponentsInChildren<LessonListElement>();
+            Assert.Equal(new[] { "Letter Names (1)", "Letter Sounds (1)" }, skills.Select(l => l.headerLabel.text).ToArray());
+            var lesson = skills[0].GetComponentInChildren<AssignedLesson>();
+            Assert.Equal("The Alphabet", lesson.lessonLabel.text);
+            Assert.Equal(new[] { "Farm Song", "Zoo Song" }, lesson.GetComponentsInChildren<ActivityLesson>(true).Select(a => a.labelActivity.text).ToArray());
+
+            // Not a member: the membership popup, whose accept opens the membership page.
+            Click(skills[0].assignLessonButton);
+            Engine.Step();
+            var membership = Assert.IsType<MembershipModal>(OpenModal());
+            Click(Accept(membership));
+            Assert.True(Logged("OpenURL " + LessonListElement.MEMBERSHIP_URL));
+            Assert.Equal(0, CallCount("requestApiPayload user_assign_lesson"));
+
+            // A member: the lessons confirmed, assigned, and the confirmation shown.
+            App.SetSubscribedForTest(true);
+            Engine.Step();
+            Click(assign);
+            Click(OpenModal().GetComponentsInChildren<LessonListElement>()[0].assignLessonButton);
+            Engine.Step();
+            var confirm = Assert.IsType<AssignLessonConfirmPopup>(OpenModal());
+            Assert.Equal(new[] { "The Alphabet" }, confirm.GetComponentsInChildren<AssignLessonConfirmLessonName>().Select(n => n.text).ToArray());
+            Click(Accept(confirm));
+            Engine.RunUntil(() => App.PendingRequests == 0 && OpenModal() is ConfirmLessonAssignPopup, 300);
+            Assert.Equal(1, CallCount("requestApiPayload user_assign_lesson"));
+            Assert.IsType<ConfirmLessonAssignPopup>(OpenModal());
+        }
+
+        [Fact]
+        public void J52_DetailedResults_TableBarAndLineGraphsAndTheAttempts()
+        {
+            OpenScreen();
+            ShowTab(1);
+            Click(Field<Button>(Navigation.GetComponentInChildren<ResultComprehensiveAssessment>(), "m_detailedViewButton"));
+            var window = Assert.IsType<ResultScreen>(OpenModal());
+            Engine.Step();
+            var content = Field<Transform>(window, "m_contentContainer");
+            var attempts = window.GetComponentInChildren<RotateList>();
+            // The oldest attempt first, as a table of its skills.
+            Assert.Equal("Reading Assessment\t\t2026-10-01 10:00:00", attempts.selectedItem);
+            string[] Cells() { return content.GetComponentsInChildren<Text>().Select(t => t.text).ToArray(); }
+            Assert.Equal(new[] { "Letter Names", "1 of 4", "25%", "Letter Sounds", "0 of 4", "0%" }, Cells());
+            Click(Field<Button>(attempts, "m_prev"));
+            Assert.Equal(new[] { "Letter Names", "2 of 4", "50%", "Letter Sounds", "1 of 4", "25%" }, Cells());
+
+            // Bars of the attempt, then every attempt over time.
+            Field<TabElement[]>(window, "m_tabElements")[1].tabButton.isOn = true;
+            Assert.Equal(new[] { 0.5f, 0.25f }, content.GetComponentsInChildren<Image>().Where(i => i.name == "Bar").Select(i => i.fillAmount).ToArray());
+            Field<TabElement[]>(window, "m_tabElements")[2].tabButton.isOn = true;
+            Assert.Equal(new[] { "87%", "37%", "12%" }, Cells());
+        }
+
+        [Fact]
         public void Replies_AnEmptyReplyIsSentAgain_AndSkillsWithNoQuestionsAreLeftOut()
         {
             // The family's first answer is empty (the server does not answer): asked again until it comes.
