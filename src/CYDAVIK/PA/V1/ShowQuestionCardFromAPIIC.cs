@@ -87,7 +87,7 @@ namespace CYDAVIK.PA.V1
             AssessmentExperienceInfoPayload l_newTmpPayload = AssessmentPayloadData.Instance.ParseData(ApiDataString);
             // A new skill needs its bundle before the card can be built, so loading goes on in
             // ContinueLoadProcess. A completed reply never triggers a download.
-            if(!dataFromAPI.Contains("\"completed\":true") && AssessmentPayloadData.Instance.CurrentSkiilID != l_newTmpPayload.m_screenInfo[l_newTmpPayload.m_screenInfo.Keys.First()].m_skillID)
+            if(!l_newTmpPayload.m_isCompleted && AssessmentPayloadData.Instance.CurrentSkiilID != l_newTmpPayload.m_screenInfo[l_newTmpPayload.m_screenInfo.Keys.First()].m_skillID)
             {
                 ExperienceControl.Find().CardAnimateOut();
                 DownloadBundle(l_newTmpPayload.m_screenInfo[l_newTmpPayload.m_screenInfo.Keys.First()].m_skillID.ToString(), ContinueLoadProcess);

@@ -310,8 +310,7 @@ namespace CYDAVIK.PA.V1
                         a.id = AssessmentPayloadData.Instance.Answers[temp].ID;
                         a.isCorrect = Convert.ToBoolean(AssessmentPayloadData.Instance.Answers[temp].Value);
                         // Getting image from 'answer_image'
-                        if (String.IsNullOrEmpty(AssessmentPayloadData.Instance.Answers[i].Image) ||
-                            String.IsNullOrEmpty(AssessmentPayloadData.Instance.Answers[temp].Image))
+                        if (String.IsNullOrEmpty(AssessmentPayloadData.Instance.Answers[temp].Image))
                         {
                             a.image = null;
                         }
