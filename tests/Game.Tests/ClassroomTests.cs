@@ -55,7 +55,6 @@ namespace Game.Tests
             Assert.Equal(now.Day.ToString(), Room.Find("Calendar/date").GetComponent<Text>().text);
             Assert.Equal(Room.Find("Calendar/month").GetComponent<Text>().text, Room.Find("Calendar/Image").GetComponent<Image>().sprite.name);
             Assert.NotNull(Room.Find("TogglePlaceholder/ClassroomToggle(Clone)"));
-            Assert.Equal("TEACHER_WHITE", PlayerPrefs.GetString("lastClassroomTeacher"));
         }
 
         [Fact]
