@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Reflection;
+using CYDAVIK.Core.V1.Frameworks.MonoMVC;
 using CYDAVIK.Core.V1.UI;
 using CYDAVIK.PA.V1;
 using CYDAVIK.PA.V1.Lists.Assessments;
@@ -48,6 +49,12 @@ namespace Player
             Engine.ResourcePrefabs[TableGraph.PREFAB_NAME] = () => Prefab<TableGraph>(TableGraph.PREFAB_NAME);
             Engine.ResourcePrefabs[BarGraph.PREFAB_NAME] = () => Prefab<BarGraph>(BarGraph.PREFAB_NAME);
             Engine.ResourcePrefabs[LineGraph.PREFAB_NAME] = () => Prefab<LineGraph>(LineGraph.PREFAB_NAME);
+            Engine.ResourcePrefabs["ParentAssessmentMVC"] = BuildExperience;
+            Engine.ResourcePrefabs["Card"] = BuildCard;
+            Engine.ResourcePrefabs[IntroPopup.PREFAB_NAME] = () => Prefab<IntroPopup>(IntroPopup.PREFAB_NAME);
+            Engine.ResourcePrefabs["SkipSkillPopup"] = () => Prefab<SkipSkillPopup>("SkipSkillPopup");
+            Engine.ResourcePrefabs["CancelSkillPopup"] = () => Prefab<CancelSkillPopup>("CancelSkillPopup");
+            Engine.ResourcePrefabs[PACompletePopup.PREFAB_NAME] = () => Prefab<PACompletePopup>(PACompletePopup.PREFAB_NAME);
             Engine.ResourcePrefabs[ConfirmPopup.PREFAB_NAME] = () => Prefab<ConfirmPopup>(ConfirmPopup.PREFAB_NAME);
             Engine.ResourcePrefabs["InfoModal"] = () => Prefab<InfoModal>("InfoModal");
             Engine.ResourcePrefabs["AssessmentInfoModal"] = () => Prefab<AssessmentInfoModal>("AssessmentInfoModal");
@@ -59,6 +66,8 @@ namespace Player
             new GameObject("EventSystem").AddComponent<EventSystem>();
             var layer = new GameObject(UILayer.CONTAINER_NAME, typeof(RectTransform));
             layer.SetActive(false);
+            var camera = new GameObject("Main Camera").AddComponent<Camera>();
+            layer.AddComponent<Canvas>().worldCamera = camera;
             var uiLayer = layer.AddComponent<UILayer>();
             Set(uiLayer, "m_modalCanvas", Child(layer.transform, "ModalCanvas"));
             uiLayer.modalCanvas.AddComponent<Canvas>();
@@ -116,6 +125,111 @@ namespace Player
             var screen = prefab.AddComponent<ResultScreen>();
             Set(screen, "m_menu", tabMenu, "m_tabElements", tabs, "m_tabLinesElements", names.Select(name => Child(prefab.transform, name + "Line")).ToArray());
             Fill(screen);
+            return prefab;
+        }
+
+        /// <summary>
+        /// The assessment experience: the decks, the skip button, the progress panel with a bullet per skill,
+        /// the question card controller (submit, no response, audio) and the card prototypes by id: a card's
+        /// children are named for the question's fields, its answers go in its layout group, an answer's
+        /// prototype has the negated id.
+        /// </summary>
+        static GameObject BuildExperience()
+        {
+            var prefab = Engine.CreatePrefab("ParentAssessmentMVC");
+            prefab.AddComponent<RectTransform>();
+            prefab.AddComponent<CanvasGroup>();
+            prefab.AddComponent<AssessmentPayloadData>();
+            var skip = Child(prefab.transform, "SkipButton");
+            skip.AddComponent<Image>();
+            foreach (var deck in new[] { Card.QUESTIONS_DECK_NAME, Card.DISCARDED_DECK_NAME, Card.ACTIVE_DECK_NAME }) Child(prefab.transform, deck);
+
+            var progress = Child(prefab.transform, "QuestionCardProgressPanel");
+            Child(progress.transform, "progressNumber").AddComponent<Text>();
+            Slider(Child(progress.transform, "progressSlider"));
+            var bullet = Child(progress.transform, "Bullet");
+            bullet.AddComponent<Image>();
+            Child(bullet.transform, "Current").AddComponent<Image>();
+            Child(bullet.transform, "Done").AddComponent<Image>();
+            var progressBar = progress.AddComponent<ProgressBar>();
+            Set(progressBar, "m_bullet", bullet.transform, "m_bulletContainer", Child(progress.transform, "Bullets").transform);
+
+            var builder = Child(prefab.transform, "QuestionCardBuilder");
+            var card = Child(builder.transform, "QuestionCardController");
+            card.AddComponent<CanvasGroup>();
+            card.AddComponent<ToggleGroup>();
+            var submit = Child(card.transform, "Submit");
+            submit.AddComponent<Image>();
+            submit.AddComponent<Button>();
+            Child(submit.transform, "Label").AddComponent<Text>().text = "Submit";
+            var noResponse = Child(card.transform, "isNoResponse");
+            noResponse.AddComponent<Image>();
+            var noResponseToggle = noResponse.AddComponent<Toggle>();
+            noResponseToggle.group = Child(card.transform, "NoResponseGroup").AddComponent<ToggleGroup>();
+            var audio = Child(card.transform, "AudioControl");
+            audio.AddComponent<AudioSource>();
+            audio.AddComponent<CanvasGroup>();
+            var play = Child(audio.transform, "PlayButton");
+            play.AddComponent<Image>();
+            play.AddComponent<Button>();
+            Child(play.transform, "PlayIcon").AddComponent<Image>();
+            Child(play.transform, "StopIcon").AddComponent<Image>();
+            Slider(Child(audio.transform, "TimeSlider"));
+            Child(audio.transform, "AudioTime").AddComponent<TMPro.TextMeshProUGUI>();
+            Child(audio.transform, "AudioEndTime").AddComponent<TMPro.TextMeshProUGUI>();
+            Set(card.AddComponent<QuestionCardController>(), "m_noResponseToggle", noResponseToggle, "m_AudioControl", audio.AddComponent<AudioControl>(),
+                "m_LoadingMessage", Child(card.transform, "LoadingMessage").transform);
+            builder.AddComponent<QuestionCardViewBuilder>();
+
+            var protos = Child(prefab.transform, "Prototypes");
+            protos.AddComponent<ProtoViewFactory>();
+            var hidden = Child(protos.transform, "Hidden");
+            hidden.SetActive(false);
+            Proto(hidden.transform, 1, false);
+            Proto(hidden.transform, 6, true);
+            Proto(hidden.transform, -6, false, "boolUserInput");
+            Proto(hidden.transform, 9, true);
+            Proto(hidden.transform, -9, false, "stringUserInput");
+            Proto(hidden.transform, 7, true);
+            Proto(hidden.transform, 202, true).AddComponent<ToggleGroup>();
+            Proto(hidden.transform, -202, false, "drag");
+
+            Set(prefab.AddComponent<ExperienceControl>(), "m_skipButton", skip.AddComponent<Button>(), "m_progressBar", progressBar,
+                "m_isNoResponseToggle", noResponseToggle, "m_questionCardList", new System.Collections.Generic.List<Card>(),
+                "m_discardedCardList", new System.Collections.Generic.List<Card>());
+            return prefab;
+        }
+
+        /// <summary>
+        /// A card or answer prototype: its text and image, with a layout group for the answers, or the
+        /// answer's own input (a toggle, a text field, or an image to drag onto a question's image).
+        /// </summary>
+        static GameObject Proto(Transform parent, int id, bool answers, string input = null)
+        {
+            var proto = Child(parent, "Proto_" + id);
+            proto.AddComponent<ProtoView>().id = id;
+            Child(proto.transform, "text").AddComponent<Text>();
+            var image = Child(proto.transform, "image");
+            image.AddComponent<Image>();
+            if (id == 202) image.AddComponent<DropHandler>();
+            if (answers) Child(proto.transform, "Answers").AddComponent<VerticalLayoutGroup>();
+            if (input == "boolUserInput") { var toggle = Child(proto.transform, input); toggle.AddComponent<Image>(); toggle.AddComponent<Toggle>(); }
+            if (input == "stringUserInput") Child(proto.transform, input).AddComponent<InputField>();
+            if (input == "drag") { image.AddComponent<CanvasGroup>(); image.AddComponent<DragHandler>(); }
+            return proto;
+        }
+
+        /// <summary>A card of the decks: its back, its completed back and the container its question shows in.</summary>
+        static GameObject BuildCard()
+        {
+            var prefab = Engine.CreatePrefab("Card");
+            prefab.AddComponent<RectTransform>();
+            prefab.AddComponent<CanvasGroup>();
+            Child(prefab.transform, "ImageBack").AddComponent<Image>();
+            Child(prefab.transform, "ImageComplete").AddComponent<Image>();
+            var container = Child(prefab.transform, Card.QUESTION_CONTAINER_NAME);
+            container.AddComponent<CanvasGroup>();
+            Set(prefab.AddComponent<Card>(), "m_questionContainer", container.transform);
             return prefab;
         }
 

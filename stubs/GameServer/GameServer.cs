@@ -1,8 +1,12 @@
 // Stand-in for the game's API and content server (not the server): a small HttpListener on 127.0.0.1.
 // POST /api/<endpoint> answers data/api/<endpoint>.json; where its payload holds tables keyed by what was
 // asked (bundle_paths, bundle_info, asset_info), only the keys named in the request's arguments are
-// given. GET /cdn/<path> serves data/cdn/<path>; anything else is a 404. Repeated slashes count as one.
+// given. An assessment's screens come from data/api/assessment_screens/<n>.json: starting gives the first, and
+// the server keeps each instance's place, so resuming gives its current screen and each answer or skip the
+// next (the last file is the completed answer). GET /cdn/<path> serves data/cdn/<path>; anything else is a
+// 404. Repeated slashes count as one.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -56,8 +60,15 @@ namespace GameServer
         {
             // Repeated slashes are merged, as common web servers do.
             var path = System.Text.RegularExpressions.Regex.Replace(Uri.UnescapeDataString(context.Request.Url.AbsolutePath), "/+", "/").TrimStart('/');
-            string file = null;
-            if (context.Request.HttpMethod == "POST" && path.StartsWith("api/")) file = Path.Combine(DataDir, "api", path.Substring(4) + ".json");
+            string file = null, arguments = null;
+            if (context.Request.HttpMethod == "POST")
+            {
+                string body;
+                using (var reader = new StreamReader(context.Request.InputStream)) body = reader.ReadToEnd();
+                arguments = body.Split('&').Select(p => p.Split(new[] { '=' }, 2))
+                    .Where(p => p.Length == 2 && p[0] == "arguments").Select(p => WebUtility.UrlDecode(p[1])).FirstOrDefault();
+            }
+            if (context.Request.HttpMethod == "POST" && path.StartsWith("api/")) file = Path.Combine(DataDir, "api", ScreenFile(path.Substring(4), arguments) ?? path.Substring(4) + ".json");
             if (context.Request.HttpMethod == "GET" && path.StartsWith("cdn/")) file = Path.Combine(DataDir, "cdn", path.Substring(4));
             var full = file == null ? null : Path.GetFullPath(file);
             if (full == null || !full.StartsWith(Path.GetFullPath(DataDir)) || !File.Exists(full))
@@ -66,7 +77,7 @@ namespace GameServer
                 return;
             }
             var bytes = File.ReadAllBytes(full);
-            if (context.Request.HttpMethod == "POST") bytes = AnswerForArguments(bytes, context);
+            if (context.Request.HttpMethod == "POST") bytes = AnswerForArguments(bytes, arguments);
             context.Response.ContentType = full.EndsWith(".json") ? "application/json" : "application/octet-stream";
             context.Response.ContentLength64 = bytes.Length;
             context.Response.OutputStream.Write(bytes, 0, bytes.Length);
@@ -75,12 +86,8 @@ namespace GameServer
         static readonly string[] s_keyedTables = { "bundle_paths", "bundle_info", "asset_info" };
 
         /// <summary>Keeps, of the keyed tables in the payload, the entries the arguments name.</summary>
-        static byte[] AnswerForArguments(byte[] file, HttpListenerContext context)
+        static byte[] AnswerForArguments(byte[] file, string arguments)
         {
-            string body;
-            using (var reader = new StreamReader(context.Request.InputStream)) body = reader.ReadToEnd();
-            var arguments = body.Split('&').Select(p => p.Split(new[] { '=' }, 2))
-                .Where(p => p.Length == 2 && p[0] == "arguments").Select(p => WebUtility.UrlDecode(p[1])).FirstOrDefault();
             var answer = JObject.Parse(System.Text.Encoding.UTF8.GetString(file));
             var payload = answer["payload"] as JObject;
             if (string.IsNullOrEmpty(arguments) || payload == null || !s_keyedTables.Any(t => payload[t] is JObject)) return file;
@@ -92,6 +99,29 @@ namespace GameServer
                 foreach (var entry in table.Properties().ToList())
                     if (!names.Contains(entry.Name)) entry.Remove();
             return System.Text.Encoding.UTF8.GetBytes(answer.ToString());
+        }
+
+        readonly Dictionary<string, int> m_screenOfInstance = new Dictionary<string, int>();
+
+        /// <summary>The screen file an assessment request is answered with, or null for other endpoints.</summary>
+        string ScreenFile(string endpoint, string arguments)
+        {
+            var screens = Path.Combine(DataDir, "api", "assessment_screens");
+            bool start = endpoint == "user_start_assessment";
+            if (!start && endpoint != "user_resume_assessment" && endpoint != "user_submit_screen" && endpoint != "user_skip_assessment_skill") return null;
+            if (!Directory.Exists(screens)) return null;
+            int last = Directory.GetFiles(screens, "*.json").Length - 1;
+            JToken asked = null;
+            try { asked = JToken.Parse(arguments ?? ""); } catch (Exception) { }
+            lock (m_screenOfInstance)
+            {
+                int screen = 0;
+                string instance = start ? (string)JObject.Parse(File.ReadAllText(Path.Combine(screens, "0.json")))["payload"]["assessment_instance"]["assessment_instance_id"]
+                    : asked is JArray && ((JArray)asked).Count > 0 ? asked[0].ToString() : "";
+                if (!start && m_screenOfInstance.TryGetValue(instance, out screen) && endpoint != "user_resume_assessment") screen = Math.Min(screen + 1, last);
+                m_screenOfInstance[instance] = screen;
+                return Path.Combine("assessment_screens", screen + ".json");
+            }
         }
 
         public void Dispose()

@@ -1,10 +1,12 @@
 using System.IO;
 using System.Linq;
+using CYDAVIK.Core.V1.Gate;
 using CYDAVIK.Core.V1.UI;
 using CYDAVIK.PA.V1;
 using CYDAVIK.PA.V1.Lists.Assessments;
 using CYDAVIK.PA.V1.Lists.Results;
 using CYDAVIK.PA.V1.UI;
+using NativeHost;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -196,6 +198,166 @@ namespace Game.Tests
             Assert.Equal(new[] { 0.5f, 0.25f }, content.GetComponentsInChildren<Image>().Where(i => i.name == "Bar").Select(i => i.fillAmount).ToArray());
             Field<TabElement[]>(window, "m_tabElements")[2].tabButton.isOn = true;
             Assert.Equal(new[] { "87%", "37%", "12%" }, Cells());
+        }
+
+        Transform Card { get { return QuestionCardViewBuilder.instance.CurrentQuestionCard.transform; } }
+
+        Transform CardController { get { return QuestionCardViewBuilder.instance.questionCardController.transform; } }
+
+        static string Progress { get { return GameObject.Find("QuestionCardProgressPanel").transform.Find("progressNumber").GetComponent<Text>().text; } }
+
+        static string Sent { get { return Gate.Find().pendingJsonParams; } }
+
+        /// <summary>The reading assessment started from its take button: confirmed, then the intro accepted.</summary>
+        void StartAssessment()
+        {
+            OpenScreen();
+            Click(Navigation.GetComponentInChildren<TakeAssessmentListElement>().comprehensiveAssessment.takeAssessmentButton);
+            Click(Accept(OpenModal()));
+            Engine.RunUntil(() => App.PendingRequests == 0 && OpenModal() is IntroPopup, 600);
+            Click(Accept(OpenModal()));
+            NextCard(null);
+        }
+
+        /// <summary>Frames until a new card has faded in.</summary>
+        void NextCard(GameObject previous)
+        {
+            Engine.RunUntil(() => App.PendingRequests == 0 && QuestionCardViewBuilder.instance.CurrentQuestionCard != null
+                && QuestionCardViewBuilder.instance.CurrentQuestionCard != previous && CardController.GetComponent<CanvasGroup>().interactable, 600);
+        }
+
+        void Submit()
+        {
+            var card = QuestionCardViewBuilder.instance.CurrentQuestionCard;
+            Click(CardController.Find("Submit").GetComponent<Button>());
+        }
+
+        [Fact]
+        public void J48_StartAnAssessment_ConfirmIntroAndTheFirstCardFromTheScreenAndBundle()
+        {
+            OpenScreen();
+            Click(Navigation.GetComponentInChildren<TakeAssessmentListElement>().comprehensiveAssessment.takeAssessmentButton);
+            var confirm = Assert.IsType<ConfirmPopup>(OpenModal());
+            Assert.Equal("Are you sure you want to do this assessment with Ann?", confirm.m_message.text);
+            Click(Accept(confirm));
+            Engine.RunUntil(() => App.PendingRequests == 0 && OpenModal() is IntroPopup, 600);
+            Assert.Equal(1, CallCount("requestApiPayload user_start_assessment"));
+            Assert.Equal("Let's begin.", OpenModal().m_messagePro.text);
+            Click(Accept(OpenModal()));
+            NextCard(null);
+
+            // The screen's question and answers, with the pictures of the skill's bundle.
+            Assert.Equal("Which picture starts with <b>A</b> ?", Card.Find("text").GetComponent<Text>().text);
+            Assert.Equal("q_letter_a", Card.Find("image").GetComponent<Image>().sprite.name);
+            Assert.Equal(new[] { "apple:a_apple", "ball:a_ball", "cat:a_cat" },
+                Card.GetComponentsInChildren<AnswerView>().Select(a => a.transform.Find("text").GetComponent<Text>().text + ":" + a.transform.Find("image").GetComponent<Image>().sprite.name).ToArray());
+            Assert.Equal("1 of 3", Progress);
+        }
+
+        [Fact]
+        public void J48_ResumeAPausedAssessment()
+        {
+            OpenScreen();
+            Navigation.Find("TakeAssessmentListElement(Clone)/IndividualList/IndividualHeader/Chevron").GetComponent<Toggle>().isOn = true;
+            Click(Navigation.GetComponentsInChildren<TakeAssessmentIndividualSkill>()[0].transform.Find("resumeAssessmentButton").GetComponent<Button>());
+            Click(Accept(OpenModal()));
+            Engine.Step();
+            Assert.Equal("[\"501\"]", Sent);
+            Engine.RunUntil(() => App.PendingRequests == 0 && QuestionCardViewBuilder.instance != null && QuestionCardViewBuilder.instance.CurrentQuestionCard != null, 600);
+            Assert.Equal(1, CallCount("requestApiPayload user_resume_assessment"));
+        }
+
+        [Fact]
+        public void J49_AnswerEveryScreen_TheAnswersAsSentThenCompleteBackToTheResults()
+        {
+            StartAssessment();
+            // An image choice: the answer's id, selected.
+            Card.GetComponentsInChildren<AnswerView>()[0].transform.Find("boolUserInput").GetComponent<Toggle>().isOn = true;
+            var card = QuestionCardViewBuilder.instance.CurrentQuestionCard;
+            Submit();
+            Assert.Equal("[600,[{\"question_id\":801,\"answer_id\":901,\"answer_response\":true,\"type\":\"\"}]]", Sent);
+            NextCard(card);
+
+            // A text answer: the typed word.
+            Assert.Equal("2 of 3", Progress);
+            Card.GetComponentInChildren<InputField>().text = "B";
+            card = QuestionCardViewBuilder.instance.CurrentQuestionCard;
+            Submit();
+            Assert.Equal("[600,[{\"question_id\":811,\"answer_id\":911,\"answer_response\":\"B\",\"type\":\"\"}]]", Sent);
+            NextCard(card);
+
+            // Drag and drop: each picture onto its letter.
+            var questions = Card.GetComponentsInChildren<QuestionCardView>().Where(q => q.transform != Card).ToArray();
+            for (int i = 0; i < 2; i++)
+            {
+                var picture = questions[i].GetComponentsInChildren<DragHandler>()[i].gameObject;
+                var data = new PointerEventData(EventSystem.current);
+                ExecuteEvents.Execute(picture, data, ExecuteEvents.beginDragHandler);
+                ExecuteEvents.Execute(questions[i].transform.Find("image").gameObject, data, ExecuteEvents.dropHandler);
+                ExecuteEvents.Execute(picture, data, ExecuteEvents.endDragHandler);
+            }
+            Submit();
+            Assert.Contains("\"question_id\":821,\"answer_id\":921", Sent);
+            Assert.Contains("\"question_id\":822,\"answer_id\":922", Sent);
+
+            // Completed: the popup, then the results tab with this assessment open.
+            Engine.RunUntil(() => App.PendingRequests == 0 && OpenModal() is PACompletePopup, 600);
+            Assert.Equal("ASSESSMENT COMPLETE", ((PACompletePopup)OpenModal()).m_apCompleteText.text);
+            Click(Accept(OpenModal()));
+            Engine.RunUntil(() => App.PendingRequests == 0 && GameObject.Find("ParentAssessmentMVC") == null, 600);
+            Engine.RunFrames(10);
+            Assert.Equal(1, Field<int>(Control, "m_currentTab"));
+            Assert.Equal(100, Field<int>(Control, "m_expandedResultId"));
+        }
+
+        [Fact]
+        public void J49_SkipASkill_ThenCancelFromTheBackButton()
+        {
+            StartAssessment();
+            var card = QuestionCardViewBuilder.instance.CurrentQuestionCard;
+            Click(GameObject.Find("SkipButton").GetComponent<Button>());
+            Click(Accept(Assert.IsType<SkipSkillPopup>(OpenModal())));
+            Assert.Equal("[600]", Sent);
+            NextCard(card);
+            Assert.Equal(1, CallCount("requestApiPayload user_skip_assessment_skill"));
+            Assert.Equal("2 of 3", Progress);
+
+            // Back asks first; accepting closes the experience and reloads the assessments.
+            int reloads = CallCount("requestApiPayload user_get_assessment_info");
+            PhoneApp.SendMessageToGame("HandleBackEvent", null);
+            Engine.Step();
+            Click(Accept(Assert.IsType<CancelSkillPopup>(OpenModal())));
+            Engine.RunUntil(() => App.PendingRequests == 0 && GameObject.Find("ParentAssessmentMVC") == null, 600);
+            Assert.Null(GameObject.Find("ParentAssessmentMVC"));
+            Assert.Equal(reloads + 1, CallCount("requestApiPayload user_get_assessment_info"));
+        }
+
+        [Fact]
+        public void Cards_NoResponseIsSentAsSuch()
+        {
+            StartAssessment();
+            Assert.True(CardController.Find("isNoResponse").gameObject.activeSelf);
+            CardController.Find("isNoResponse").GetComponent<Toggle>().isOn = true;
+            Submit();
+            Assert.Equal("[600,[{\"question_id\":801,\"type\":\"no_response\"}]]", Sent);
+        }
+
+        [Fact]
+        public void Cards_APictureMissingFromTheBundleCancelsTheAssessment()
+        {
+            ServeCopy(dir =>
+            {
+                var bundle = Path.Combine(dir, "cdn", "bundles", "android", "assessment_skill_201.unity3d");
+                File.WriteAllText(bundle, File.ReadAllText(bundle).Replace("\"m_name\": \"a_cat\"", "\"m_name\": \"a_cow\""));
+            });
+            OpenScreen();
+            Click(Navigation.GetComponentInChildren<TakeAssessmentListElement>().comprehensiveAssessment.takeAssessmentButton);
+            Click(Accept(OpenModal()));
+            Engine.RunUntil(() => App.PendingRequests == 0 && OpenModal() is IntroPopup, 600);
+            Click(Accept(OpenModal()));
+            Engine.RunUntil(() => App.PendingRequests == 0 && GameObject.Find("ParentAssessmentMVC") == null, 600);
+            Assert.True(Logged("Error on loding texture from asset bundle"));
+            Assert.Null(GameObject.Find("ParentAssessmentMVC"));
         }
 
         [Fact]
