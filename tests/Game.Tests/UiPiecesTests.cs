@@ -1,0 +1,158 @@
+using System.Linq;
+using System.Reflection;
+using CYDAVIK.Core.V1.Input;
+using CYDAVIK.Core.V1.UI;
+using CYDAVIK.Core.V1.Utils;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>The UI pieces and the tool scenes' components, each as a scene or prefab holds it.</summary>
+    public class UiPiecesTests : SceneTest
+    {
+        static GameObject Ui(string name, Transform parent = null)
+        {
+            var go = new GameObject(name, typeof(RectTransform));
+            if (parent != null) go.transform.SetParent(parent, false);
+            return go;
+        }
+
+        static void Set(object target, string field, object value)
+        {
+            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+        }
+
+        [Fact]
+        public void J54_Signal_SendsToItsHandlerOnlyWithTheExpectedType()
+        {
+            var door = new GameObject("Door").AddComponent<Door>();
+            var button = new GameObject("Button").AddComponent<MyButton>();
+            button.onPress.target = door.gameObject;
+            button.onPress.method = "Open";
+            button.OnPointerUp(new PointerEventData(null));
+            Assert.True(Logged("Opening door..."));
+
+            button.onPress.Invoke(door);
+            Assert.True(Logged("Incorrect parameter type, expected [MyButton], got [Door]."));
+        }
+
+        [Fact]
+        public void J54_Layout_GridCellsFitTheParentAndACurveDrivesThePosition()
+        {
+            var parent = Ui("Parent");
+            ((RectTransform)parent.transform).sizeDelta = new Vector2(1000, 500);
+            var gridObject = Ui("Grid", parent.transform);
+            gridObject.SetActive(false);
+            var grid = gridObject.AddComponent<GridLayoutGroup>();
+            grid.constraint = GridLayoutGroup.Constraint.FixedColumnCount;
+            grid.constraintCount = 4;
+            grid.spacing = new Vector2(10, 10);
+            grid.padding = new RectOffset(20, 20, 0, 0);
+            gridObject.AddComponent<GridElementsFitter>();
+            gridObject.SetActive(true);
+            Engine.Step();
+            Assert.Equal(234.25f, grid.cellSize.x, 2);
+            Assert.Equal(grid.cellSize.x, grid.cellSize.y);
+
+            var moving = Ui("Moving");
+            moving.SetActive(false);
+            var animation = moving.AddComponent<CurveDrivenAnimation>();
+            var slider = Ui("Slider").AddComponent<Slider>();
+            Set(animation, "m_curve", new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 200)));
+            Set(animation, "m_slider", slider);
+            moving.SetActive(true);
+            slider.value = 0.25f;
+            Engine.Step();
+            Assert.Equal(new Vector2(0, 50), ((RectTransform)moving.transform).anchoredPosition);
+        }
+
+        [Fact]
+        public void J54_Dots_APathFollowedDotToDotAndALeavingDragFails()
+        {
+            Engine.ResourcePrefabs[Dot.PREFAB_NAME] = () =>
+            {
+                var prefab = Engine.CreatePrefab(Dot.PREFAB_NAME);
+                prefab.AddComponent<RectTransform>();
+                var dot = prefab.AddComponent<Dot>();
+                Set(dot, "m_text", Ui("Label", prefab.transform).AddComponent<Text>());
+                return prefab;
+            };
+            Dot.ClearPoints();
+            var dots = new[] { 0f, 100f, 200f }.Select(x => Dot.Create(new Vector3(x, 0, 0))).ToArray();
+            foreach (var d in dots) d.Initialize();
+            Assert.Equal("3", dots[2].GetComponentInChildren<Text>().text);
+            int reached = 0, failed = 0;
+            dots[0].DragSuccess += p => reached++;
+            dots[0].DragFail += () => failed++;
+
+            // One drag along the path reaches both dots.
+            dots[0].OnBeginDrag(new PointerEventData(null));
+            foreach (var x in new[] { 50f, 100f, 150f, 200f })
+                dots[0].OnDrag(new PointerEventData(null) { position = new Vector2(x, 0) });
+            Assert.Equal(2, reached);
+            Assert.Equal(2, Dot.currentIndex);
+
+            // Turning away from the next dot fails the drag.
+            Dot.currentIndex = 0;
+            dots[0].OnBeginDrag(new PointerEventData(null));
+            dots[0].OnDrag(new PointerEventData(null) { position = new Vector2(-80, 0) });
+            Assert.Equal(1, failed);
+        }
+
+        [Fact]
+        public void J54_NavigationScrollList_NextAndPreviousWrapOrStopByMode()
+        {
+            var list = Ui("List");
+            list.SetActive(false);
+            var content = Ui("Content", list.transform);
+            for (int i = 0; i < 3; i++) Ui("Item" + i, content.transform);
+            Button MakeButton(string name) { var b = Ui(name, list.transform); b.AddComponent<Image>(); return b.AddComponent<Button>(); }
+            var previous = MakeButton("Previous");
+            var next = MakeButton("Next");
+            var navigation = list.AddComponent<NavigationScrollList>();
+            navigation.content = (RectTransform)content.transform;
+            Set(navigation, "m_previousButton", previous);
+            Set(navigation, "m_nextButton", next);
+            Set(navigation, "m_NavigationMode", NavigationScrollList.NavigationMode.INFINITE);
+            list.SetActive(true);
+            Engine.Step();
+
+            var click = new PointerEventData(null);
+            next.OnPointerClick(click);
+            next.OnPointerClick(click);
+            Assert.Equal("Item2", navigation.itemSelected.name);
+            next.OnPointerClick(click);
+            Assert.Equal("Item0", navigation.itemSelected.name);
+            navigation.navigationMode = NavigationScrollList.NavigationMode.CLAMPED;
+            previous.OnPointerClick(click);
+            Assert.Equal("Item0", navigation.itemSelected.name);
+        }
+
+        [Fact]
+        public void J55_ToolScenes_VersionDisplaySizeAndFrameRateLabels()
+        {
+            var tools = new GameObject("Tools");
+            tools.SetActive(false);
+            var version = tools.AddComponent<VersionController>();
+            version.m_version = Ui("Version").AddComponent<Text>();
+            var display = tools.AddComponent<TestDisplaySize>();
+            display.screenSizeLabel = Ui("Size").AddComponent<TMPro.TextMeshProUGUI>();
+            display.deviceTypeLabel = Ui("Type").AddComponent<TMPro.TextMeshProUGUI>();
+            var fps = tools.AddComponent<FPSCounter>();
+            var fpsLabel = Ui("Fps").AddComponent<Text>();
+            Set(fps, "m_fpsLabel", fpsLabel);
+            tools.SetActive(true);
+            Engine.Step();
+
+            Assert.Equal("v0.0.3", version.m_version.text);
+            Assert.EndsWith(" @" + Screen.dpi + " DPI", display.screenSizeLabel.text);
+            Assert.Contains(display.deviceTypeLabel.text, new[] { "Phone", "Tablet (or Larger)" });
+            // The first frame's average of 2 ms shows as 500 frames a second, in green.
+            Assert.StartsWith("FPS: 500.00", fpsLabel.text);
+            Assert.Equal(Color.green, fpsLabel.color);
+        }
+    }
+}
