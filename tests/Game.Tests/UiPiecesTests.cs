@@ -11,7 +11,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>The UI pieces and the tool scenes' components, each as a scene or prefab holds it.</summary>
-    public class UiPiecesTests : SceneTest
+    public class UiPiecesTests : StartupTest
     {
         static GameObject Ui(string name, Transform parent = null)
         {
@@ -129,6 +129,18 @@ namespace Game.Tests
             navigation.navigationMode = NavigationScrollList.NavigationMode.CLAMPED;
             previous.OnPointerClick(click);
             Assert.Equal("Item0", navigation.itemSelected.name);
+        }
+
+        [Fact]
+        public void J55_BundleLoadTest_PutsTheLayoutBundlesPanelOnTheCanvas()
+        {
+            var canvas = new GameObject("Canvas");
+            var tool = new GameObject("BundleLoadTest");
+            tool.SetActive(false);
+            tool.AddComponent<CYDAVIK.Core.V1.Bundles.BundleLoadTest>().url = Server.Url + "/cdn/bundles/android/TestLayout.unity3d";
+            tool.SetActive(true);
+            Engine.RunUntil(() => canvas.transform.childCount > 0, 300);
+            Assert.Equal("Panel(Clone)", canvas.transform.GetChild(0).name);
         }
 
         [Fact]
