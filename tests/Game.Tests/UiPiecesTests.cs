@@ -40,7 +40,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J54_Layout_GridCellsFitTheParentAndACurveDrivesThePosition()
+        public void J54_Layout_GridCellsFitTheParentAMaximumHoldsAndACurveDrivesThePosition()
         {
             var parent = Ui("Parent");
             ((RectTransform)parent.transform).sizeDelta = new Vector2(1000, 500);
@@ -56,6 +56,14 @@ namespace Game.Tests
             Engine.Step();
             Assert.Equal(234.25f, grid.cellSize.x, 2);
             Assert.Equal(grid.cellSize.x, grid.cellSize.y);
+
+            // A content fitter with a maximum keeps the size within it.
+            var label = Ui("Label");
+            ((RectTransform)label.transform).sizeDelta = new Vector2(300, 80);
+            var fitter = label.AddComponent<Assets.PA.UI.MaxSizeFitter>();
+            fitter.maxWidth = 200;
+            fitter.isMaxSizeUse = true;
+            Assert.Equal(new Vector2(200, 80), ((RectTransform)label.transform).sizeDelta);
 
             var moving = Ui("Moving");
             moving.SetActive(false);
