@@ -8,6 +8,7 @@ using CYDAVIK.PA.V1.Lists.Assessments;
 using CYDAVIK.PA.V1.Lists.Results;
 using CYDAVIK.PA.V1.UI;
 using UnityEngine;
+using static Player.SceneParts;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
@@ -350,24 +351,6 @@ namespace Player
             var slider = target.AddComponent<Slider>();
             slider.fillRect = (RectTransform)fill.transform;
             return slider;
-        }
-
-        static GameObject Child(Transform parent, string name)
-        {
-            var child = new GameObject(name, typeof(RectTransform));
-            child.transform.SetParent(parent, false);
-            return child;
-        }
-
-        static void Set(object target, params object[] fieldsAndValues)
-        {
-            for (int i = 0; i < fieldsAndValues.Length; i += 2)
-            {
-                FieldInfo field = null;
-                for (var type = target.GetType(); field == null; type = type.BaseType)
-                    field = type.GetField((string)fieldsAndValues[i], BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-                field.SetValue(target, fieldsAndValues[i + 1]);
-            }
         }
     }
 }

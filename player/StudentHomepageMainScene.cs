@@ -1,12 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Core.Localization.LinguaFranca.Runtime;
 using CYDAVIK.Classroom.V1;
 using CYDAVIK.StudentHomepage.V1;
 using GAF.Core;
 using UnityEngine;
+using static Player.SceneParts;
 using UnityEngine.UI;
 
 namespace Player
@@ -178,24 +178,6 @@ namespace Player
         {
             var texture = new Texture2D(4, 4) { name = name };
             return Sprite.Create(texture, new Rect(0, 0, 4, 4), new Vector2(0.5f, 0.5f));
-        }
-
-        static GameObject Child(Transform parent, string name)
-        {
-            var child = new GameObject(name, typeof(RectTransform));
-            child.transform.SetParent(parent, false);
-            return child;
-        }
-
-        static void Set(object target, params object[] fieldsAndValues)
-        {
-            for (int i = 0; i < fieldsAndValues.Length; i += 2)
-            {
-                FieldInfo field = null;
-                for (var type = target.GetType(); field == null; type = type.BaseType)
-                    field = type.GetField((string)fieldsAndValues[i], BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-                field.SetValue(target, fieldsAndValues[i + 1]);
-            }
         }
     }
 }
