@@ -1,9 +1,9 @@
 using System.Collections.Generic;
-using System.Reflection;
 using CYDAVIK.Core.V1.Scenes;
 using CYDAVIK.Core.V1.WebServices;
 using CYDAVIK.DalneTia;
 using UnityEngine;
+using static Player.SceneParts;
 using UnityEngine.UI;
 
 namespace Player
@@ -90,11 +90,6 @@ namespace Player
             var child = new GameObject(name);
             child.transform.SetParent(parent, false);
             return child;
-        }
-
-        static void Set(object target, string field, object value)
-        {
-            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
         }
     }
 }

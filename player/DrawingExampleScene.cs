@@ -1,8 +1,8 @@
 using System.Collections.Generic;
-using System.Reflection;
 using CYDAVIK.Core.V1.Doodle;
 using CYDAVIK.Core.V1.Frameworks.MonoMVC;
 using UnityEngine;
+using static Player.SceneParts;
 using UnityEngine.UI;
 
 namespace Player
@@ -39,18 +39,6 @@ namespace Player
             var toolView = Child(view.transform, "ActiveTool").AddComponent<ActiveToolView>();
             Set(toolView, "m_defaultToolPrefab", cursor);
             Set(toolView, "m_toolPrefabContainers", new List<ActiveToolPrefabsContainer>());
-        }
-
-        static GameObject Child(Transform parent, string name)
-        {
-            var child = new GameObject(name, typeof(RectTransform));
-            child.transform.SetParent(parent, false);
-            return child;
-        }
-
-        static void Set(object target, string field, object value)
-        {
-            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
         }
     }
 }

@@ -79,8 +79,7 @@ namespace Player
             screen.SetActive(false);
             var control = screen.AddComponent<ParentAssessmentControl>();
             var tabs = Child(screen.transform, "Tabs");
-            var tabMenu = tabs.AddComponent<TabMenu>();
-            Set(tabMenu, "m_tabMenuContainer", tabs.transform, "m_tabGroup", tabs.GetComponent<ToggleGroup>() ?? tabs.AddComponent<ToggleGroup>());
+            var tabMenu = Menu(tabs);
             var scroll = Child(screen.transform, "Scroll");
             scroll.AddComponent<ScrollRect>();
             var navigation = Child(scroll.transform, "Navigation");
@@ -95,13 +94,28 @@ namespace Player
         {
             var prefab = Engine.CreatePrefab("TabElement");
             prefab.AddComponent<RectTransform>();
-            prefab.AddComponent<CanvasGroup>();
             prefab.AddComponent<LayoutElement>();
-            prefab.AddComponent<Image>();
-            var tab = prefab.AddComponent<TabElement>();
-            Child(prefab.transform, "Label").AddComponent<Text>();
-            Set(tab, "m_button", prefab.GetComponent<Toggle>() ?? prefab.AddComponent<Toggle>());
+            Tab(prefab, "");
             return prefab;
+        }
+
+        /// <summary>A tab: its toggle, tinted image and label.</summary>
+        static TabElement Tab(GameObject tab, string label)
+        {
+            tab.AddComponent<CanvasGroup>();
+            tab.AddComponent<Image>();
+            var element = tab.AddComponent<TabElement>();
+            Child(tab.transform, "Label").AddComponent<Text>().text = label;
+            Set(element, "m_button", tab.GetComponent<Toggle>() ?? tab.AddComponent<Toggle>());
+            return element;
+        }
+
+        /// <summary>A tab menu, its tabs in its own toggle group.</summary>
+        static TabMenu Menu(GameObject menu)
+        {
+            var tabMenu = menu.AddComponent<TabMenu>();
+            Set(tabMenu, "m_tabMenuContainer", menu.transform, "m_tabGroup", menu.GetComponent<ToggleGroup>() ?? menu.AddComponent<ToggleGroup>());
+            return tabMenu;
         }
 
         /// <summary>The detailed results window: its table, bar and line tabs, each with its line, the attempts list and the graph area.</summary>
@@ -110,19 +124,9 @@ namespace Player
             var prefab = Engine.CreatePrefab(ResultScreen.PREFAB_NAME);
             prefab.AddComponent<RectTransform>();
             var menu = Child(prefab.transform, "Menu");
-            var tabMenu = menu.AddComponent<TabMenu>();
-            Set(tabMenu, "m_tabMenuContainer", menu.transform, "m_tabGroup", menu.GetComponent<ToggleGroup>() ?? menu.AddComponent<ToggleGroup>());
+            var tabMenu = Menu(menu);
             var names = new[] { "Table", "Bar", "Line" };
-            var tabs = names.Select(name =>
-            {
-                var tab = Child(menu.transform, name);
-                tab.AddComponent<CanvasGroup>();
-                tab.AddComponent<Image>();
-                var element = tab.AddComponent<TabElement>();
-                Child(tab.transform, "Label").AddComponent<Text>().text = name;
-                Set(element, "m_button", tab.GetComponent<Toggle>() ?? tab.AddComponent<Toggle>());
-                return element;
-            }).ToArray();
+            var tabs = names.Select(name => Tab(Child(menu.transform, name), name)).ToArray();
             var screen = prefab.AddComponent<ResultScreen>();
             Set(screen, "m_menu", tabMenu, "m_tabElements", tabs, "m_tabLinesElements", names.Select(name => Child(prefab.transform, name + "Line")).ToArray());
             Fill(screen);

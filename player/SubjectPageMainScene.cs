@@ -1,8 +1,8 @@
-using System.Reflection;
 using CYDAVIK.Classroom.SubjectPage;
 using CYDAVIK.Classroom.V1;
 using CYDAVIK.SubjectPage;
 using UnityEngine;
+using static Player.SceneParts;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
@@ -65,18 +65,6 @@ namespace Player
             Set(popup, "m_elementsContainer", list.transform);
             Set(popup, "m_headerText", header);
             return prefab;
-        }
-
-        static GameObject Child(Transform parent, string name)
-        {
-            var child = new GameObject(name, typeof(RectTransform));
-            child.transform.SetParent(parent, false);
-            return child;
-        }
-
-        static void Set(object target, string field, object value)
-        {
-            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
         }
     }
 }

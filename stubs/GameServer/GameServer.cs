@@ -60,15 +60,18 @@ namespace GameServer
         {
             // Repeated slashes are merged, as common web servers do.
             var path = System.Text.RegularExpressions.Regex.Replace(Uri.UnescapeDataString(context.Request.Url.AbsolutePath), "/+", "/").TrimStart('/');
-            string file = null, arguments = null;
+            string file = null;
+            JToken asked = null;
             if (context.Request.HttpMethod == "POST")
             {
                 string body;
                 using (var reader = new StreamReader(context.Request.InputStream)) body = reader.ReadToEnd();
-                arguments = body.Split('&').Select(p => p.Split(new[] { '=' }, 2))
+                var arguments = body.Split('&').Select(p => p.Split(new[] { '=' }, 2))
                     .Where(p => p.Length == 2 && p[0] == "arguments").Select(p => WebUtility.UrlDecode(p[1])).FirstOrDefault();
+                if (!string.IsNullOrEmpty(arguments))
+                    try { asked = JToken.Parse(arguments); } catch (Exception) { }
             }
-            if (context.Request.HttpMethod == "POST" && path.StartsWith("api/")) file = Path.Combine(DataDir, "api", ScreenFile(path.Substring(4), arguments) ?? path.Substring(4) + ".json");
+            if (context.Request.HttpMethod == "POST" && path.StartsWith("api/")) file = Path.Combine(DataDir, "api", ScreenFile(path.Substring(4), asked) ?? path.Substring(4) + ".json");
             if (context.Request.HttpMethod == "GET" && path.StartsWith("cdn/")) file = Path.Combine(DataDir, "cdn", path.Substring(4));
             var full = file == null ? null : Path.GetFullPath(file);
             if (full == null || !full.StartsWith(Path.GetFullPath(DataDir)) || !File.Exists(full))
@@ -77,7 +80,7 @@ namespace GameServer
                 return;
             }
             var bytes = File.ReadAllBytes(full);
-            if (context.Request.HttpMethod == "POST") bytes = AnswerForArguments(bytes, arguments);
+            if (context.Request.HttpMethod == "POST") bytes = AnswerForArguments(bytes, asked);
             context.Response.ContentType = full.EndsWith(".json") ? "application/json" : "application/octet-stream";
             context.Response.ContentLength64 = bytes.Length;
             context.Response.OutputStream.Write(bytes, 0, bytes.Length);
@@ -86,13 +89,11 @@ namespace GameServer
         static readonly string[] s_keyedTables = { "bundle_paths", "bundle_info", "asset_info" };
 
         /// <summary>Keeps, of the keyed tables in the payload, the entries the arguments name.</summary>
-        static byte[] AnswerForArguments(byte[] file, string arguments)
+        static byte[] AnswerForArguments(byte[] file, JToken asked)
         {
             var answer = JObject.Parse(System.Text.Encoding.UTF8.GetString(file));
             var payload = answer["payload"] as JObject;
-            if (string.IsNullOrEmpty(arguments) || payload == null || !s_keyedTables.Any(t => payload[t] is JObject)) return file;
-            JToken asked;
-            try { asked = JToken.Parse(arguments); } catch (Exception) { return file; }
+            if (asked == null || payload == null || !s_keyedTables.Any(t => payload[t] is JObject)) return file;
             var values = asked is JContainer ? ((JContainer)asked).Descendants().OfType<JValue>() : new[] { (JValue)asked };
             var names = values.Select(v => v.ToString()).ToList();
             foreach (var table in s_keyedTables.Select(t => payload[t]).OfType<JObject>())
@@ -104,15 +105,13 @@ namespace GameServer
         readonly Dictionary<string, int> m_screenOfInstance = new Dictionary<string, int>();
 
         /// <summary>The screen file an assessment request is answered with, or null for other endpoints.</summary>
-        string ScreenFile(string endpoint, string arguments)
+        string ScreenFile(string endpoint, JToken asked)
         {
             var screens = Path.Combine(DataDir, "api", "assessment_screens");
             bool start = endpoint == "user_start_assessment";
             if (!start && endpoint != "user_resume_assessment" && endpoint != "user_submit_screen" && endpoint != "user_skip_assessment_skill") return null;
             if (!Directory.Exists(screens)) return null;
             int last = Directory.GetFiles(screens, "*.json").Length - 1;
-            JToken asked = null;
-            try { asked = JToken.Parse(arguments ?? ""); } catch (Exception) { }
             lock (m_screenOfInstance)
             {
                 int screen = 0;
