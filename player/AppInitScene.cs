@@ -46,6 +46,7 @@ namespace Player
             StudentHomepageMainScene.Register();
             ParentAssessmentMainScene.Register();
             Engine.SceneBuilders[BasicsLandingMainScene.NAME] = BasicsLandingMainScene.Build;
+            UiPiecePrefabs.Register();
             Application.LoadLevel(NAME);
             Engine.Step();
             return appInit;

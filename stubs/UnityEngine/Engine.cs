@@ -51,6 +51,7 @@ namespace UnityEngine
             s_builtResourcePrefabs.Clear();
             s_log.Clear();
             s_pendingScene = null;
+            GUI.s_pressed.Clear();
             SceneName = "";
             Time.Reset();
             Application.s_persistentDataPath = dataDir;
@@ -64,6 +65,9 @@ namespace UnityEngine
 
         /// <summary>Runs an action on the main thread at the start of the next frame (thread-safe).</summary>
         public static void Post(Action action) { s_mainThread.Enqueue(action); }
+
+        /// <summary>A press of the IMGUI button with this label: it reports true once, in the next frame's OnGUI.</summary>
+        public static void PressGUIButton(string label) { GUI.s_pressed.Add(label); }
 
         /// <summary>The app going to the background or coming back: OnApplicationPause on every active behaviour.</summary>
         public static void ApplicationPause(bool paused)
@@ -96,7 +100,7 @@ namespace UnityEngine
             return go;
         }
 
-        /// <summary>One frame: main-thread work, Start, Update, coroutines, timed calls, LateUpdate, end of frame.</summary>
+        /// <summary>One frame: main-thread work, Start, Update, coroutines, timed calls, LateUpdate, OnGUI, end of frame.</summary>
         public static void Step()
         {
             Time.Advance(FrameTime);
@@ -125,6 +129,10 @@ namespace UnityEngine
                 }
             }
             foreach (var b in Behaviours().Where(b => b.m_started).ToList()) if (b.isActiveAndEnabled) CallMessage(b, "LateUpdate");
+            GUI.s_drawing = true;
+            foreach (var b in Behaviours().Where(b => b.m_started).ToList()) if (b.isActiveAndEnabled) CallMessage(b, "OnGUI");
+            GUI.s_drawing = false;
+            GUI.s_pressed.Clear();
             foreach (var b in Behaviours().ToList())
                 foreach (var c in b.m_coroutines.ToList())
                     if (!c.m_done && c.m_waitFor is WaitForEndOfFrame) Advance(c);

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (not the engine): the event system's data and handler interfaces. A
-// pointer event reaches a script when the host calls its handler, or sends it with ExecuteEvents.
+// pointer event reaches a script when the host calls its handler, or sends it with ExecuteEvents; selecting an
+// object sends deselect to the one selected before.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -122,8 +123,15 @@ namespace UnityEngine.EventSystems
         public bool sendNavigationEvents { get; set; } = true;
         public int pixelDragThreshold { get; set; } = 10;
         public bool alreadySelecting { get { return false; } }
-        public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
-        public void SetSelectedGameObject(GameObject selected, BaseEventData pointer) { currentSelectedGameObject = selected; }
+        public void SetSelectedGameObject(GameObject selected) { SetSelectedGameObject(selected, new BaseEventData(this)); }
+        /// <summary>Sends deselect to the object selected before and select to the new one.</summary>
+        public void SetSelectedGameObject(GameObject selected, BaseEventData pointer)
+        {
+            if (selected == currentSelectedGameObject) return;
+            ExecuteEvents.Execute(currentSelectedGameObject, pointer, ExecuteEvents.deselectHandler);
+            currentSelectedGameObject = selected;
+            ExecuteEvents.Execute(selected, pointer, ExecuteEvents.selectHandler);
+        }
         public bool IsPointerOverGameObject() { return false; }
         public bool IsPointerOverGameObject(int pointerId) { return false; }
         public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults) { raycastResults.Clear(); }
@@ -209,5 +217,7 @@ namespace UnityEngine.EventSystems
         public static EventFunction<IEndDragHandler> endDragHandler { get { return (h, e) => h.OnEndDrag((PointerEventData)e); } }
         public static EventFunction<IDropHandler> dropHandler { get { return (h, e) => h.OnDrop((PointerEventData)e); } }
         public static EventFunction<IScrollHandler> scrollHandler { get { return (h, e) => h.OnScroll((PointerEventData)e); } }
+        public static EventFunction<ISelectHandler> selectHandler { get { return (h, e) => h.OnSelect(e); } }
+        public static EventFunction<IDeselectHandler> deselectHandler { get { return (h, e) => h.OnDeselect(e); } }
     }
 }

@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine (not the engine): screen, immediate-mode GUI (draws nothing), rect
-// transforms and the inspector attributes.
+// Stand-in for the Unity engine (not the engine): screen, immediate-mode GUI (draws nothing; a button
+// reports a press the host queued by its label), rect transforms and the inspector attributes.
 using System;
 using System.Collections.Generic;
 
@@ -21,9 +21,13 @@ namespace UnityEngine
     public struct Resolution { public int width; public int height; public int refreshRate; }
     public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
 
-    /// <summary>Immediate-mode GUI: nothing is drawn; buttons report no press, fields return their text.</summary>
+    /// <summary>Immediate-mode GUI: nothing is drawn; a button reports true once, in a frame's OnGUI, for a
+    /// press the host queued by its label (Engine.PressGUIButton); fields return their text.</summary>
     public static class GUI
     {
+        internal static readonly List<string> s_pressed = new List<string>();
+        internal static bool s_drawing;
+        internal static bool Pressed(string text) { return s_drawing && s_pressed.Remove(text); }
         public static Color color { get; set; } = Color.white;
         public static Color backgroundColor { get; set; } = Color.white;
         public static Color contentColor { get; set; } = Color.white;
@@ -37,8 +41,8 @@ namespace UnityEngine
         public static void Box(Rect position, string text, GUIStyle style) { }
         public static void DrawTexture(Rect position, Texture image) { }
         public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode) { }
-        public static bool Button(Rect position, string text) { return false; }
-        public static bool Button(Rect position, string text, GUIStyle style) { return false; }
+        public static bool Button(Rect position, string text) { return Pressed(text); }
+        public static bool Button(Rect position, string text, GUIStyle style) { return Pressed(text); }
         public static bool Button(Rect position, Texture image) { return false; }
         public static string TextField(Rect position, string text) { return text; }
         public static string TextField(Rect position, string text, GUIStyle style) { return text; }
@@ -55,7 +59,7 @@ namespace UnityEngine
     public static class GUILayout
     {
         public static void Label(string text, params GUILayoutOption[] options) { }
-        public static bool Button(string text, params GUILayoutOption[] options) { return false; }
+        public static bool Button(string text, params GUILayoutOption[] options) { return GUI.Pressed(text); }
         public static string TextField(string text, params GUILayoutOption[] options) { return text; }
         public static void BeginHorizontal(params GUILayoutOption[] options) { }
         public static void EndHorizontal() { }

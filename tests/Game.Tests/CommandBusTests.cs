@@ -13,14 +13,17 @@ namespace Game.Tests
         public void J07_CommandBus_DeliversToEveryListenerOfTheExactType()
         {
             new GameObject("Synapse").AddComponent<Transmitter>();
-            var sender = new GameObject("Sender").AddComponent<TestSynapseSender>();
+            new GameObject("Sender").AddComponent<TestSynapseSender>();
             var shown = new GameObject("Listener").AddComponent<TestSynapseListenerTwo>();
             var hidden = new GameObject("Hidden").AddComponent<TestSynapseListenerTwo>();
             hidden.gameObject.SetActive(false);
-            var nonMono = new TestNonMonoBehaviorListener();
-            Transmitter.instance.AddNonMonoBehaviorListener(typeof(TestChangeValueSC), nonMono);
+            var nonMono = TestNonMonoBehaviorListener.instance;
 
-            Call(sender, "SendTestChangeValueSC");
+            // The example's buttons: subscribe its listener, then send a change.
+            Engine.PressGUIButton("Subscribe Non MonoBehaviod Listener");
+            Engine.Step();
+            Engine.PressGUIButton("+1 = Send Synapse Command TestChangeValueSC");
+            Engine.Step();
 
             Assert.Equal("1 of 100", Field<string>(shown, "valueToShow"));
             Assert.Equal("nothing to show", Field<string>(hidden, "valueToShow"));

@@ -94,7 +94,8 @@ namespace Game.Tests
 
             // The test GUI's plural and context look-ups.
             var gui = new GameObject("Gui").AddComponent<TestLanguageGui>();
-            Call(gui, "SelectLanguage", Language.ru_RU);
+            Engine.PressGUIButton("russian");
+            Engine.Step();
             Assert.Equal("1 минута", Field<string>(gui, "m_pluralFrormStr1"));
             Assert.Equal("2 минуты", Field<string>(gui, "m_pluralFrormStr2"));
             Assert.Equal("5 минут", Field<string>(gui, "m_pluralFrormStr3"));
@@ -152,7 +153,8 @@ namespace Game.Tests
             Engine.Step();
             try
             {
-                Call(panel, "DownloadConfigFiles", "initialdocs_custom");
+                Engine.PressGUIButton("download AB version config from server to SA");
+                Engine.Step();
                 Engine.RunUntil(() => Engine.Log.Count(l => l.Contains("loaded one file")) == 3, 2000);
 
                 Assert.Equal(new[] { "[Log] loaded one file  1 of 3", "[Log] loaded one file  2 of 3", "[Log] loaded one file  3 of 3" },

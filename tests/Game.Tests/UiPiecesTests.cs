@@ -3,6 +3,7 @@ using System.Reflection;
 using CYDAVIK.Core.V1.Input;
 using CYDAVIK.Core.V1.UI;
 using CYDAVIK.Core.V1.Utils;
+using Player;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -80,14 +81,7 @@ namespace Game.Tests
         [Fact]
         public void J54_Dots_APathFollowedDotToDotAndALeavingDragFails()
         {
-            Engine.ResourcePrefabs[Dot.PREFAB_NAME] = () =>
-            {
-                var prefab = Engine.CreatePrefab(Dot.PREFAB_NAME);
-                prefab.AddComponent<RectTransform>();
-                var dot = prefab.AddComponent<Dot>();
-                Set(dot, "m_text", Ui("Label", prefab.transform).AddComponent<Text>());
-                return prefab;
-            };
+            UiPiecePrefabs.Register();
             Dot.ClearPoints();
             var dots = new[] { 0f, 100f, 200f }.Select(x => Dot.Create(new Vector3(x, 0, 0))).ToArray();
             foreach (var d in dots) d.Initialize();
@@ -108,6 +102,92 @@ namespace Game.Tests
             dots[0].OnBeginDrag(new PointerEventData(null));
             dots[0].OnDrag(new PointerEventData(null) { position = new Vector2(-80, 0) });
             Assert.Equal(1, failed);
+        }
+
+        [Fact]
+        public void J54_RotationGizmo_TurnsMovesAndHidesOnATapElsewhere()
+        {
+            UiPiecePrefabs.Register();
+            new GameObject("Camera").AddComponent<Camera>();
+            new GameObject("EventSystem").AddComponent<EventSystem>();
+            var canvas = Ui("Canvas");
+            var piece = Ui("Piece", canvas.transform);
+            var gizmo = RotationGizmo.Create();
+            int turns = 0, moves = 0, ends = 0, deselected = 0;
+            gizmo.Set(t => turns++, (RectTransform)piece.transform, canvas.transform, Quaternion.identity);
+            gizmo.Move += p => moves++;
+            gizmo.RotationEnd += t => ends++;
+            gizmo.Deselected += () => deselected++;
+            Engine.Step();
+            var centre = new Vector2(Screen.width / 2f, Screen.height / 2f);
+
+            // A drag on the ring, a quarter turn around the centre.
+            Drag(gizmo.gameObject, centre + new Vector2(300, 0), centre + new Vector2(0, 300), false);
+            Assert.Equal(90f, gizmo.transform.rotation.eulerAngles.z, 1);
+            Assert.Equal(2, turns);
+            Assert.Equal(1, ends);
+
+            // A drag from the middle moves the piece and leaves the rotation.
+            Drag(gizmo.gameObject, centre + new Vector2(10, 0), centre + new Vector2(200, 0), true);
+            Assert.Equal(2, moves);
+            Assert.Equal(2, turns);
+            Assert.True(gizmo.GetComponentInChildren<Image>().enabled);
+
+            // A tap elsewhere takes the selection away: the gizmo hides.
+            EventSystem.current.SetSelectedGameObject(null, new PointerEventData(EventSystem.current));
+            Assert.Equal(1, deselected);
+            Assert.False(gizmo.gameObject.activeSelf);
+        }
+
+        static void Drag(GameObject target, Vector2 from, Vector2 to, bool endDrag)
+        {
+            var data = new PointerEventData(EventSystem.current) { position = from, pressPosition = from };
+            ExecuteEvents.Execute(target, data, ExecuteEvents.pointerDownHandler);
+            ExecuteEvents.Execute(target, data, ExecuteEvents.beginDragHandler);
+            data.position = to;
+            ExecuteEvents.Execute(target, data, ExecuteEvents.dragHandler);
+            ExecuteEvents.Execute(target, data, ExecuteEvents.pointerUpHandler);
+            ExecuteEvents.Execute(target, data, ExecuteEvents.endDragHandler);
+        }
+
+        [Fact]
+        public void J54_ScrollableItem_ASwipeMovesItAndAPinchScalesIt()
+        {
+            new GameObject("EasyTouch").AddComponent<EasyTouch>();
+            var map = new GameObject("Map");
+            map.SetActive(false);
+            Set(map.AddComponent<ScrollableItem>(), "m_scrollType", ScrollableItem.ScrollType.Horizontal);
+            map.SetActive(true);
+            Engine.Step();
+            try
+            {
+                Input.touches = new[] { new Touch { phase = TouchPhase.Moved, position = new Vector2(500, 500), deltaPosition = new Vector2(-30, 2) } };
+                Engine.Step();
+                Assert.Equal(-0.04f, map.transform.position.x, 3);
+                Assert.Equal(0f, map.transform.position.y);
+
+                // Two fingers opening: a pinch out scales the item up.
+                Input.touches = new[]
+                {
+                    new Touch { phase = TouchPhase.Moved, position = new Vector2(400, 500), deltaPosition = new Vector2(-20, 0) },
+                    new Touch { phase = TouchPhase.Moved, position = new Vector2(600, 500), deltaPosition = new Vector2(20, 0) },
+                };
+                Engine.Step();
+                Assert.Equal(1.02f, map.transform.localScale.x, 3);
+                Assert.Equal(-0.04f, map.transform.position.x, 3);
+            }
+            finally { Input.touches = new Touch[0]; }
+        }
+
+        [Fact]
+        public void J55_ABButton_OpensTheSwitcherScene()
+        {
+            new GameObject("Button").AddComponent<ABButton>();
+            Engine.Step();
+            Engine.PressGUIButton("A/B");
+            Engine.Step();
+            Engine.Step();
+            Assert.Equal("ABSwitcher", Engine.SceneName);
         }
 
         [Fact]
