@@ -3,8 +3,8 @@
 // asked (bundle_paths, bundle_info, asset_info), only the keys named in the request's arguments are
 // given. An assessment's screens come from data/api/assessment_screens/<n>.json: starting gives the first, and
 // the server keeps each instance's place, so resuming gives its current screen and each answer or skip the
-// next (the last file is the completed answer). GET /cdn/<path> serves data/cdn/<path>; anything else is a
-// 404. Repeated slashes count as one.
+// next (the last file is the completed answer). GET /cdn/<path> serves data/cdn/<path> (/cdn/ its index.html);
+// anything else is a 404. Repeated slashes count as one.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -72,7 +72,7 @@ namespace GameServer
                     try { asked = JToken.Parse(arguments); } catch (Exception) { }
             }
             if (context.Request.HttpMethod == "POST" && path.StartsWith("api/")) file = Path.Combine(DataDir, "api", ScreenFile(path.Substring(4), asked) ?? path.Substring(4) + ".json");
-            if (context.Request.HttpMethod == "GET" && path.StartsWith("cdn/")) file = Path.Combine(DataDir, "cdn", path.Substring(4));
+            if (context.Request.HttpMethod == "GET" && path.StartsWith("cdn/")) file = Path.Combine(DataDir, "cdn", path.Substring(4) == "" ? "index.html" : path.Substring(4));
             var full = file == null ? null : Path.GetFullPath(file);
             if (full == null || !full.StartsWith(Path.GetFullPath(DataDir)) || !File.Exists(full))
             {
@@ -125,6 +125,7 @@ namespace GameServer
 
         public void Dispose()
         {
+            if (!m_listener.IsListening) return;
             m_listener.Stop();
             m_listener.Close();
         }

@@ -108,6 +108,7 @@ namespace NativeHost
                         case "userart_root_url": return m_app.ServerUrl + "/cdn/userart";
                     }
                 }
+                if (collection == "api_endpoints" && (key == "member_login" || key == "member_login_as")) return key;
                 Debug.LogWarning("[PhoneApp] unknown resource " + collection + "/" + key);
                 return null;
             }

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (not the engine): WWW downloads of http:// and file:// URLs in the
-// background, asset bundles in the stand-in's own JSON format, the Android bridge's object by class name,
+// background (the hosts the scripts name fetched from the server stand-in), asset bundles in the stand-in's own JSON format, the Android bridge's object by class name,
 // and the input and device classes the scripts read.
 using System;
 using System.Collections.Generic;
@@ -51,7 +51,7 @@ namespace UnityEngine
                     }
                     else
                     {
-                        var message = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, url);
+                        var message = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, ToThisMachine(url));
                         if (postData != null) message.Content = new ByteArrayContent(postData);
                         if (headers != null)
                             foreach (var h in headers)
@@ -69,6 +69,15 @@ namespace UnityEngine
                 m_done = true;
                 Interlocked.Decrement(ref Engine.s_pendingIO);
             });
+        }
+
+        /// <summary>A host the scripts name (setting GAME_HOSTS) stands for the server stand-in's content: http://host/path is fetched from GAME_SERVER/cdn/path.</summary>
+        static string ToThisMachine(string url)
+        {
+            var uri = new Uri(url);
+            var hosts = (Environment.GetEnvironmentVariable("GAME_HOSTS") ?? "content-host.example,google.com").Split(',');
+            if (!hosts.Contains(uri.Host)) return url;
+            return (Environment.GetEnvironmentVariable("GAME_SERVER") ?? "http://127.0.0.1:5080").TrimEnd('/') + "/cdn" + uri.PathAndQuery;
         }
 
         public string url { get; private set; }

@@ -157,9 +157,6 @@ namespace Game.Tests
             Engine.RunUntil(() => request.Response != null);
             Assert.True(request.Response.IsSuccess);
 
-            client.resources = new ResourceEnumeratePayload();
-            client.resources.m_apiDomains["api_root_url"] = Server.Url + "/api/";
-            client.resources.m_apiEndpoints["member_login"] = "member_login";
             bool? loggedIn = null;
             client.UserLoggedIn += ok => loggedIn = ok;
             client.Login();

@@ -101,6 +101,14 @@ namespace Game.Tests
             Assert.Equal("5 минут", Field<string>(gui, "m_pluralFrormStr3"));
             Assert.Equal("Файл", Field<string>(gui, "m_strWithContext1"));
             Assert.Equal("Напильник", Field<string>(gui, "m_strWithContext2"));
+
+            // English again: the look-ups give back their keys, and a tree translated anew stays English.
+            Engine.PressGUIButton("english");
+            Engine.Step();
+            Assert.Equal("{0} minute", Field<string>(gui, "m_pluralFrormStr2"));
+            Assert.Equal("File", Field<string>(gui, "m_strWithContext1"));
+            root.GetComponent<LFHandlerComponent>().Translate();
+            Assert.Equal("yes", fixture.localizedFieldYes);
         }
 
         [Fact]
@@ -147,8 +155,7 @@ namespace Game.Tests
         public void J10_ContentSyncPanel_DownloadsTheListedFiles()
         {
             var saved = Path.Combine(Application.streamingAssetsPath, "configexamplemodel");
-            var network = new GameObject("NetworkController").AddComponent<NetworkController>();
-            network.hostName = Server.Url + "/cdn/StreamingAssets";
+            new GameObject("NetworkController").AddComponent<NetworkController>();
             var panel = new GameObject("ABSwitcherPanel").AddComponent<ABSwitcherPanel>();
             Engine.Step();
             try
@@ -189,13 +196,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J16_AutoReset_ProbesThenResetsAndStartsAgain()
+        {
+            var appInit = LoadAppInitScene();
+            new GameObject("AutoReset").AddComponent<AutoResetApp>().ResetWhenConnected("BasicsLandingMain");
+            Engine.RunUntil(() => Engine.SceneName == "BasicsLandingMain", 5000);
+            Assert.Equal("BasicsLandingMain", Engine.SceneName);
+            Assert.True(appInit == null);
+            Assert.Null(Object.FindObjectOfType<AutoResetApp>());
+        }
+
+        [Fact]
         public void J16_InternetChecker_ReachableOnlyWhenTheServerAnswers()
         {
             StartApp("StudentHomepageMain");
             InternetChecker.interval = 0f;
-            // As the resource enumeration reply gives it.
-            Client.instance.resources = new ResourceEnumeratePayload();
-            Client.instance.resources.m_apiDomains["api_root_url"] = Server.Url + "/api/";
             bool? reported = null;
             InternetChecker.InternetReachabilityDelegate listener = r => reported = r;
             InternetChecker.OnInternetReachabilityChange += listener;
@@ -203,11 +218,8 @@ namespace Game.Tests
             Engine.RunUntil(() => reported != null, 2000);
             Assert.True(reported);
 
-            var closed = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-            closed.Start();
-            int port = ((System.Net.IPEndPoint)closed.LocalEndpoint).Port;
-            closed.Stop();
-            Client.instance.resources.m_apiDomains["api_root_url"] = "http://127.0.0.1:" + port + "/api/";
+            // The server gone, its port is closed.
+            Server.Dispose();
             reported = null;
             InternetChecker.CheckConnection();
             Engine.RunUntil(() => reported != null, 2000);

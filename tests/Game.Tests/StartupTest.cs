@@ -38,6 +38,8 @@ namespace Game.Tests
             if (Server != null) Server.Dispose();
             Server = ContentServer.Start("http://127.0.0.1:0", dataDir);
             App = PhoneApp.Start(Server.Url);
+            // The setting that points the hosts the code names at this server.
+            Environment.SetEnvironmentVariable("GAME_SERVER", Server.Url);
         }
 
         public override void Dispose()

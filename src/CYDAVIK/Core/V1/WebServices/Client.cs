@@ -106,13 +106,19 @@ namespace CYDAVIK.Core.V1.WebServices
 		}
 
 		/// <summary>
-		/// Reads both content root URLs from the Gate's api_domains; this throws if no Gate exists
-		/// yet.
+		/// Reads both content root URLs from the Gate's api_domains, and the resource tables when no
+		/// enumeration gave them; this throws if no Gate exists yet.
 		/// </summary>
 		void SetResource() {
             cdnContentRootUrl = Gate.Gate.Find().GetResource(API_DOMAINS_KEY, CDN_CONTENT_ROOT_URL_KEY);
             realCdnContentRootUrl = Gate.Gate.Find().GetResource(API_DOMAINS_KEY, REAL_CDN_CONTENT_ROOT_URL_KEY);
             Debug.Log("Cdn content root url: " + cdnContentRootUrl);
+            if (resources == null) {
+                // With no resource enumeration, the tables come from the same resources.
+                resources = new ResourceEnumeratePayload();
+                foreach (var key in new[] { "api_root_url", REAL_CDN_CONTENT_ROOT_URL_KEY }) resources.m_apiDomains[key] = Gate.Gate.Find().GetResource(API_DOMAINS_KEY, key);
+                foreach (var key in new[] { LOGIN_ENDPOINT_KEY, LOGIN_AS_ENDPOINT_KEY }) resources.m_apiEndpoints[key] = Gate.Gate.Find().GetResource("api_endpoints", key);
+            }
 		}
 
 		/// <summary>

@@ -4,7 +4,7 @@ namespace Core.Localization.LinguaFranca.Runtime
 {
     /// <summary>
     /// Translates keys with the loaded language: the gettext catalog, or the JSON keys. With
-    /// nothing loaded a key translates to itself.
+    /// nothing loaded, or English selected, a key translates to itself.
     /// </summary>
     public class TranslationInterpreter
     {
@@ -28,11 +28,13 @@ namespace Core.Localization.LinguaFranca.Runtime
 
         public LocalizationKeyContainer keys { get; set; }
 
+        private static bool english { get { return TranslationManager.instance.currentLanguage == Language.en_US; } }
+
         public string LocalizeString(string text)
         {
-            if (text == null)
+            if (text == null || english)
             {
-                return null;
+                return text;
             }
             if (useGetTextLibrary)
             {
@@ -49,7 +51,7 @@ namespace Core.Localization.LinguaFranca.Runtime
             }
             if (useGetTextLibrary)
             {
-                return catalog == null ? text : catalog.GetParticularString(context, text);
+                return catalog == null || english ? text : catalog.GetParticularString(context, text);
             }
             return LocalizeString(text);
         }
@@ -70,7 +72,7 @@ namespace Core.Localization.LinguaFranca.Runtime
 
         private string LocalizePlural(string text, string pluralForm, int n)
         {
-            if (useGetTextLibrary && catalog != null)
+            if (useGetTextLibrary && catalog != null && !english)
             {
                 return catalog.GetPluralString(text, pluralForm, n, n);
             }
