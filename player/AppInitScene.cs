@@ -25,9 +25,9 @@ namespace Player
             var container = prefab.AddComponent<PersistentContainer>();
             foreach (var scene in PersistentScenes)
             {
-                var child = new GameObject(scene);
+                var child = new GameObject(scene, typeof(RectTransform));
                 child.transform.SetParent(prefab.transform, false);
-                child.AddComponent<PersistentContainerChild>();
+                child.AddComponent<PersistentContainerChild>().sceneName = scene;
                 if (scene == ClassroomMainScene.NAME) ClassroomMainScene.Build(child.transform);
                 if (scene == StudentHomepageMainScene.NAME) StudentHomepageMainScene.Build(child.transform);
             }

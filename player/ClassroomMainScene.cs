@@ -4,8 +4,9 @@ using UnityEngine;
 namespace Player
 {
     /// <summary>
-    /// The objects of the persistent scene ClassroomMain, under its child of the persistent-container
-    /// prefab: the ClassroomControl with its camera, and the ClassroomResetter. The room comes from
+    /// The objects of the persistent scene ClassroomMain, on its child of the persistent-container
+    /// prefab: the ClassroomControl (whose classroom reports to the child), its camera and the
+    /// ClassroomResetter. The room comes from
     /// the classroom bundles.
     /// </summary>
     public static class ClassroomMainScene
@@ -14,12 +15,10 @@ namespace Player
 
         public static void Build(Transform sceneRoot)
         {
-            var control = new GameObject("ClassroomControl", typeof(RectTransform));
-            control.transform.SetParent(sceneRoot, false);
             var camera = new GameObject("Camera");
-            camera.transform.SetParent(control.transform, false);
+            camera.transform.SetParent(sceneRoot, false);
             camera.AddComponent<Camera>();
-            control.AddComponent<ClassroomControl>();
+            sceneRoot.gameObject.AddComponent<ClassroomControl>();
 
             var resetter = new GameObject("ClassroomResetter");
             resetter.transform.SetParent(sceneRoot, false);

@@ -45,7 +45,7 @@ namespace Player
                     arrived = Engine.RunUntil(() => Engine.SceneName == scene || app.Calls.Any(c => c.StartsWith("navigate ") && c != "navigate Native"), 20000);
                 }
                 // The scene's own start-up: its requests and downloads.
-                Engine.RunUntil(() => app.PendingRequests == 0, 2000);
+                Engine.RunUntil(() => app.PendingRequests == 0 && Engine.PendingIO == 0, 2000);
                 Engine.RunFrames(60);
                 Console.WriteLine(arrived ? "[Player] arrived: " + Describe(app, scene) : "[Player] did not arrive at " + scene);
                 return arrived ? 0 : 1;

@@ -12,7 +12,7 @@ using UnityEngine.UI;
 namespace Player
 {
     /// <summary>
-    /// The objects of the persistent scene StudentHomepageMain, under its child of the persistent-container
+    /// The objects of the persistent scene StudentHomepageMain, on its child of the persistent-container
     /// prefab: the StudentHomepageControl, the welcome intro and the tutorial hand; and the prefabs the
     /// homepage loads from Resources (the two layouts and the blank background and character pieces).
     /// Pictures are blank placeholders.
@@ -36,7 +36,7 @@ namespace Player
 
         public static void Build(Transform sceneRoot)
         {
-            Child(sceneRoot, "StudentHomepageControl").AddComponent<StudentHomepageControl>();
+            sceneRoot.gameObject.AddComponent<StudentHomepageControl>();
 
             var intro = Child(sceneRoot, "DalneTia");
             var clip = intro.AddComponent<GAFMovieClip>();

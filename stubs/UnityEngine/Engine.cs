@@ -91,6 +91,8 @@ namespace UnityEngine
             return condition();
         }
         internal static int s_pendingIO;
+        /// <summary>Downloads and requests in flight.</summary>
+        public static int PendingIO { get { return s_pendingIO; } }
 
         /// <summary>A prefab: an object kept out of the scene (no messages) that Instantiate copies.</summary>
         public static GameObject CreatePrefab(string name)
@@ -422,6 +424,11 @@ namespace UnityEngine
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string name)
         {
             if (routine == null) throw new NullReferenceException("routine is null");
+            if (!owner.gameObject.activeInHierarchy)
+            {
+                Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
+                return null;
+            }
             var c = new Coroutine { m_owner = owner, m_methodName = name };
             c.m_stack.Push(routine);
             owner.m_coroutines.Add(c);

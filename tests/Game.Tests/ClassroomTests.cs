@@ -76,8 +76,8 @@ namespace Game.Tests
         [Fact]
         public void J36_TeacherGreeting_VoiceAndAnimationThenMusicAndReplayOnTap()
         {
-            // The classroom is made while the app starts; the teacher greets on a visit after that.
-            OpenClassroom("StudentHomepageMain");
+            // The app opens on the classroom: it is built hidden, then shown, and the teacher greets.
+            OpenClassroom();
             var teacher = Room.GetComponentInChildren<Teacher>();
             var clip = teacher.GetComponent<GAFMovieClip>();
             // The voice the teacher plays with its animation; the music comes once the animation has ended.

@@ -46,7 +46,7 @@ namespace Game.Tests
             Assert.Equal(Language.zh_TW, TranslationManager.instance.currentLanguage);
             Assert.Contains(Engine.Log, l => l.Contains("Unable to parse language string klingon"));
 
-            var classroom = PersistentContainer.instance.transform.Find("ClassroomMain").gameObject;
+            var classroom = PersistentScene("ClassroomMain");
             Assert.True(classroom.activeSelf);
             PhoneApp.SendMessageToGame("Pause", "home");
             Assert.False(classroom.activeSelf);
@@ -86,7 +86,7 @@ namespace Game.Tests
             Transmitter.instance.ReceiveCommand(new LoadSceneSC("SubjectPageMain"));
             Engine.Step();
             Assert.Equal("SubjectPageMain", Engine.SceneName);
-            Assert.False(PersistentContainer.instance.transform.Find("StudentHomepageMain").gameObject.activeSelf);
+            Assert.False(PersistentScene("StudentHomepageMain").activeSelf);
 
             // Back goes to the Unity scene before.
             PhoneApp.SendMessageToGame("HandleBackEvent", null);
@@ -177,11 +177,12 @@ namespace Game.Tests
         public void J12_Analytics_TurnsItemsIntoTrackingCalls()
         {
             Started();
+            int before = App.Calls.Count;
             new Item { eventType = AnalyticsEventTypeEnum.VIEW, analyticsId = "homepage" }.TrackAnalyticsEvent();
             new Item { eventType = AnalyticsEventTypeEnum.CLICK, analyticsId = "reading" }.TrackAnalyticsEvent();
             new Item { eventType = AnalyticsEventTypeEnum.KEYBOARD_INTERACTION, analyticsId = "{\"key\":\"C\"}" }.TrackAnalyticsEvent();
             Assert.Equal(new[] { "trackPageView homepage", "trackPageAction @linkClick linkName=reading", "trackEvent {\"key\":\"C\"}" },
-                App.Calls.Where(c => c.StartsWith("track")).ToArray());
+                App.Calls.Skip(before).Where(c => c.StartsWith("track")).ToArray());
         }
     }
 }

@@ -19,6 +19,7 @@ namespace Game.Tests
         Keyboard OpenKeyboard(int songs = 2)
         {
             StartApp("StudentHomepageMain");
+            m_startSounds = CallCount("addSound");
             new GameObject("EventSystem").AddComponent<EventSystem>();
             Gate.Find().pendingJsonParams = "[[{\"bundle_key\":\"sp_keyboard\",\"variant\":\"V4_1_4\",\"platform\":\"android\"}]]";
             Client.instance.ApiRequest("unity_get_bundles", json => Keyboard.LoadBundle(
@@ -29,6 +30,8 @@ namespace Game.Tests
             Engine.RunFrames(5);
             return GameObject.Find("Keyboard").GetComponent<Keyboard>();
         }
+
+        int m_startSounds;
 
         static int ButtonCount() { var grid = GameObject.Find("Grid"); return grid == null ? 0 : grid.GetComponentsInChildren<MusicPlayButton>().Length; }
 
@@ -46,7 +49,8 @@ namespace Game.Tests
         public void J23_PlayANote_AKeyPressPlaysItsNoteThroughThePhoneApp()
         {
             OpenKeyboard();
-            Assert.Equal(6, CallCount("addSound"));
+            // One sound a key, beside the homepage's welcome.
+            Assert.Equal(6, CallCount("addSound") - m_startSounds);
 
             int before = CallCount("playSound");
             Press(Key("E").gameObject);

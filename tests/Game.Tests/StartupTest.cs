@@ -70,6 +70,12 @@ namespace Game.Tests
             return container == null || container.lastNavigatePersistentSceneSC == null ? null : container.lastNavigatePersistentSceneSC.scene;
         }
 
+        /// <summary>A persistent scene's object under the container, by its scene name.</summary>
+        protected static GameObject PersistentScene(string scene)
+        {
+            return PersistentContainer.instance.GetComponentsInChildren<PersistentContainerChild>(true).First(c => c.sceneName == scene).gameObject;
+        }
+
         protected int CallCount(string prefix) { return App.Calls.Count(c => c.StartsWith(prefix)); }
     }
 }

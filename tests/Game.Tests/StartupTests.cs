@@ -3,6 +3,7 @@ using System.Linq;
 using CYDAVIK.Core.Bundles.V1B;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.Core.V1.Gate;
+using CYDAVIK.Core.V1.Scenes;
 using NativeHost;
 using UnityEngine;
 using UnityEngine.UI;
@@ -33,6 +34,21 @@ namespace Game.Tests
             Assert.False(Active("abc_logo_com"));
             Engine.Step();
             Assert.Equal("BasicsLandingMain", Engine.SceneName);
+        }
+
+        [Fact]
+        public void J01_StartUpOnAUnityScene_ThePersistentScenesBuiltHiddenFirst()
+        {
+            StartApp("BasicsLandingMain");
+            Engine.RunUntil(() => App.PendingRequests == 0 && Engine.PendingIO == 0, 2000);
+            Engine.RunFrames(30);
+            Assert.Equal("BasicsLandingMain", Engine.SceneName);
+            foreach (var scene in PersistentContainer.instance.GetComponentsInChildren<PersistentContainerChild>(true))
+            {
+                Assert.True(scene.isReady);
+                Assert.False(scene.gameObject.activeSelf);
+            }
+            Assert.DoesNotContain(Engine.Log, l => l.StartsWith("[Exception]"));
         }
 
         [Fact]

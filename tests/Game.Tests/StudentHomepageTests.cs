@@ -130,7 +130,8 @@ namespace Game.Tests
         [Fact]
         public void J42_WelcomeIntro_PlaysOnTheFirstVisitOnly()
         {
-            OpenHomepage("Native");
+            // The app opens on the homepage: it is built hidden, then shown with its intro.
+            OpenHomepage();
             var intro = Object.FindObjectOfType<DalneTiaGaf>();
             var clip = intro.GetComponent<GAFMovieClip>();
             // The voice-over is downloaded, then played with the language's sequence.

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Linq;
 using CYDAVIK.Core.Synapse.V1;
 using UnityEngine;
@@ -32,15 +33,27 @@ namespace CYDAVIK.Core.V1.Scenes
 
         public bool IsPersistantScene(string sceneName)
         {
-            return GetComponentsInChildren<PersistentContainerChild>(true).Any(child => child.name == sceneName);
+            return GetComponentsInChildren<PersistentContainerChild>(true).Any(child => child.sceneName == sceneName);
         }
 
         /// <summary>
-        /// The container is ready once made: it calls back with its name. Its scenes build
-        /// themselves and report through their PersistentContainerChild.
+        /// Calls back with its name once each of its scenes has built itself and reported through
+        /// its PersistentContainerChild, and the pages have hidden their scenes (at the fixed update
+        /// after they report).
         /// </summary>
         public void InitPersistentObject(Action<string> onFinished)
         {
+            StartCoroutine(WaitForScenes(onFinished));
+        }
+
+        IEnumerator WaitForScenes(Action<string> onFinished)
+        {
+            while (!GetComponentsInChildren<PersistentContainerChild>(true).All(child => child.isReady))
+            {
+                yield return null;
+            }
+            yield return new WaitForFixedUpdate();
+            yield return null;
             if (onFinished != null)
             {
                 onFinished(gameObject.name);
@@ -52,7 +65,7 @@ namespace CYDAVIK.Core.V1.Scenes
             lastNavigatePersistentSceneSC = command;
             foreach (PersistentContainerChild child in GetComponentsInChildren<PersistentContainerChild>(true))
             {
-                child.gameObject.SetActive(child.name == command.scene);
+                child.gameObject.SetActive(child.sceneName == command.scene);
             }
         }
 

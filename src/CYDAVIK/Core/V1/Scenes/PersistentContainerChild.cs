@@ -3,11 +3,13 @@ using UnityEngine;
 namespace CYDAVIK.Core.V1.Scenes
 {
     /// <summary>
-    /// One persistent scene under the container, named after the scene; its page reports when it
-    /// is ready to show.
+    /// One persistent scene under the container, known by its scene name (its object may be
+    /// renamed by the scene's control); its page reports when it is ready to show.
     /// </summary>
     public class PersistentContainerChild : MonoBehaviour
     {
+        public string sceneName;
+
         public bool isReady { get; private set; }
 
         public bool isSuccess { get; private set; }
