@@ -51,7 +51,7 @@ namespace Player
             return prefab;
         }
 
-        /// <summary>The activity-group popup: a header and a scrolled list of tiles.</summary>
+        /// <summary>The activity-group popup: a header, a scrolled list of tiles and its close button.</summary>
         static GameObject BuildCategoryPopUp()
         {
             var prefab = Engine.CreatePrefab(CategoryPopUp.PREFAB_NAME);
@@ -64,6 +64,9 @@ namespace Player
             var popup = prefab.AddComponent<CategoryPopUp>();
             Set(popup, "m_elementsContainer", list.transform);
             Set(popup, "m_headerText", header);
+            var close = Child(prefab.transform, "CloseButton");
+            close.AddComponent<Image>();
+            Engine.AddPersistentListener(close.AddComponent<Button>().onClick, popup.OnCategoryPopUpCloseButtonClick);
             return prefab;
         }
     }

@@ -66,6 +66,12 @@ namespace UnityEngine
         /// <summary>Runs an action on the main thread at the start of the next frame (thread-safe).</summary>
         public static void Post(Action action) { s_mainThread.Enqueue(action); }
 
+        /// <summary>A call a scene or prefab holds on an event (the editor's persistent listener): kept by copies, pointed at the copy's object.</summary>
+        public static void AddPersistentListener(UnityEngine.Events.UnityEvent unityEvent, UnityEngine.Events.UnityAction call)
+        {
+            unityEvent.m_PersistentCalls.Add(new UnityEngine.Events.PersistentCall { m_Target = (Object)call.Target, m_MethodName = call.Method.Name });
+        }
+
         /// <summary>A press of the IMGUI button with this label: it reports true once, in the next frame's OnGUI.</summary>
         public static void PressGUIButton(string label) { GUI.s_pressed.Add(label); }
 
@@ -350,8 +356,13 @@ namespace UnityEngine
                 return copy;
             }
             var type = value.GetType();
-            // Serialized by value: each copy gets its own. An event keeps no listener added at run time.
-            if (value is UnityEngine.Events.UnityEventBase) return map[value] = Activator.CreateInstance(type, true);
+            // Serialized by value: each copy gets its own. An event keeps its persistent calls, no listener added at run time.
+            if (value is UnityEngine.Events.UnityEventBase)
+            {
+                var e = (UnityEngine.Events.UnityEventBase)(map[value] = Activator.CreateInstance(type, true));
+                e.m_PersistentCalls = (List<UnityEngine.Events.PersistentCall>)Remap(((UnityEngine.Events.UnityEventBase)value).m_PersistentCalls, map);
+                return e;
+            }
             if (type.IsClass && !(value is Object) && type.IsDefined(typeof(SerializableAttribute), false) && type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
             {
                 var copy = map[value] = Activator.CreateInstance(type, true);

@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine (not the engine): events that hold their listeners and call them in order.
+// Stand-in for the Unity engine (not the engine): events that hold their listeners and call them in order, the
+// persistent ones (held by a scene or prefab) first.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,16 +14,28 @@ namespace UnityEngine.Events
     public abstract class UnityEventBase
     {
         protected readonly List<Delegate> m_listeners = new List<Delegate>();
+        // The calls a scene or prefab holds (Engine.AddPersistentListener): copied with the object, run before the others.
+        internal List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
         public void RemoveAllListeners() { m_listeners.Clear(); }
-        public int GetPersistentEventCount() { return 0; }
+        public int GetPersistentEventCount() { return m_PersistentCalls.Count; }
+        protected void InvokePersistent()
+        {
+            foreach (var call in m_PersistentCalls.ToList())
+                if (call.m_Target != null)
+                    try { call.m_Target.GetType().GetMethod(call.m_MethodName, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, Type.EmptyTypes, null).Invoke(call.m_Target, null); }
+                    catch (System.Reflection.TargetInvocationException e) { Debug.LogException(e.InnerException); }
+        }
     }
+
+    [Serializable]
+    internal class PersistentCall { public Object m_Target; public string m_MethodName; }
 
     [Serializable]
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { m_listeners.Add(call); }
         public void RemoveListener(UnityAction call) { m_listeners.Remove(call); }
-        public void Invoke() { foreach (var d in m_listeners.ToList()) ((UnityAction)d)(); }
+        public void Invoke() { InvokePersistent(); foreach (var d in m_listeners.ToList()) ((UnityAction)d)(); }
     }
 
     [Serializable]

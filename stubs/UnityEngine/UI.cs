@@ -312,7 +312,8 @@ namespace UnityEngine.UI
 
     public class Text : MaskableGraphic, ILayoutElement
     {
-        public virtual string text { get; set; } = "";
+        [SerializeField] string m_Text = "";
+        public virtual string text { get { return m_Text; } set { m_Text = value; } }
         public Font font { get; set; }
         public int fontSize { get; set; } = 14;
         public FontStyle fontStyle { get; set; }

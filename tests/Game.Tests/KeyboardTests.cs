@@ -96,7 +96,8 @@ namespace Game.Tests
             Assert.False(labels.Find("NotesOn").gameObject.activeSelf);
 
             Press(labels.Find("NotesOff/Button").gameObject);
-            Assert.True(Key("C").Find("Name").gameObject.activeSelf);
+            Assert.All("CDEFGA", n => Assert.True(Key(n.ToString()).Find("Name").gameObject.activeSelf));
+            Assert.All("CDEFGA", n => Assert.Equal(n.ToString(), Key(n.ToString()).Find("Name").GetComponent<Text>().text));
             Assert.True(labels.Find("NotesOn").gameObject.activeSelf);
             Assert.Contains(App.Calls, c => c.EndsWith("native first grade art and music:keyboard:name of notes on"));
 

@@ -69,6 +69,32 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J26_PageInChinese_BuildsAndHidesItsProgressIndicator()
+        {
+            StartApp("Native");
+            PhoneApp.SendMessageToGame("NavigateWithParameters", "{\"scene\":\"SubjectPageMain\",\"parameters\":{\"id\":\"music\",\"user_language\":\"zhs\"}}");
+            try
+            {
+                Booted();
+                Assert.NotEmpty(GameObject.Find("Grid").GetComponentsInChildren<ActivityButton>());
+                Assert.Equal("toggleProgressIndicator False", App.Calls.Last(c => c.StartsWith("toggleProgressIndicator")));
+                Assert.DoesNotContain(Engine.Log, l => l.StartsWith("[Exception]"));
+            }
+            finally { Core.Localization.LinguaFranca.Runtime.TranslationManager.instance.SelectLanguage(Core.Localization.LinguaFranca.Runtime.Language.en_US); }
+        }
+
+        [Fact]
+        public void J38_ActivityGroupPopup_ItsCloseButtonClosesIt()
+        {
+            OpenPage();
+            Tap(GameObject.Find("Grid").GetComponentsInChildren<ActivityButton>()[1]);
+            Engine.RunUntil(() => CategoryPopUp.Find() != null && App.PendingRequests == 0, 500);
+            CategoryPopUp.Find().transform.Find("CloseButton").GetComponent<Button>().OnPointerClick(new PointerEventData(EventSystem.current));
+            Engine.Step();
+            Assert.Null(CategoryPopUp.Find());
+        }
+
+        [Fact]
         public void J27_PageBuildAndChoice_BuildsTheTabsShowsActivitiesAndKeepsTheSession()
         {
             var controller = OpenPage();
@@ -148,6 +174,14 @@ namespace Game.Tests
             Assert.Equal(1, App.Calls.Count(c => c.Contains("linkClick")));
             var choices = menu.GetComponentsInChildren<GradeSelectButton>();
             Assert.Equal(new[] { "pres", "prek", "kind" }, choices.Select(c => Field<string>(c, "m_gradePrefix")).ToArray());
+
+            // J43: its close button slides it out without a choice; shown again, a grade reloads the page.
+            menu.transform.Find("CloseButton").GetComponent<Button>().OnPointerClick(new PointerEventData(EventSystem.current));
+            Engine.RunFrames(40);
+            Assert.NotEqual(Vector2.zero, ((RectTransform)menu.transform).anchoredPosition);
+            Assert.DoesNotContain("navigateScene SubjectPageMain", App.Calls);
+            Tap(grade);
+            Engine.RunFrames(40);
 
             Tap(choices[0]);
             Assert.Contains("navigateScene SubjectPageMain", App.Calls);

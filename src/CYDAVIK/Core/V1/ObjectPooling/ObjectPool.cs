@@ -19,12 +19,14 @@ namespace CYDAVIK.Core.V1.ObjectPooling
         {
             m_recycled[prefab] = new List<Component>();
             m_spawned[prefab] = new List<Component>();
+            // The copies are made inactive, so their Awake waits for Spawn.
+            bool active = prefab.gameObject.activeSelf;
+            prefab.gameObject.SetActive(false);
             for (int i = 0; i < initialPoolSize; i++)
             {
-                T copy = Object.Instantiate(prefab);
-                copy.gameObject.SetActive(false);
-                m_recycled[prefab].Add(copy);
+                m_recycled[prefab].Add(Object.Instantiate(prefab));
             }
+            prefab.gameObject.SetActive(active);
         }
 
         public static T Spawn<T>(this T prefab) where T : Component
