@@ -43,9 +43,10 @@ namespace UnityEngine
             {
                 try
                 {
-                    if (url.StartsWith("file://", StringComparison.OrdinalIgnoreCase))
+                    // A rooted path is the device's streaming-assets URL, read as a file.
+                    if (url.StartsWith("file://", StringComparison.OrdinalIgnoreCase) || Path.IsPathRooted(url))
                     {
-                        var path = Uri.UnescapeDataString(url.Substring(7));
+                        var path = Path.IsPathRooted(url) ? url : Uri.UnescapeDataString(url.Substring(7));
                         if (File.Exists(path)) m_bytes = File.ReadAllBytes(path);
                         else m_error = "Couldn't open file " + path;
                     }

@@ -173,7 +173,7 @@ namespace Game.Tests
             }
             finally
             {
-                foreach (var dir in new[] { "configexamplemodel", "drawingmodel", "fileinfocontainer" })
+                foreach (var dir in new[] { "configexamplemodel", "drawingmodel/initialdocs_a", "fileinfocontainer" })
                     Directory.Delete(Path.Combine(Application.streamingAssetsPath, dir), true);
             }
         }

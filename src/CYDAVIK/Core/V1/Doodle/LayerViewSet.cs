@@ -61,8 +61,7 @@ namespace CYDAVIK.Core.V1.Doodle
             view.rect = layer.rect;
             view.texture = layer.texture;
             view.SetColor(layer.color);
-            ((RectTransform)go.transform).sizeDelta = layer.rect.size;
-            go.transform.localPosition = layer.rect.center - new Vector2(command.documentWidth, command.documentHeight) / 2f;
+            Place(view, layer.rect);
             m_views[layer.id] = view;
             Restack();
             return 0;
@@ -90,7 +89,19 @@ namespace CYDAVIK.Core.V1.Doodle
             LayerView view = GetLayerViewById(command.layerId);
             view.rect = command.rect;
             view.texture = command.texture;
+            Place(view, command.rect);
             return 0;
+        }
+
+        /// <summary>
+        /// Sizes the view to the rect and places it there, in the pixels of the document's canvas,
+        /// centred on this object.
+        /// </summary>
+        private static void Place(LayerView view, Rect rect)
+        {
+            DrawingDocument doc = ((DrawingModel)Facade.instance.CurrentModel).GetDrawingDocument();
+            ((RectTransform)view.transform).sizeDelta = rect.size;
+            view.transform.localPosition = rect.center - new Vector2(doc.width, doc.height) / 2f;
         }
 
         private void Restack()

@@ -5,7 +5,7 @@ using UnityEngine;
 namespace CYDAVIK.Core.V1.Doodle
 {
     /// <summary>
-    /// Gives a layer a finished stroke's texture, placed at rect; undo puts the old one back.
+    /// Gives a layer a finished stroke's texture, placed at rect.
     /// </summary>
     public class UpdateLayerTextureIC : InputCommand
     {
@@ -13,9 +13,6 @@ namespace CYDAVIK.Core.V1.Doodle
         private int m_layerId;
         private Rect m_rect;
         private Rect m_textureRect;
-        private Texture2D m_oldTexture;
-        private Rect m_oldRect;
-        private Rect m_oldTextureRect;
 
         public UpdateLayerTextureIC(Texture2D texture, int layerId, Rect rect, Rect textureRect)
         {
@@ -28,24 +25,10 @@ namespace CYDAVIK.Core.V1.Doodle
         protected override List<OutputCommand> Execute(Model modelBase)
         {
             Layer layer = ((DrawingModel)modelBase).GetDrawingDocument().layers.GetById(m_layerId);
-            m_oldTexture = layer.texture;
-            m_oldRect = layer.rect;
-            m_oldTextureRect = layer.textureRect;
-            return SetLayer(layer, m_texture, m_rect, m_textureRect);
-        }
-
-        protected override List<OutputCommand> UnExecute(Model modelBase)
-        {
-            Layer layer = ((DrawingModel)modelBase).GetDrawingDocument().layers.GetById(m_layerId);
-            return SetLayer(layer, m_oldTexture, m_oldRect, m_oldTextureRect);
-        }
-
-        private List<OutputCommand> SetLayer(Layer layer, Texture2D texture, Rect rect, Rect textureRect)
-        {
-            layer.texture = texture;
-            layer.rect = rect;
-            layer.textureRect = textureRect;
-            return new List<OutputCommand> { new UpdateLayerTextureOC(m_layerId, texture, rect) };
+            layer.texture = m_texture;
+            layer.rect = m_rect;
+            layer.textureRect = m_textureRect;
+            return new List<OutputCommand> { new UpdateLayerTextureOC(m_layerId, m_texture, m_rect) };
         }
     }
 }

@@ -6,7 +6,8 @@ using UnityEngine;
 namespace CYDAVIK.Core.V1.Frameworks.MonoMVC
 {
     /// <summary>
-    /// Loads the document "&lt;documentName&gt;/main.json" from the folder and starts it.
+    /// Loads the document "&lt;model&gt;/&lt;A/B folder&gt;/&lt;documentName&gt;/main.json" from the folder (the
+    /// model's folder is its type name in lower case, as the file lists name it) and starts it.
     /// </summary>
     public class LoadDocumentIC : InputCommand
     {
@@ -23,7 +24,7 @@ namespace CYDAVIK.Core.V1.Frameworks.MonoMVC
 
         protected override List<OutputCommand> Execute(Model model)
         {
-            string content = FileSystem.instance.GetFileContent(m_folderType, m_documentName + "/main.json");
+            string content = FileSystem.instance.GetFileContent(m_folderType, model.GetType().Name.ToLower(), Facade.currentFolderNameABtesting, m_documentName, "main.json");
             Document document = content == null ? null : Loader.instance.LoadObjectFromString(content, m_documentType) as Document;
             if (document == null)
             {
