@@ -33,14 +33,14 @@ namespace Player
             Engine.ResourcePrefabs[TakeAssessmentListElement.PREFAB_NAME] = () => ListElement<TakeAssessmentListElement, TakeAssessmentComprehensiveAssessment>(TakeAssessmentListElement.PREFAB_NAME);
             Engine.ResourcePrefabs[TakeAssessmentSkillGroup.PREFAB_NAME] = () => Prefab<TakeAssessmentSkillGroup>(TakeAssessmentSkillGroup.PREFAB_NAME);
             Engine.ResourcePrefabs[TakeAssessmentIndividualSkill.PREFAB_NAME] = () => Prefab<TakeAssessmentIndividualSkill>(TakeAssessmentIndividualSkill.PREFAB_NAME);
-            Engine.ResourcePrefabs[ResultAssessmentListElement.PREFAB_NAME] = () => ListElement<ResultAssessmentListElement, ResultComprehensiveAssessment>(ResultAssessmentListElement.PREFAB_NAME);
+            Engine.ResourcePrefabs[ResultAssessmentListElement.PREFAB_NAME] = () => Inactive(ListElement<ResultAssessmentListElement, ResultComprehensiveAssessment>(ResultAssessmentListElement.PREFAB_NAME).GetComponentInChildren<ResultComprehensiveAssessment>(true), ResultButtons).transform.root.gameObject;
             Engine.ResourcePrefabs[ResultAssessmentSkillGroup.PREFAB_NAME] = () => Prefab<ResultAssessmentSkillGroup>(ResultAssessmentSkillGroup.PREFAB_NAME);
-            Engine.ResourcePrefabs[ResultAssessmentIndividualSkill.PREFAB_NAME] = () => Prefab<ResultAssessmentIndividualSkill>(ResultAssessmentIndividualSkill.PREFAB_NAME);
+            Engine.ResourcePrefabs[ResultAssessmentIndividualSkill.PREFAB_NAME] = () => Inactive(Prefab<ResultAssessmentIndividualSkill>(ResultAssessmentIndividualSkill.PREFAB_NAME).GetComponent<ResultAssessmentIndividualSkill>(), ResultButtons).gameObject;
             Engine.ResourcePrefabs[ResultsBarControl.BAR_PREFAB_NAME] = () => Prefab<ResultSkillProgressBar>(ResultsBarControl.BAR_PREFAB_NAME);
             Engine.ResourcePrefabs[ResultsBarControl.LABEL_PREFAB_NAME] = BuildResultLabel;
             Engine.ResourcePrefabs[AssignLessonsModal.PREFAB_NAME_TABLET] = () => Prefab<AssignLessonsModal>(AssignLessonsModal.PREFAB_NAME_TABLET);
-            Engine.ResourcePrefabs[LessonListElement.PREFAB_TABLET] = () => AccordionPrefab<LessonListElement>(LessonListElement.PREFAB_TABLET);
-            Engine.ResourcePrefabs[AssignedLesson.PREFAB_NAME_TABLET] = () => AccordionPrefab<AssignedLesson>(AssignedLesson.PREFAB_NAME_TABLET);
+            Engine.ResourcePrefabs[LessonListElement.PREFAB_TABLET] = () => AccordionPrefab<LessonListElement>(LessonListElement.PREFAB_TABLET, "m_lessonsParent");
+            Engine.ResourcePrefabs[AssignedLesson.PREFAB_NAME_TABLET] = () => AccordionPrefab<AssignedLesson>(AssignedLesson.PREFAB_NAME_TABLET, "m_parentActivity");
             Engine.ResourcePrefabs[ActivityLesson.PREFAB_NAME_TABLET] = () => Prefab<ActivityLesson>(ActivityLesson.PREFAB_NAME_TABLET);
             Engine.ResourcePrefabs[AssignLessonConfirmPopup.PREFAB_NAME] = () => Prefab<AssignLessonConfirmPopup>(AssignLessonConfirmPopup.PREFAB_NAME,
                 "m_lessonNamePrefab", Prefab<AssignLessonConfirmLessonName>("AssignLessonConfirmLessonName"));
@@ -59,7 +59,35 @@ namespace Player
             Engine.ResourcePrefabs[ConfirmPopup.PREFAB_NAME] = () => Prefab<ConfirmPopup>(ConfirmPopup.PREFAB_NAME);
             Engine.ResourcePrefabs["InfoModal"] = () => Prefab<InfoModal>("InfoModal");
             Engine.ResourcePrefabs["AssessmentInfoModal"] = () => Prefab<AssessmentInfoModal>("AssessmentInfoModal");
-            Engine.ResourcePrefabs[MembershipModal.PREFAB_NAME] = () => Prefab<MembershipModal>(MembershipModal.PREFAB_NAME);
+            Engine.ResourcePrefabs[MembershipModal.PREFAB_NAME] = BuildMembershipModal;
+        }
+
+        /// <summary>The buttons and marks a results row switches on by its status.</summary>
+        static readonly string[] ResultButtons = { "m_takeAssessmentButton", "m_resumeAssessmentButton", "m_retakeAssessmentButton",
+            "m_assignLessonsButton", "m_lessonProgressButton", "m_lessonCompleted" };
+
+        /// <summary>Holds inactive the children the named fields refer to, which the scripts switch on.</summary>
+        static T Inactive<T>(T component, params string[] fields) where T : Component
+        {
+            foreach (var name in fields)
+            {
+                FieldInfo field = null;
+                for (var type = component.GetType(); field == null; type = type.BaseType)
+                    field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+                var value = field.GetValue(component);
+                (value as GameObject ?? ((Component)value).gameObject).SetActive(false);
+            }
+            return component;
+        }
+
+        /// <summary>The membership popup, with its close button.</summary>
+        static GameObject BuildMembershipModal()
+        {
+            var prefab = Prefab<MembershipModal>(MembershipModal.PREFAB_NAME);
+            var close = Child(prefab.transform, "CloseButton");
+            close.AddComponent<Image>();
+            Engine.AddPersistentListener(close.AddComponent<Button>().onClick, prefab.GetComponent<MembershipModal>().OnCancelButton);
+            return prefab;
         }
 
         public static void Build()
@@ -190,13 +218,21 @@ namespace Player
             protos.AddComponent<ProtoViewFactory>();
             var hidden = Child(protos.transform, "Hidden");
             hidden.SetActive(false);
-            Proto(hidden.transform, 1, false);
-            Proto(hidden.transform, 6, true);
-            Proto(hidden.transform, -6, false, "boolUserInput");
-            Proto(hidden.transform, 9, true);
-            Proto(hidden.transform, -9, false, "stringUserInput");
-            Proto(hidden.transform, 7, true);
-            Proto(hidden.transform, 202, true).AddComponent<ToggleGroup>();
+            // A kind for each screen the cards map: no answers; answers chosen, for one question or each of
+            // several (201); a word typed; a picture dragged (202).
+            foreach (var id in new[] { 1, 10, 12 }) Proto(hidden.transform, id, false);
+            foreach (var id in new[] { 2, 3, 5, 6, 11, 13, 201 })
+            {
+                Proto(hidden.transform, id, true);
+                Proto(hidden.transform, -id, false, "boolUserInput");
+            }
+            foreach (var id in new[] { 8, 9 })
+            {
+                Proto(hidden.transform, id, true);
+                Proto(hidden.transform, -id, false, "stringUserInput");
+            }
+            foreach (var id in new[] { 4, 7 }) Proto(hidden.transform, id, true);
+            Proto(hidden.transform, 202, true);
             Proto(hidden.transform, -202, false, "drag");
 
             Set(prefab.AddComponent<ExperienceControl>(), "m_skipButton", skip.AddComponent<Button>(), "m_progressBar", progressBar,
@@ -217,6 +253,7 @@ namespace Player
             var image = Child(proto.transform, "image");
             image.AddComponent<Image>();
             if (id == 202) image.AddComponent<DropHandler>();
+            if (id == 201 || id == 202) proto.AddComponent<ToggleGroup>();
             if (answers) Child(proto.transform, "Answers").AddComponent<VerticalLayoutGroup>();
             if (input == "boolUserInput") { var toggle = Child(proto.transform, input); toggle.AddComponent<Image>(); toggle.AddComponent<Toggle>(); }
             if (input == "stringUserInput") Child(proto.transform, input).AddComponent<InputField>();
@@ -286,14 +323,21 @@ namespace Player
             return prefab;
         }
 
-        /// <summary>A prefab of the component that opens and closes under a header of its own.</summary>
-        static GameObject AccordionPrefab<T>(string path) where T : Component
+        /// <summary>
+        /// A prefab of the component that opens and closes under a header of its own: its references
+        /// sit under the header, but for the content that collapses.
+        /// </summary>
+        static GameObject AccordionPrefab<T>(string path, string content) where T : Component
         {
             var prefab = Engine.CreatePrefab(path.Split('/').Last());
             prefab.AddComponent<RectTransform>();
             var header = Child(prefab.transform, "Header").transform;
             Accordion(prefab, header);
-            Fill(prefab.AddComponent<T>());
+            var component = prefab.AddComponent<T>();
+            var body = Child(prefab.transform, content.Substring(2));
+            body.AddComponent<VerticalLayoutGroup>();
+            Set(component, content, body);
+            Fill(component, 0, header);
             return prefab;
         }
 

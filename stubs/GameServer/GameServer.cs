@@ -1,9 +1,9 @@
 // Stand-in for the game's API and content server (not the server): a small HttpListener on 127.0.0.1.
 // POST /api/<endpoint> answers data/api/<endpoint>.json; where its payload holds tables keyed by what was
 // asked (bundle_paths, bundle_info, asset_info), only the keys named in the request's arguments are
-// given. An assessment's screens come from data/api/assessment_screens/<n>.json: starting gives the first, and
-// the server keeps each instance's place, so resuming gives its current screen and each answer or skip the
-// next (the last file is the completed answer). GET /cdn/<path> serves data/cdn/<path> (/cdn/ its index.html);
+// given. An assessment's screens come from data/api/assessment_screens/<assessment id>/<n>.json: starting gives
+// the first, and the server keeps each instance's place, so resuming gives its current screen, an answer the
+// next and a skip the next skill's first (the last file is the completed answer). GET /cdn/<path> serves data/cdn/<path> (/cdn/ its index.html);
 // anything else is a 404. Repeated slashes count as one.
 using System;
 using System.Collections.Generic;
@@ -102,25 +102,61 @@ namespace GameServer
             return System.Text.Encoding.UTF8.GetBytes(answer.ToString());
         }
 
-        readonly Dictionary<string, int> m_screenOfInstance = new Dictionary<string, int>();
+        readonly Dictionary<string, KeyValuePair<string, int>> m_screenOfInstance = new Dictionary<string, KeyValuePair<string, int>>();
 
-        /// <summary>The screen file an assessment request is answered with, or null for other endpoints.</summary>
+        /// <summary>
+        /// The screen file an assessment request is answered with, or null for other endpoints. An
+        /// assessment's screens are data/api/assessment_screens/&lt;assessment id&gt;/&lt;n&gt;.json, the last
+        /// one the completed answer; they name the assessment's instance. A start (child, assessment)
+        /// answers the first screen; the others name the instance: a resume answers its current screen
+        /// (for an instance not seen yet, the screen its first file names current), a submit the next
+        /// one, a skip the first later screen of another skill.
+        /// </summary>
         string ScreenFile(string endpoint, JToken asked)
         {
             var screens = Path.Combine(DataDir, "api", "assessment_screens");
             bool start = endpoint == "user_start_assessment";
             if (!start && endpoint != "user_resume_assessment" && endpoint != "user_submit_screen" && endpoint != "user_skip_assessment_skill") return null;
-            if (!Directory.Exists(screens)) return null;
-            int last = Directory.GetFiles(screens, "*.json").Length - 1;
+            if (!Directory.Exists(screens) || !(asked is JArray) || ((JArray)asked).Count < (start ? 2 : 1)) return null;
             lock (m_screenOfInstance)
             {
-                int screen = 0;
-                string instance = start ? (string)JObject.Parse(File.ReadAllText(Path.Combine(screens, "0.json")))["payload"]["assessment_instance"]["assessment_instance_id"]
-                    : asked is JArray && ((JArray)asked).Count > 0 ? asked[0].ToString() : "";
-                if (!start && m_screenOfInstance.TryGetValue(instance, out screen) && endpoint != "user_resume_assessment") screen = Math.Min(screen + 1, last);
-                m_screenOfInstance[instance] = screen;
-                return Path.Combine("assessment_screens", screen + ".json");
+                KeyValuePair<string, int> state;
+                string instance = start ? null : asked[0].ToString();
+                if (start)
+                {
+                    var folder = Path.Combine(screens, asked[1].ToString());
+                    if (!Directory.Exists(folder)) return null;
+                    instance = (string)Screen(folder, 0)["assessment_instance"]["assessment_instance_id"];
+                    state = new KeyValuePair<string, int>(folder, 0);
+                }
+                else if (!m_screenOfInstance.TryGetValue(instance, out state))
+                {
+                    var folder = Directory.GetDirectories(screens).FirstOrDefault(f => (string)Screen(f, 0)["assessment_instance"]["assessment_instance_id"] == instance);
+                    if (folder == null) return null;
+                    var current = (string)Screen(folder, 0)["assessment_instance"]["screen_id_current"];
+                    state = new KeyValuePair<string, int>(folder, Enumerable.Range(0, Last(folder)).FirstOrDefault(n => Screen(folder, n)["screen_info"][current] != null));
+                }
+                int screen = state.Value, last = Last(state.Key);
+                if (endpoint == "user_submit_screen") screen = Math.Min(screen + 1, last);
+                if (endpoint == "user_skip_assessment_skill")
+                {
+                    var skill = Skill(state.Key, screen);
+                    screen = Enumerable.Range(screen + 1, Math.Max(0, last - screen)).FirstOrDefault(n => Skill(state.Key, n) != skill);
+                    if (screen == 0) screen = last;
+                }
+                m_screenOfInstance[instance] = new KeyValuePair<string, int>(state.Key, screen);
+                return Path.Combine("assessment_screens", Path.GetFileName(state.Key), screen + ".json");
             }
+        }
+
+        static JToken Screen(string folder, int n) { return JObject.Parse(File.ReadAllText(Path.Combine(folder, n + ".json")))["payload"]; }
+
+        static int Last(string folder) { return Directory.GetFiles(folder, "*.json").Length - 1; }
+
+        static string Skill(string folder, int n)
+        {
+            var info = Screen(folder, n)["screen_info"] as JObject;
+            return info == null ? null : info.Properties().Select(p => (string)p.Value["skill_id"]).FirstOrDefault();
         }
 
         public void Dispose()

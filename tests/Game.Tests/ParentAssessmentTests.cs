@@ -105,6 +105,14 @@ namespace Game.Tests
             Assert.True(labels.GetChild(2).gameObject.activeSelf);
             Assert.Equal("2026-11-01", labels.GetChild(1).GetComponent<Text>().text);
             Assert.Equal("(less)", labels.GetChild(2).GetChild(0).GetComponent<Text>().text);
+
+            // Each row shows only its own buttons: the completed assessment retake and assign; the skill
+            // in progress resume; the one never started resume too, as the rows treat every status but STOP.
+            string Shown(Component row) => string.Join(",", new[] { "take", "resume", "retake", "assignLessons", "lessonProgress" }
+                .Where(b => Field<Button>(row, "m_" + b + (b.StartsWith("lesson") ? "Button" : b == "assignLessons" ? "Button" : "AssessmentButton")).gameObject.activeSelf)
+                .Concat(Field<GameObject>(row, "m_lessonCompleted").activeSelf ? new[] { "completed" } : new string[0]));
+            Assert.Equal("retake,assignLessons", Shown(Navigation.GetComponentInChildren<ResultComprehensiveAssessment>()));
+            Assert.Equal(new[] { "resume", "resume" }, Navigation.GetComponentsInChildren<ResultAssessmentIndividualSkill>(true).Select(Shown).ToArray());
         }
 
         [Fact]
@@ -152,12 +160,29 @@ namespace Game.Tests
             Assert.Equal(new[] { "Letter Names (1)", "Letter Sounds (1)" }, skills.Select(l => l.headerLabel.text).ToArray());
             var lesson = skills[0].GetComponentInChildren<AssignedLesson>();
             Assert.Equal("The Alphabet", lesson.lessonLabel.text);
+            // Every skill shows its name, and a skill opened its lessons' names; opening and closing leaves
+            // assign shown and "assigned" hidden where lessons are unassigned.
+            Assert.All(skills, l => Assert.True(l.headerLabel.gameObject.activeInHierarchy));
+            skills[1].Expand(true);
+            Assert.True(skills[1].GetComponentInChildren<AssignedLesson>().lessonLabel.gameObject.activeInHierarchy);
+            skills[0].Expand(false);
+            skills[0].Expand(true);
+            Assert.True(skills[0].assignLessonButton.gameObject.activeInHierarchy);
+            Assert.False(Field<GameObject>(skills[0], "m_assignedText").activeInHierarchy);
             Assert.Equal(new[] { "Farm Song", "Zoo Song" }, lesson.GetComponentsInChildren<ActivityLesson>(true).Select(a => a.labelActivity.text).ToArray());
 
             // Not a member: the membership popup, whose accept opens the membership page.
             Click(skills[0].assignLessonButton);
             Engine.Step();
             var membership = Assert.IsType<MembershipModal>(OpenModal());
+            // Its close button declines: nothing is assigned.
+            Click(membership.transform.Find("CloseButton").GetComponent<Button>());
+            Engine.Step();
+            Assert.Null(OpenModal());
+            Click(assign);
+            Click(OpenModal().GetComponentsInChildren<LessonListElement>()[0].assignLessonButton);
+            Engine.Step();
+            membership = Assert.IsType<MembershipModal>(OpenModal());
             Click(Accept(membership));
             Assert.True(Logged("OpenURL " + LessonListElement.MEMBERSHIP_URL));
             Assert.Equal(0, CallCount("requestApiPayload user_assign_lesson"));
@@ -263,8 +288,35 @@ namespace Game.Tests
             Click(Accept(OpenModal()));
             Engine.Step();
             Assert.Equal("[\"501\"]", Sent);
-            Engine.RunUntil(() => App.PendingRequests == 0 && QuestionCardViewBuilder.instance != null && QuestionCardViewBuilder.instance.CurrentQuestionCard != null, 600);
+            Engine.RunUntil(() => App.PendingRequests == 0 && OpenModal() is IntroPopup, 600);
             Assert.Equal(1, CallCount("requestApiPayload user_resume_assessment"));
+            Click(Accept(OpenModal()));
+            NextCard(null);
+            // Its current card, the second of its two.
+            Assert.Equal("Which letter is B?", Card.Find("text").GetComponent<Text>().text);
+            Assert.Equal("2 of 2", Progress);
+        }
+
+        [Fact]
+        public void J48_StartAnotherAssessment_ItsOwnScreenAndAChoiceOfWordsSent()
+        {
+            OpenScreen();
+            Navigation.Find("TakeAssessmentListElement(Clone)/IndividualList/IndividualHeader/Chevron").GetComponent<Toggle>().isOn = true;
+            Click(Navigation.GetComponentsInChildren<TakeAssessmentIndividualSkill>()[1].transform.Find("takeAssessmentButton").GetComponent<Button>());
+            Click(Accept(OpenModal()));
+            Engine.RunUntil(() => App.PendingRequests == 0 && OpenModal() is IntroPopup, 600);
+            Click(Accept(OpenModal()));
+            NextCard(null);
+            Assert.Equal("Which letter says mmm?", Card.Find("text").GetComponent<Text>().text);
+
+            // J49: words to choose from, one chosen and sent for this instance.
+            var answers = Card.GetComponentsInChildren<AnswerView>();
+            Assert.Equal(new[] { "M", "S" }, answers.Select(a => a.transform.Find("text").GetComponent<Text>().text).ToArray());
+            answers[0].transform.Find("boolUserInput").GetComponent<Toggle>().isOn = true;
+            Submit();
+            Assert.Equal("[602,[{\"question_id\":851,\"answer_id\":951,\"answer_response\":true,\"type\":\"\"}]]", Sent);
+            Engine.RunUntil(() => App.PendingRequests == 0 && OpenModal() is PACompletePopup, 600);
+            Assert.IsType<PACompletePopup>(OpenModal());
         }
 
         [Fact]
@@ -320,7 +372,8 @@ namespace Game.Tests
             Assert.Equal("[600]", Sent);
             NextCard(card);
             Assert.Equal(1, CallCount("requestApiPayload user_skip_assessment_skill"));
-            Assert.Equal("2 of 3", Progress);
+            // The next skill's first card.
+            Assert.Equal("3 of 3", Progress);
 
             // Back asks first; accepting closes the experience and reloads the assessments.
             int reloads = CallCount("requestApiPayload user_get_assessment_info");
