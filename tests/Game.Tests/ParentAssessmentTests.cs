@@ -279,19 +279,25 @@ namespace Game.Tests
             Assert.Equal("1 of 3", Progress);
         }
 
-        [Fact]
-        public void J48_ResumeAPausedAssessment()
+        /// <summary>A skill's button in the opened skills list, confirmed; then the intro accepted and the card in.</summary>
+        void OpenSkill(int index, string button, string sent)
         {
             OpenScreen();
             Navigation.Find("TakeAssessmentListElement(Clone)/IndividualList/IndividualHeader/Chevron").GetComponent<Toggle>().isOn = true;
-            Click(Navigation.GetComponentsInChildren<TakeAssessmentIndividualSkill>()[0].transform.Find("resumeAssessmentButton").GetComponent<Button>());
+            Click(Navigation.GetComponentsInChildren<TakeAssessmentIndividualSkill>()[index].transform.Find(button).GetComponent<Button>());
             Click(Accept(OpenModal()));
             Engine.Step();
-            Assert.Equal("[\"501\"]", Sent);
+            Assert.Equal(sent, Sent);
             Engine.RunUntil(() => App.PendingRequests == 0 && OpenModal() is IntroPopup, 600);
-            Assert.Equal(1, CallCount("requestApiPayload user_resume_assessment"));
             Click(Accept(OpenModal()));
             NextCard(null);
+        }
+
+        [Fact]
+        public void J48_ResumeAPausedAssessment()
+        {
+            OpenSkill(0, "resumeAssessmentButton", "[\"501\"]");
+            Assert.Equal(1, CallCount("requestApiPayload user_resume_assessment"));
             // Its current card, the second of its two.
             Assert.Equal("Which letter is B?", Card.Find("text").GetComponent<Text>().text);
             Assert.Equal("2 of 2", Progress);
@@ -300,13 +306,7 @@ namespace Game.Tests
         [Fact]
         public void J48_StartAnotherAssessment_ItsOwnScreenAndAChoiceOfWordsSent()
         {
-            OpenScreen();
-            Navigation.Find("TakeAssessmentListElement(Clone)/IndividualList/IndividualHeader/Chevron").GetComponent<Toggle>().isOn = true;
-            Click(Navigation.GetComponentsInChildren<TakeAssessmentIndividualSkill>()[1].transform.Find("takeAssessmentButton").GetComponent<Button>());
-            Click(Accept(OpenModal()));
-            Engine.RunUntil(() => App.PendingRequests == 0 && OpenModal() is IntroPopup, 600);
-            Click(Accept(OpenModal()));
-            NextCard(null);
+            OpenSkill(1, "takeAssessmentButton", "[\"1\",\"102\"]");
             Assert.Equal("Which letter says mmm?", Card.Find("text").GetComponent<Text>().text);
 
             // J49: words to choose from, one chosen and sent for this instance.
