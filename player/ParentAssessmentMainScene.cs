@@ -33,7 +33,12 @@ namespace Player
             Engine.ResourcePrefabs[TakeAssessmentListElement.PREFAB_NAME] = () => ListElement<TakeAssessmentListElement, TakeAssessmentComprehensiveAssessment>(TakeAssessmentListElement.PREFAB_NAME);
             Engine.ResourcePrefabs[TakeAssessmentSkillGroup.PREFAB_NAME] = () => Prefab<TakeAssessmentSkillGroup>(TakeAssessmentSkillGroup.PREFAB_NAME);
             Engine.ResourcePrefabs[TakeAssessmentIndividualSkill.PREFAB_NAME] = () => Prefab<TakeAssessmentIndividualSkill>(TakeAssessmentIndividualSkill.PREFAB_NAME);
-            Engine.ResourcePrefabs[ResultAssessmentListElement.PREFAB_NAME] = () => Inactive(ListElement<ResultAssessmentListElement, ResultComprehensiveAssessment>(ResultAssessmentListElement.PREFAB_NAME).GetComponentInChildren<ResultComprehensiveAssessment>(true), ResultButtons).transform.root.gameObject;
+            Engine.ResourcePrefabs[ResultAssessmentListElement.PREFAB_NAME] = () =>
+            {
+                var prefab = ListElement<ResultAssessmentListElement, ResultComprehensiveAssessment>(ResultAssessmentListElement.PREFAB_NAME);
+                Inactive(prefab.GetComponentInChildren<ResultComprehensiveAssessment>(true), ResultButtons);
+                return prefab;
+            };
             Engine.ResourcePrefabs[ResultAssessmentSkillGroup.PREFAB_NAME] = () => Prefab<ResultAssessmentSkillGroup>(ResultAssessmentSkillGroup.PREFAB_NAME);
             Engine.ResourcePrefabs[ResultAssessmentIndividualSkill.PREFAB_NAME] = () => Inactive(Prefab<ResultAssessmentIndividualSkill>(ResultAssessmentIndividualSkill.PREFAB_NAME).GetComponent<ResultAssessmentIndividualSkill>(), ResultButtons).gameObject;
             Engine.ResourcePrefabs[ResultsBarControl.BAR_PREFAB_NAME] = () => Prefab<ResultSkillProgressBar>(ResultsBarControl.BAR_PREFAB_NAME);

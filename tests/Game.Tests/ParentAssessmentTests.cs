@@ -108,11 +108,10 @@ namespace Game.Tests
 
             // Each row shows only its own buttons: the completed assessment retake and assign; the skill
             // in progress resume; the one never started resume too, as the rows treat every status but STOP.
-            string Shown(Component row) => string.Join(",", new[] { "take", "resume", "retake", "assignLessons", "lessonProgress" }
-                .Where(b => Field<Button>(row, "m_" + b + (b.StartsWith("lesson") ? "Button" : b == "assignLessons" ? "Button" : "AssessmentButton")).gameObject.activeSelf)
-                .Concat(Field<GameObject>(row, "m_lessonCompleted").activeSelf ? new[] { "completed" } : new string[0]));
-            Assert.Equal("retake,assignLessons", Shown(Navigation.GetComponentInChildren<ResultComprehensiveAssessment>()));
-            Assert.Equal(new[] { "resume", "resume" }, Navigation.GetComponentsInChildren<ResultAssessmentIndividualSkill>(true).Select(Shown).ToArray());
+            string Shown(Component row) => string.Join(",", new[] { "m_takeAssessmentButton", "m_resumeAssessmentButton", "m_retakeAssessmentButton", "m_assignLessonsButton", "m_lessonProgressButton" }
+                .Where(f => Field<Button>(row, f).gameObject.activeSelf).Concat(Field<GameObject>(row, "m_lessonCompleted").activeSelf ? new[] { "m_lessonCompleted" } : new string[0]));
+            Assert.Equal("m_retakeAssessmentButton,m_assignLessonsButton", Shown(Navigation.GetComponentInChildren<ResultComprehensiveAssessment>()));
+            Assert.Equal(new[] { "m_resumeAssessmentButton", "m_resumeAssessmentButton" }, Navigation.GetComponentsInChildren<ResultAssessmentIndividualSkill>(true).Select(Shown).ToArray());
         }
 
         [Fact]
