@@ -63,10 +63,9 @@ namespace Player
         {
             Button PaletteButton(string name, UnityAction onClick)
             {
-                var button = Child(palette, name);
-                button.AddComponent<Image>();
-                button.AddComponent<Button>().onClick.AddListener(onClick);
-                return button.GetComponent<Button>();
+                var button = ImageButton(palette, name);
+                button.onClick.AddListener(onClick);
+                return button;
             }
             var tools = new Tool[] { new CircleBrushTool(0, 8, 0.5f, false), new CircleBrushTexturedTool(1, 10, 0.5f, Layer.CreateMonoColorTexture(8, 8, Color.white)),
                 new BrushWithMasking(2, 8, 0.5f, false), new CrayonWithMasking(3, 1), new EraserTool(4, 8, 0.9f), new BucketTool(5, false, 0), new DropperTool(6, 1) };

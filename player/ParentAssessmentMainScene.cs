@@ -76,10 +76,7 @@ namespace Player
         {
             foreach (var name in fields)
             {
-                FieldInfo field = null;
-                for (var type = component.GetType(); field == null; type = type.BaseType)
-                    field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-                var value = field.GetValue(component);
+                var value = Field(component, name).GetValue(component);
                 (value as GameObject ?? ((Component)value).gameObject).SetActive(false);
             }
             return component;
@@ -89,9 +86,7 @@ namespace Player
         static GameObject BuildMembershipModal()
         {
             var prefab = Prefab<MembershipModal>(MembershipModal.PREFAB_NAME);
-            var close = Child(prefab.transform, "CloseButton");
-            close.AddComponent<Image>();
-            Engine.AddPersistentListener(close.AddComponent<Button>().onClick, prefab.GetComponent<MembershipModal>().OnCancelButton);
+            CloseButton(prefab.transform, prefab.GetComponent<MembershipModal>().OnCancelButton);
             return prefab;
         }
 

@@ -64,9 +64,7 @@ namespace Player
             var popup = prefab.AddComponent<CategoryPopUp>();
             Set(popup, "m_elementsContainer", list.transform);
             Set(popup, "m_headerText", header);
-            var close = Child(prefab.transform, "CloseButton");
-            close.AddComponent<Image>();
-            Engine.AddPersistentListener(close.AddComponent<Button>().onClick, popup.OnCategoryPopUpCloseButtonClick);
+            CloseButton(prefab.transform, popup.OnCategoryPopUpCloseButtonClick);
             return prefab;
         }
     }

@@ -25,10 +25,13 @@ namespace GameServer
         /// <summary>The data folder shipped beside the stand-in (copied to the build output).</summary>
         public static string DefaultDataDir { get { return Path.Combine(AppContext.BaseDirectory, "GameServerData"); } }
 
+        /// <summary>Where the stand-in runs by the setting GAME_SERVER.</summary>
+        public static string SettingUrl { get { return Environment.GetEnvironmentVariable("GAME_SERVER") ?? "http://127.0.0.1:5080"; } }
+
         /// <summary>Serves dataDir at url (from GAME_SERVER when null; a port of 0 takes a free one).</summary>
         public static ContentServer Start(string url = null, string dataDir = null)
         {
-            url = url ?? Environment.GetEnvironmentVariable("GAME_SERVER") ?? "http://127.0.0.1:5080";
+            url = url ?? SettingUrl;
             var uri = new Uri(url);
             int port = uri.Port;
             if (port == 0)

@@ -78,7 +78,7 @@ namespace UnityEngine
             var uri = new Uri(url);
             var hosts = (Environment.GetEnvironmentVariable("GAME_HOSTS") ?? "content-host.example,google.com").Split(',');
             if (!hosts.Contains(uri.Host)) return url;
-            return (Environment.GetEnvironmentVariable("GAME_SERVER") ?? "http://127.0.0.1:5080").TrimEnd('/') + "/cdn" + uri.PathAndQuery;
+            return GameServer.ContentServer.SettingUrl.TrimEnd('/') + "/cdn" + uri.PathAndQuery;
         }
 
         public string url { get; private set; }
