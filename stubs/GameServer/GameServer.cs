@@ -134,10 +134,11 @@ namespace GameServer
                 }
                 else if (!m_screenOfInstance.TryGetValue(instance, out state))
                 {
-                    var folder = Directory.GetDirectories(screens).FirstOrDefault(f => (string)Screen(f, 0)["assessment_instance"]["assessment_instance_id"] == instance);
-                    if (folder == null) return null;
-                    var current = (string)Screen(folder, 0)["assessment_instance"]["screen_id_current"];
-                    state = new KeyValuePair<string, int>(folder, Enumerable.Range(0, Last(folder)).FirstOrDefault(n => Screen(folder, n)["screen_info"][current] != null));
+                    var first = Directory.GetDirectories(screens).Select(f => new { folder = f, instance = Screen(f, 0)["assessment_instance"] })
+                        .FirstOrDefault(f => (string)f.instance["assessment_instance_id"] == instance);
+                    if (first == null) return null;
+                    var current = (string)first.instance["screen_id_current"];
+                    state = new KeyValuePair<string, int>(first.folder, Enumerable.Range(0, Last(first.folder)).FirstOrDefault(n => Screen(first.folder, n)["screen_info"][current] != null));
                 }
                 int screen = state.Value, last = Last(state.Key);
                 if (endpoint == "user_submit_screen") screen = Math.Min(screen + 1, last);
