@@ -20,10 +20,8 @@ namespace Game.Tests
             var nonMono = TestNonMonoBehaviorListener.instance;
 
             // The example's buttons: subscribe its listener, then send a change.
-            Engine.PressGUIButton("Subscribe Non MonoBehaviod Listener");
-            Engine.Step();
-            Engine.PressGUIButton("+1 = Send Synapse Command TestChangeValueSC");
-            Engine.Step();
+            PressGUI("Subscribe Non MonoBehaviod Listener");
+            PressGUI("+1 = Send Synapse Command TestChangeValueSC");
 
             Assert.Equal("1 of 100", Field<string>(shown, "valueToShow"));
             Assert.Equal("nothing to show", Field<string>(hidden, "valueToShow"));

@@ -191,16 +191,15 @@ namespace Game.Tests
         {
             var tool = new GameObject("AndroidPathTest").AddComponent<AndroidPathTest>();
             Engine.Step();
-            void Press(string label) { Engine.PressGUIButton(label); Engine.Step(); }
-            Press("load png");
+            PressGUI("load png");
             Assert.Equal(640, Field<Texture>(tool, "tex").width);
-            Press("load xml");
+            PressGUI("load xml");
             Assert.Contains("\"name\": \"doc_1\"", Field<string>(tool, "sss"));
-            Press("FileSystem GetFileContent");
+            PressGUI("FileSystem GetFileContent");
             Assert.Equal("{}", Field<string>(tool, "sss").Trim());
-            Press("load file in editor(win)");
+            PressGUI("load file in editor(win)");
             Assert.Equal("{}", Field<string>(tool, "sss").Trim());
-            Press("FileSystem png");
+            PressGUI("FileSystem png");
             Assert.Equal("painthole_1", Field<Texture>(tool, "tex").name);
         }
 

@@ -94,8 +94,7 @@ namespace Game.Tests
 
             // The test GUI's plural and context look-ups.
             var gui = new GameObject("Gui").AddComponent<TestLanguageGui>();
-            Engine.PressGUIButton("russian");
-            Engine.Step();
+            PressGUI("russian");
             Assert.Equal("1 минута", Field<string>(gui, "m_pluralFrormStr1"));
             Assert.Equal("2 минуты", Field<string>(gui, "m_pluralFrormStr2"));
             Assert.Equal("5 минут", Field<string>(gui, "m_pluralFrormStr3"));
@@ -103,8 +102,7 @@ namespace Game.Tests
             Assert.Equal("Напильник", Field<string>(gui, "m_strWithContext2"));
 
             // English again: the look-ups give back their keys, and a tree translated anew stays English.
-            Engine.PressGUIButton("english");
-            Engine.Step();
+            PressGUI("english");
             Assert.Equal("{0} minute", Field<string>(gui, "m_pluralFrormStr2"));
             Assert.Equal("File", Field<string>(gui, "m_strWithContext1"));
             root.GetComponent<LFHandlerComponent>().Translate();
@@ -160,8 +158,7 @@ namespace Game.Tests
             Engine.Step();
             try
             {
-                Engine.PressGUIButton("download AB version config from server to SA");
-                Engine.Step();
+                PressGUI("download AB version config from server to SA");
                 Engine.RunUntil(() => Engine.Log.Count(l => l.Contains("loaded one file")) == 3, 2000);
 
                 Assert.Equal(new[] { "[Log] loaded one file  1 of 3", "[Log] loaded one file  2 of 3", "[Log] loaded one file  3 of 3" },

@@ -122,13 +122,13 @@ namespace Game.Tests
             var centre = new Vector2(Screen.width / 2f, Screen.height / 2f);
 
             // A drag on the ring, a quarter turn around the centre.
-            Drag(gizmo.gameObject, centre + new Vector2(300, 0), centre + new Vector2(0, 300), false);
+            Drag(gizmo.gameObject, centre + new Vector2(300, 0), centre + new Vector2(0, 300));
             Assert.Equal(90f, gizmo.transform.rotation.eulerAngles.z, 1);
             Assert.Equal(2, turns);
             Assert.Equal(1, ends);
 
             // A drag from the middle moves the piece and leaves the rotation.
-            Drag(gizmo.gameObject, centre + new Vector2(10, 0), centre + new Vector2(200, 0), true);
+            Drag(gizmo.gameObject, centre + new Vector2(10, 0), centre + new Vector2(200, 0));
             Assert.Equal(2, moves);
             Assert.Equal(2, turns);
             Assert.True(gizmo.GetComponentInChildren<Image>().enabled);
@@ -139,7 +139,7 @@ namespace Game.Tests
             Assert.False(gizmo.gameObject.activeSelf);
         }
 
-        static void Drag(GameObject target, Vector2 from, Vector2 to, bool endDrag)
+        static void Drag(GameObject target, Vector2 from, Vector2 to)
         {
             var data = new PointerEventData(EventSystem.current) { position = from, pressPosition = from };
             ExecuteEvents.Execute(target, data, ExecuteEvents.pointerDownHandler);
@@ -184,8 +184,7 @@ namespace Game.Tests
         {
             new GameObject("Button").AddComponent<ABButton>();
             Engine.Step();
-            Engine.PressGUIButton("A/B");
-            Engine.Step();
+            PressGUI("A/B");
             Engine.Step();
             Assert.Equal("ABSwitcher", Engine.SceneName);
         }
