@@ -83,6 +83,39 @@ namespace Game.Tests
             finally { Core.Localization.LinguaFranca.Runtime.TranslationManager.instance.SelectLanguage(Core.Localization.LinguaFranca.Runtime.Language.en_US); }
         }
 
+        static string Label(Component tab) { return tab.transform.Find("Text").gameObject.activeSelf ? null : tab.transform.Find("TextImage").GetComponent<Image>().sprite.name; }
+
+        [Fact]
+        public void J26_InternationalMarket_LabelPicturesFollowTheLanguageAndAnUnknownIdIsLogged()
+        {
+            StartApp("Native");
+            PhoneApp.SendMessageToGame("NavigateWithParameters", "{\"scene\":\"SubjectPageMain\",\"parameters\":{\"id\":\"music\",\"market\":\"cn\"}}");
+            var controller = Booted();
+            Assert.Equal("zhs-tk-mu", controller.gateKey);
+            Assert.Equal(new[] { "songs_text_en", "chants_text_en", "keyboard_text_en" }, Categories.Select(Label).ToArray());
+            Assert.Equal("abcsongs_text_en", Label(Category("Songs").SubCategories[0]));
+            Assert.Contains(App.Calls, c => c.StartsWith("trackPageView") && c.Contains("\"pageDetail\":\"native member::native classroom::native music::native songs\""));
+            try
+            {
+                PhoneApp.SendMessageToGame("SetUserLanguage", "zhs");
+                Engine.RunFrames(3);
+                Assert.Equal("songs_text_cn", Label(Category("Songs")));
+                Assert.Equal("abcsongs_text_cn", Label(Category("Songs").SubCategories[0]));
+                Assert.Equal("zhs-fi-mu_text_cn", GameObject.Find("SubjectPage(Clone)").transform.Find("Header/TextImage").GetComponent<Image>().sprite.name);
+            }
+            finally { PhoneApp.SendMessageToGame("SetUserLanguage", "en"); }
+            Engine.RunFrames(3);
+            Assert.Equal("songs_text_en", Label(Category("Songs")));
+            Tap(GameObject.Find("Grid").GetComponentsInChildren<ActivityButton>()[0]);
+            Engine.Step();
+            Assert.Contains("navigate /html5/abc/activity/11", App.Calls);
+
+            PhoneApp.SendMessageToGame("NavigateWithParameters", "{\"scene\":\"SubjectPageMain\",\"parameters\":{\"id\":\"puzzles\",\"market\":\"cn\"}}");
+            Engine.RunUntil(() => Logged("Cannot log page view without a selected category"), 3000);
+            Assert.True(Logged("The id puzzles was not found in the category definitions. Cannot load subject page"));
+            Assert.DoesNotContain(Engine.Log, l => l.StartsWith("[Exception]"));
+        }
+
         [Fact]
         public void J38_ActivityGroupPopup_ItsCloseButtonClosesIt()
         {

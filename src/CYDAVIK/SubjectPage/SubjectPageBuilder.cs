@@ -1935,7 +1935,7 @@ namespace CYDAVIK.SubjectPage {
                     }
 
                 }else {
-                    GenerateAnalyticID(AnalyticsEventTypeEnum.VIEW, null);
+                    GenerateAnalyticID(AnalyticsEventTypeEnum.VIEW, (SubjectPageCategory)null);
                 }
             }
             TrackAnalyticsEvent();
