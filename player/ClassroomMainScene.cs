@@ -5,9 +5,8 @@ namespace Player
 {
     /// <summary>
     /// The objects of the persistent scene ClassroomMain, on its child of the persistent-container
-    /// prefab: the ClassroomControl (whose classroom reports to the child), its camera and the
-    /// ClassroomResetter. The room comes from
-    /// the classroom bundles.
+    /// prefab: the ClassroomControl (whose classroom reports to the child) and its camera; with them,
+    /// the ClassroomResetter at the root. The room comes from the classroom bundles.
     /// </summary>
     public static class ClassroomMainScene
     {
@@ -20,9 +19,8 @@ namespace Player
             camera.AddComponent<Camera>();
             sceneRoot.gameObject.AddComponent<ClassroomControl>();
 
-            var resetter = new GameObject("ClassroomResetter");
-            resetter.transform.SetParent(sceneRoot, false);
-            resetter.AddComponent<ClassroomResetter>();
+            // A root object: it keeps itself across scenes, and hears a pause whichever scene is shown.
+            new GameObject("ClassroomResetter").AddComponent<ClassroomResetter>();
         }
     }
 }

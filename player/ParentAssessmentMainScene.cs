@@ -107,6 +107,8 @@ namespace Player
             screen.SetActive(false);
             var control = screen.AddComponent<ParentAssessmentControl>();
             var tabs = Child(screen.transform, "Tabs");
+            // The bar spans the screen; its tabs share that width by their labels' lengths.
+            ((RectTransform)tabs.transform).sizeDelta = new Vector2(Screen.width, 100);
             var tabMenu = Menu(tabs);
             var scroll = Child(screen.transform, "Scroll");
             scroll.AddComponent<ScrollRect>();

@@ -155,6 +155,10 @@ namespace Game.Tests
         {
             OpenClassroom();
             Assert.True(PlayerPrefs.HasKey("lastClassroomType"));
+            // Away while another scene is shown.
+            PhoneApp.SendMessageToGame("Navigate", "BasicsLandingMain");
+            Engine.RunUntil(() => Engine.SceneName == "BasicsLandingMain" && App.PendingRequests == 0, 300);
+            Assert.False(PersistentScene("ClassroomMain").activeInHierarchy);
             Engine.ApplicationPause(true);
             Engine.Sleep(1800);
             Engine.ApplicationPause(false);

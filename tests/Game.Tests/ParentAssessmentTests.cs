@@ -47,7 +47,12 @@ namespace Game.Tests
         public void J44_OpenAndChooseAChild_TabsChildrenAvatarAndReload()
         {
             OpenScreen();
-            Assert.Equal(new[] { "Assessments", "Results & Recommendations" }, Field<TabMenu>(Control, "m_tabs").tabItemsList.Select(t => t.label).ToArray());
+            var tabs = Field<TabMenu>(Control, "m_tabs").tabItemsList;
+            Assert.Equal(new[] { "Assessments", "Results & Recommendations" }, tabs.Select(t => t.label).ToArray());
+            // The tabs share the bar's width by their labels' lengths, in a font that fits.
+            var widths = tabs.Select(t => t.GetComponent<LayoutElement>().preferredWidth).ToArray();
+            Assert.True(widths[0] > 0 && widths[1] > widths[0] && widths.Sum() <= Screen.width);
+            Assert.False(Logged("Evaluated font size less than initial font size. Set initial font size = 2"));
             // Only the child accounts, the active user preselected.
             var comboBox = Control.GetComponentInChildren<ProfileComboBox>();
             var items = comboBox.transform.Find("List/Items").GetComponentsInChildren<ProfileComboBoxItem>(true);
