@@ -22,6 +22,24 @@ namespace Assets.PA.UI
         [SerializeField]
         private bool m_isMaxSizeUse;
 
+        // True while the layout pass of this fitter sets and clamps the size.
+        private bool m_isFitting;
+
+        private void ClampToMaxSize()
+        {
+            RectTransform rt = (RectTransform)transform;
+            Vector2 size = rt.sizeDelta;
+            if (m_isMaxSizeUse && m_MaxWidth != 0 && size.x > m_MaxWidth)
+            {
+                size.x = m_MaxWidth;
+            }
+            if (m_isMaxSizeUse && m_maxHeight != 0 && size.y > m_maxHeight)
+            {
+                size.y = m_maxHeight;
+            }
+            rt.sizeDelta = size;
+        }
+
         //////////////////////////////////////////////////////////////
         //  public section
 
@@ -85,8 +103,40 @@ namespace Assets.PA.UI
         //////////////////////////////////////////////////////////////
         //  override section
 
+        public override void SetLayoutHorizontal()
+        {
+            m_isFitting = true;
+            try
+            {
+                base.SetLayoutHorizontal();
+                ClampToMaxSize();
+            }
+            finally
+            {
+                m_isFitting = false;
+            }
+        }
+
+        public override void SetLayoutVertical()
+        {
+            m_isFitting = true;
+            try
+            {
+                base.SetLayoutVertical();
+                ClampToMaxSize();
+            }
+            finally
+            {
+                m_isFitting = false;
+            }
+        }
+
         protected override void OnRectTransformDimensionsChange()
         {
+            if (m_isFitting)
+            {
+                return;
+            }
             //now set the new size (what ever it could be)
             RectTransform rt = (RectTransform)transform;
             // The base fitter must set its size first; clamping before it would be overwritten by
