@@ -117,8 +117,15 @@ namespace CYDAVIK.BasicsLandingPage.MonoMVC.V1
             string payloadPath = cdnContentUrl + "/" + MainController.instance.GetPayloadPath(payloadName);
 
             WWW payloadLoader = new WWW(payloadPath);
-            // No error check: a failed request passes empty or error text on to deserialization.
+            // A failed request or empty text hides the progress indicator and stops before deserialization.
             yield return payloadLoader;
+
+            if (!string.IsNullOrEmpty(payloadLoader.error) || string.IsNullOrEmpty(payloadLoader.text))
+            {
+                Debug.Log("Error to load  = " + payloadLoader.error);
+                Gate.Find().ToggleProgressIndicator(false);
+                yield break;
+            }
 
             string response = payloadLoader.text;
             GetBasicsLandingInfoCompleted(response);
