@@ -160,7 +160,8 @@ namespace Game.Tests
             int back = CallCount("navigateBack");
             OpenAlphabet();
             Assert.Null(Subpage);
-            Assert.True(Logged("NullReferenceException"));
+            Assert.True(Logged("Subpage payload could not be loaded."));
+            Assert.False(Logged("NullReferenceException"));
 
             // Back with no subpage to close: the pushed action runs and the landing page stays.
             PhoneApp.SendMessageToGame("HandleBackEvent", null);

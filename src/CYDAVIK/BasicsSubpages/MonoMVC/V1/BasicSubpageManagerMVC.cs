@@ -152,8 +152,8 @@ namespace CYDAVIK.BasicsSubpages.MonoMVC.V1
             WWW requestWWW = new WWW(cdnContentUrl + "/" + url);
             yield return requestWWW;
 
-            // Analytics and content use p_payload; the content step dereferences it without a null
-            // check, so a failed or empty response throws there.
+            // Analytics and content use p_payload; a failed or empty response leaves it null and
+            // the content step is skipped.
             BasicsSubpageInfoPayload p_payload = JsonConvert.DeserializeObject<BasicsSubpageInfoPayload>(requestWWW.text);
 			Debug.Log(JsonConvert.SerializeObject(p_payload));
 
@@ -173,6 +173,12 @@ namespace CYDAVIK.BasicsSubpages.MonoMVC.V1
 				string jsonString = JsonConvert.SerializeObject(analyticsDict);
 
                 BasicsAnalyticsItem analytics = new BasicsAnalyticsItem(AnalyticsEventTypeEnum.VIEW, jsonString);
+            }
+
+            if (p_payload == null)
+            {
+                Debug.LogError("Subpage payload could not be loaded, cannot translate.");
+                yield break;
             }
 
             if (m_subpageInstance != null)
@@ -229,11 +235,11 @@ namespace CYDAVIK.BasicsSubpages.MonoMVC.V1
 			{
 				Debug.Log("VerifyLastSubpage, m_pagesList = " + m_pagesList.Count);
 				if(m_pagesList.Count > 0) {
-					// The section is shown before its entry is removed because ShowSubpage re-adds
+					// The entry is removed before the section is shown because ShowSubpage re-adds
 					// it when absent, leaving it last in the trail.
-					ShowSubpage(m_pagesList[m_pagesList.Count - 1], false);
 					BasicsSubpageTypes p_type = m_pagesList[m_pagesList.Count - 1];
 					m_pagesList.RemoveAt(m_pagesList.Count - 1);
+					ShowSubpage(p_type, false);
 					
 					if(p_type != BasicsSubpageTypes.NONE) {
 						return true;
@@ -435,6 +441,13 @@ namespace CYDAVIK.BasicsSubpages.MonoMVC.V1
 				string jsonString = JsonConvert.SerializeObject(analyticsDict);
 				
 				BasicsAnalyticsItem analytics = new BasicsAnalyticsItem(AnalyticsEventTypeEnum.VIEW, jsonString);
+			}
+
+			if (p_payload == null)
+			{
+				Debug.LogError("Subpage payload could not be loaded.");
+				CYDAVIK.Core.V1.Gate.Gate.Find().ToggleProgressIndicator(false);
+				yield break;
 			}
 
 			//Convert to bundle prefab
