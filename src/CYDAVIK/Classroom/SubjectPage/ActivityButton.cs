@@ -172,6 +172,18 @@ namespace CYDAVIK.Classroom.SubjectPage
             {
                 m_button.onClick.RemoveListener(OnPress); 
             }
+			ReleasePreviewSprite();
+		}
+
+		private void ReleasePreviewSprite()
+		{
+			if (m_activityPreview != null && m_activityPreview.sprite != null)
+			{
+				Sprite sprite = m_activityPreview.sprite;
+				m_activityPreview.sprite = null;
+				Destroy(sprite.texture);
+				Destroy(sprite);
+			}
 		}
 
 		public void SetLabelSize(int size)
@@ -404,12 +416,14 @@ namespace CYDAVIK.Classroom.SubjectPage
 			if (originalRequest.State == HTTPRequestStates.Finished && response.IsSuccess)
 			{
 				Texture2D texture = response.DataAsTexture2D;
+				Texture2D decoded = texture;
                 // tmp fix
                 texture = new Texture2D(texture.width, texture.height, TextureFormat.RGBA32, false);
                 texture.LoadImage(response.Data);
+				Destroy(decoded);
 				if (texture != null && m_activityPreview != null)
 				{
-                    m_activityPreview.sprite = null;
+                    ReleasePreviewSprite();
 					int w = texture.width;
 					int h = texture.height;
 					// Full-texture sprite with a centre pivot at one pixel per unit.
@@ -437,11 +451,11 @@ namespace CYDAVIK.Classroom.SubjectPage
             m_data.receivedPlayCount -= OnPlayCountReceived;
 
             m_iconLoaded = false;
-            m_downloadingIcon = false;
+            AbortDownloadingIcon();
 
 			if(m_activityPreview != null)
 			{
-				m_activityPreview.sprite = null;
+				ReleasePreviewSprite();
 				m_activityPreview.color = Color.clear;
 			}
 
