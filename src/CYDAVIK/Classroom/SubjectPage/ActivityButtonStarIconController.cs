@@ -39,6 +39,11 @@ namespace CYDAVIK.Classroom.SubjectPage
 			}
 		}
 
+		private void OnEnable()
+		{
+			Animator.SetInteger("ID", m_starsCount);
+		}
+
 		public void Clear()
 		{
 			m_starsCount = 0;
@@ -53,8 +58,8 @@ namespace CYDAVIK.Classroom.SubjectPage
 				try
 				{
 				m_starsCount = value;
-				// While inactive, only the value is stored. The animator shows it only once the
-				// count is set again while active.
+				// While inactive, only the value is stored. The animator receives it when the
+				// object is enabled.
 				if (isActiveAndEnabled)
 				{
 					Animator.SetInteger("ID", m_starsCount);
