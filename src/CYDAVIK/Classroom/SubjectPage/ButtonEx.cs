@@ -267,6 +267,7 @@ namespace CYDAVIK.Classroom.SubjectPage
             // Shows the pressed tint for keyboard or gamepad submit, which has no pointer-up to
             // show it.
             DoStateTransition(SelectionState.Pressed, false);
+            StartCoroutine(AutoRelease());
         }
 
         #endregion ISubmitHandler Implementation
@@ -274,7 +275,7 @@ namespace CYDAVIK.Classroom.SubjectPage
 
         #region Methods
         /// <summary>
-        /// Not started from anywhere in this class.
+        /// Started by OnSubmit to return the tint to normal.
         /// </summary>
         private IEnumerator AutoRelease()
         {
@@ -289,7 +290,8 @@ namespace CYDAVIK.Classroom.SubjectPage
             // A zero duration applies the colour at once; ignoreTimeScale true means it works
             // while the game is paused.
             targetGraphic.CrossFadeColor(targetColor, 0, true, true);
-            m_textComponent.CrossFadeColor(targetColor, 0, true, true);
+            if (m_textComponent != null)
+                m_textComponent.CrossFadeColor(targetColor, 0, true, true);
         }
 
         private void Press()
