@@ -114,6 +114,10 @@ namespace CYDAVIK.Classroom.SubjectPage{
 
                     m_awaitingForFreeCoroutines.RemoveAt(0);
                 }
+                else
+                {
+                    m_numberOfCoroutinesRun--;
+                }
             }
             else
             {
