@@ -176,7 +176,7 @@ namespace CYDAVIK.Classroom.V1 {
 			}
 
 			Debug.Log("Instantiating classroom object");
-			GameObject  go = Instantiate(prefab) as GameObject;
+			GameObject  go = prefab != null ? Instantiate(prefab) as GameObject : null;
 			Debug.Log("Done instantiating classroom object");
 			if (go != null) {
 				Classroom classroom = go.GetComponent<Classroom>();
