@@ -366,7 +366,7 @@ namespace CYDAVIK.Classroom.V1
             UnityEngine.Debug.Log(jsonPayload);
 
             GatePackage<ApiResponse<AssetPathPayload>, AssetPathPayload> package = JsonConvert.DeserializeObject<GatePackage<ApiResponse<AssetPathPayload>, AssetPathPayload>>(UnityEngine.WWW.UnEscapeURL(jsonPayload));
-            if (package != null)
+            if (package != null && package.m_response != null)
             {
                 m_assetPathPayload = package.m_response.m_payload;
             }
@@ -431,10 +431,9 @@ namespace CYDAVIK.Classroom.V1
             GatePackage<ApiResponse<MultiBundlePathPayload>, MultiBundlePathPayload> package = null;
             package = JsonConvert.DeserializeObject<GatePackage<ApiResponse<MultiBundlePathPayload>, MultiBundlePathPayload>>(UnityEngine.WWW.UnEscapeURL(jsonPayload));
 
-            // package is read without a null check, so a payload that cannot be parsed at all
-            // throws here. Only a parsed response that is unsuccessful or has no payload reaches
-            // the local fallback below.
-            m_multiBundlePayloadResponse = package.m_response;
+            // A payload that cannot be parsed leaves the response null and reaches the local
+            // fallback below, as does a parsed response that is unsuccessful or has no payload.
+            m_multiBundlePayloadResponse = (package != null) ? package.m_response : null;
 
             if (m_multiBundlePayloadResponse == null || m_multiBundlePayloadResponse.m_success == false || m_multiBundlePayloadResponse.m_payload == null)
             {
@@ -883,6 +882,12 @@ namespace CYDAVIK.Classroom.V1
 			// works through the single instance set in Awake.
 			instance.m_classroomType = (m_classroom.type == Classroom.Type.PRE_K) ? Classroom.Type.FIRST_GRADE : Classroom.Type.PRE_K;
 			instance.UpdateClassroom ();
+			// Before both grade bundles are loaded nothing was rebuilt; the bundle completion then
+			// rebuilds the room for the new grade and stores these values.
+			if (!instance.AreUSBundlesLoaded())
+			{
+				return;
+			}
 			// These repeat what OnClassroomTypeBundleComplete stores, because a switch does not go
 			// through a bundle completion callback.
 			instance.m_savedClassroomLevel = m_classroomLevel;
