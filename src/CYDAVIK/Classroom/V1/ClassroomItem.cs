@@ -216,7 +216,7 @@ namespace CYDAVIK.Classroom.V1 {
                         // Subject pages read the navigationPending fields and the basics landing
                         // reads basicsSubpageName. Each name is matched in both its scene form and
                         // its html5 path form.
-                        if(m_navigationId == "SubjectPageMain" || m_navigationId == "html5/abc/subject_pages") {
+                        if(m_navigationId == "SubjectPageMain" || m_navigationId == "html5/abc/subject_pages" || m_navigationId == "/html5/abc/subject_pages") {
                             gate.navigationPendingId = id;
                             gate.navigationPendingJsonParams = m_jsonParams;
                         } else if(m_navigationId == "BasicsLandingMain" || m_navigationId == "/html5/abc/basics_homepage") {
