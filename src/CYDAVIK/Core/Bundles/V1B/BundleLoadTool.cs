@@ -40,9 +40,9 @@ namespace CYDAVIK.Core.Bundles.V1B
 
 
         /// <summary>
-        /// These callback tables are keyed by package name, and only the container path fills them,
-        /// so DownloadFinished and DownloadFailed need an entry for every package that reaches
-        /// them.
+        /// These callback tables are keyed by package name, and only the container path fills them;
+        /// DownloadFinished and DownloadFailed use the shared callbacks for packages without an
+        /// entry.
         /// </summary>
         private Dictionary<string, Action> m_successCallbacks = new Dictionary<string, Action>();
         private Dictionary<string, Action> m_partialSuccessCallbacks = new Dictionary<string, Action>();
@@ -328,19 +328,24 @@ namespace CYDAVIK.Core.Bundles.V1B
             // Partial success is reported once the loaded and failed counts add up to the
             // container's package count and at least one package failed; otherwise success is
             // called for each package.
-            if(failedPackages.Count > 0 && m_bundlePackageTable.Count + failedPackages.Count == m_bundledSystemContainer.m_manifest.m_packages.Count)
+            Action callback;
+            if(m_bundledSystemContainer != null && failedPackages.Count > 0 && m_bundlePackageTable.Count + failedPackages.Count == m_bundledSystemContainer.m_manifest.m_packages.Count)
             {                
-                m_partialSuccessCallbacks[package.metadata.m_packageName]();
+                if(!m_partialSuccessCallbacks.TryGetValue(package.metadata.m_packageName, out callback))
+                    callback = OnPartialSuccess;
+                callback();
             }
             else
             {
-                m_successCallbacks[package.metadata.m_packageName]();
+                if(!m_successCallbacks.TryGetValue(package.metadata.m_packageName, out callback))
+                    callback = OnSuccess;
+                callback();
             }   
         }
 
         /// <summary>
-        /// A failure callback runs only when both the package and the container are required, but
-        /// the package is always added to the failed list.
+        /// A failure callback runs only when the package is required and the container, if any, is
+        /// required too, but the package is always added to the failed list.
         /// </summary>
         private void DownloadFailed(BundlePackageMetadata meta)
         {
@@ -350,9 +355,12 @@ namespace CYDAVIK.Core.Bundles.V1B
             }
             if(meta.m_isRequired)
             {
-                if(m_bundledSystemContainer.m_manifest.m_metadata.m_isRequired)
+                if(m_bundledSystemContainer == null || m_bundledSystemContainer.m_manifest.m_metadata.m_isRequired)
                 {
-                    m_failureCallbacks[meta.m_packageName]();
+                    Action callback;
+                    if(!m_failureCallbacks.TryGetValue(meta.m_packageName, out callback))
+                        callback = OnFail;
+                    callback();
                 }
             }
             failedPackages.Add(meta);           
