@@ -114,35 +114,43 @@ namespace CYDAVIK.Core.Bundles.V1B
             {
             case BundledContentType.AUDIO:
                 yield return StartCoroutine(ExtractMainAsset(bundle, data));
-                // If extraction failed, the URL has no pending object and this indexer throws.
-                bundledPackage = ExtractAssetComponent<AudioBundlePackage>(m_pendingObjects[data.m_url]);
+                // If extraction failed, the URL has no pending object and null is passed on.
+                bundledPackage = ExtractAssetComponent<AudioBundlePackage>(GetPendingObject(data.m_url));
                 break;
             case BundledContentType.LAYOUT:
                 yield return StartCoroutine(ExtractMainAsset(bundle, data));
-                bundledPackage = ExtractAssetComponent<LayoutBundlePackage>(m_pendingObjects[data.m_url]);
+                bundledPackage = ExtractAssetComponent<LayoutBundlePackage>(GetPendingObject(data.m_url));
                 break;
             case BundledContentType.TEXTURE:
                 yield return StartCoroutine(ExtractMainAsset(bundle, data));                
-                bundledPackage = ExtractAssetComponent<TextureBundlePackage>(m_pendingObjects[data.m_url]);
+                bundledPackage = ExtractAssetComponent<TextureBundlePackage>(GetPendingObject(data.m_url));
                 break;
             case BundledContentType.VIDEO:
                 yield return StartCoroutine(ExtractMainAsset(bundle, data));                
-                bundledPackage = ExtractAssetComponent<VideoBundlePackage>(m_pendingObjects[data.m_url]);
+                bundledPackage = ExtractAssetComponent<VideoBundlePackage>(GetPendingObject(data.m_url));
                 break;
             case BundledContentType.MIXED:
                 yield return StartCoroutine(ExtractMainAsset(bundle, data));                
-                bundledPackage = ExtractAssetComponent<MixedBundlePackage>(m_pendingObjects[data.m_url]);
+                bundledPackage = ExtractAssetComponent<MixedBundlePackage>(GetPendingObject(data.m_url));
                 break;
             default:
                 // An unknown content type throws before success is called.
                 throw new NotSupportedException("This type of package is not supported");
             }
 
+            if(!m_pendingObjects.ContainsKey(data.m_url))
+            {
+                if(fail != null)
+                    fail(data);
+                yield break;
+            }
+
             success(bundledPackage);
-            // Unloading with false keeps the loaded assets in use, but the bundle also stays in
+            // Unloading with false keeps the loaded assets in use, and the bundle is removed from
             // m_bundles.
             if(bundle != null)
                 bundle.Unload(false);
+            m_bundles.Remove(data.m_url);
         }
 
 
@@ -178,7 +186,16 @@ namespace CYDAVIK.Core.Bundles.V1B
         /// </summary>
         private T ExtractAssetComponent<T>(GameObject container) where T : UnityEngine.Component
         {
+            if(container == null)
+                return null;
             return container.GetComponent<T>();
+        }
+
+        private GameObject GetPendingObject(string url)
+        {
+            GameObject pending;
+            m_pendingObjects.TryGetValue(url, out pending);
+            return pending;
         }
 
         public void UnloadAll()
@@ -187,6 +204,7 @@ namespace CYDAVIK.Core.Bundles.V1B
             {
                 bundle.Value.Unload(false);
             }
+            m_bundles.Clear();
         }
     }
 }
