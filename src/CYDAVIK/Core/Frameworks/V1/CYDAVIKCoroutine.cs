@@ -47,6 +47,7 @@ namespace CYDAVIK.Core.Frameworks.V1
 				catch (Exception e)
 				{
 					m_exception = e;
+					isRunning = false;
 					if (m_exception != null)
 					{
 						// An exception from the inner enumerator is stored and rethrown, which
@@ -57,6 +58,7 @@ namespace CYDAVIK.Core.Frameworks.V1
 				}
 				yield return coroutine.Current;
 			}
+			isRunning = false;
 		}
 
 		public virtual void Stop()
@@ -108,14 +110,16 @@ namespace CYDAVIK.Core.Frameworks.V1
 				object yielded = coroutine.Current;
 				// The first yielded value whose runtime type is exactly T becomes the result and
 				// ends the routine. Subclasses of T and boxed conversions do not match. isRunning
-				// is left true after finishing.
+				// is cleared after finishing.
 				if (yielded != null && yielded.GetType() == typeof(T))
 				{
 					m_ReturnVal = (T)yielded;
+					isRunning = false;
 					yield break;
 				}
 				yield return coroutine.Current;
 			}
+			isRunning = false;
 		}
 	}
 }
