@@ -111,9 +111,8 @@ namespace CYDAVIK.Core.Frameworks.V1
 			builder.Append("[" + type + "]\r\n");
 			builder.Append("[Message] " + exception.Message + "\r\n");
 			builder.Append("[Type] " + exception.GetType() + "\r\n");
-			// Environment.StackTrace is the stack of the logging call, not the stack of the
-			// exception.
-			builder.Append("[StackTrace] " + Environment.StackTrace + "\r\n");
+			// The exception's own stack trace is recorded, not the stack of the logging call.
+			builder.Append("[StackTrace] " + exception.StackTrace + "\r\n");
 
 			WriteLineToFile("------------------------------------------------------------------------------------");
 			WriteLineToFile(builder.ToString());
