@@ -29,7 +29,7 @@ namespace CYDAVIK.Core.Utils.V1
 			m_totalFiles = urls.Count;
 
 			// Counters are reset before queueing so that progress reports count only this batch.
-			CreateQueue(urls.ToArray(), s => Download(s, pathToSave));
+			CreateQueue(urls.ToArray(), s => StartCoroutine(Download(s, pathToSave)));
 		}
 		/// <summary>
 		/// Returns an enumerator. Calling it through the lambda without StartCoroutine or iterating
