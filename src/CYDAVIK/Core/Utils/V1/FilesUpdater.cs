@@ -17,17 +17,18 @@ namespace CYDAVIK.Core.Utils.V1
 			// Blocks the calling thread until the response has a non-empty body.
 			var response = new Uri(url).DownloadContent();
 			
-			// The count goes up before the file is saved, so the completion callback can fire
-			// before the last file is on disk.
+			// The count goes up only after the file is saved, so the completion callback fires
+			// once the last file is on disk.
+			SaveFile(System.IO.Path.GetFileName(response.GetFilename()), pathToSave, response.Data);
+			
 			m_downloadedFiles++;
 			
 			CheckProgress();
 			
-			SaveFile(System.IO.Path.GetFileName(response.GetFilename()), pathToSave, response.Data);
-			
 			CheckQueue(s =>
 			{
-				Download(s, pathToSave);
+				var next = Download(s, pathToSave);
+				while (next.MoveNext()) { }
 			});
 		}
 	}
