@@ -9,8 +9,8 @@ namespace CYDAVIK.Core.Utils.V1
 		public const string CONTENT_DISPOSITION = "content-disposition";
 
 		/// <summary>
-		/// Polls every 100 ms on the calling thread. An empty or text-less body keeps it looping
-		/// with no timeout.
+		/// Polls every 100 ms on the calling thread until the request finishes, fails or times out.
+		/// The returned response is null when the request did not complete.
 		/// </summary>
 		public static HTTPResponse DownloadContent(this Uri url)
 		{
@@ -18,7 +18,7 @@ namespace CYDAVIK.Core.Utils.V1
 			
 			request.Send();
 			
-			while (request.Response == null || string.IsNullOrEmpty(request.Response.DataAsText))
+			while (request.State < HTTPRequestStates.Finished)
 			{
 				Thread.Sleep(100);
 			}
