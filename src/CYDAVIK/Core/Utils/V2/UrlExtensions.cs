@@ -9,8 +9,8 @@ namespace CYDAVIK.Core.Utils.V2
 		public const string CONTENT_DISPOSITION = "content-disposition";
 
 		/// <summary>
-		/// Blocks with 100 ms sleeps until a non-empty body arrives. There is no timeout, so an
-		/// empty response loops forever.
+		/// Blocks with 100 ms sleeps until a non-empty body arrives or the request ends. The
+		/// returned response may be null or empty if the request failed.
 		/// </summary>
 		public static HTTPResponse DownloadContent(this Uri url)
 		{
@@ -18,7 +18,7 @@ namespace CYDAVIK.Core.Utils.V2
 			
 			request.Send();
 			
-			while (request.Response == null || string.IsNullOrEmpty(request.Response.DataAsText))
+			while (request.State < HTTPRequestStates.Finished && (request.Response == null || string.IsNullOrEmpty(request.Response.DataAsText)))
 			{
 				Thread.Sleep(100);
 			}
