@@ -182,7 +182,8 @@ namespace CYDAVIK.Core.V1.Bundles
             {
                 OnSuccess();
             }
-            else if(m_bundledSystem.packages.Count + failedPackages.Count == manifest.m_packages.Count)
+            else if(m_bundledSystem.packages.Count + failedPackages.Count == manifest.m_packages.Count
+                && !failedPackages.Exists(p => p.m_isRequired && m_bundledSystem.metadata.m_isRequired))
             {
                 OnPartialSuccess();
             }
@@ -202,9 +203,15 @@ namespace CYDAVIK.Core.V1.Bundles
                 OnFail();
             }
 
-            // The failure is counted after OnFail, so completion through partial success is
-            // checked only when a later package finishes.
+            // The failure is counted after OnFail, and completion through partial success is
+            // checked once it is counted.
             failedPackages.Add(meta);
+
+            if (m_bundledSystem.packages.Count + failedPackages.Count == manifest.m_packages.Count
+                && !failedPackages.Exists(p => p.m_isRequired && m_bundledSystem.metadata.m_isRequired))
+            {
+                OnPartialSuccess();
+            }
         }
 
         private void OnDestroy()
