@@ -86,6 +86,12 @@ namespace CYDAVIK.Core.V1.Bundles
         {
             AssetBundle bundle = null;
 
+            // Wait for a download of the same URL that is already in progress.
+            while (m_downloads.Contains(data.m_url))
+            {
+                yield return null;
+            }
+
             // Bundles that are already cached by URL are reused without a new request.
             if(m_bundles.ContainsKey(data.m_url))
             {
@@ -155,23 +161,23 @@ namespace CYDAVIK.Core.V1.Bundles
                 case BundledContentType.AUDIO:
                     yield return StartCoroutine(ExtractMainAsset(bundle, data));
 
-                    // Throws when extraction stored nothing for this URL, for example when the
+                    // Gets null when extraction stored nothing for this URL, for example when the
                     // asset could not be loaded.
-                    AudioBundlePackage ABP = ExtractAssetComponent<AudioBundlePackage>(m_pendingObjects[data.m_url]);
+                    AudioBundlePackage ABP = ExtractAssetComponent<AudioBundlePackage>(GetPendingObject(data.m_url));
 
                     package = ABP;
                     break;
                 case BundledContentType.LAYOUT:
                     yield return StartCoroutine(ExtractMainAsset(bundle, data));
 
-                    LayoutBundlePackage LBP = ExtractAssetComponent<LayoutBundlePackage>(m_pendingObjects[data.m_url]);
+                    LayoutBundlePackage LBP = ExtractAssetComponent<LayoutBundlePackage>(GetPendingObject(data.m_url));
                     package = LBP;
                     break;
                 case BundledContentType.TEXTURE:
 
                     yield return StartCoroutine(ExtractMainAsset(bundle, data));
 
-                    TextureBundlePackage TBP = ExtractAssetComponent<TextureBundlePackage>(m_pendingObjects[data.m_url]);
+                    TextureBundlePackage TBP = ExtractAssetComponent<TextureBundlePackage>(GetPendingObject(data.m_url));
                     package = TBP;
 
                     break;
@@ -179,20 +185,30 @@ namespace CYDAVIK.Core.V1.Bundles
 
                     yield return StartCoroutine(ExtractMainAsset(bundle, data));
 
-                    VideoBundlePackage VBP = ExtractAssetComponent<VideoBundlePackage>(m_pendingObjects[data.m_url]);
+                    VideoBundlePackage VBP = ExtractAssetComponent<VideoBundlePackage>(GetPendingObject(data.m_url));
                     package = VBP;
                     break;
                 case BundledContentType.MIXED:
 
                     yield return StartCoroutine(ExtractMainAsset(bundle, data));
 
-                    MixedBundlePackage MBP = ExtractAssetComponent<MixedBundlePackage>(m_pendingObjects[data.m_url]);
+                    MixedBundlePackage MBP = ExtractAssetComponent<MixedBundlePackage>(GetPendingObject(data.m_url));
                     package = MBP;
                     break;
                 default:
                     // The exception is thrown inside the coroutine, so neither the success nor the
                     // fail callback is called.
                     throw new NotSupportedException("This type of package is not supported");
+            }
+
+            if (!m_pendingObjects.ContainsKey(data.m_url))
+            {
+                if (fail != null)
+                {
+                    fail(data);
+                }
+
+                yield break;
             }
 
             success(package);
@@ -219,7 +235,7 @@ namespace CYDAVIK.Core.V1.Bundles
 
             yield return request;
 
-            // On failure nothing is stored, and the caller's later dictionary lookup throws.
+            // On failure nothing is stored, and the caller reports the failure.
             if (request != null && request.asset != null)
             {
                 if (m_pendingObjects.ContainsKey(metadata.m_url))
@@ -243,7 +259,19 @@ namespace CYDAVIK.Core.V1.Bundles
         /// </summary>
         private T ExtractAssetComponent<T>(GameObject container) where T : Component
         {
+            if (container == null)
+            {
+                return null;
+            }
+
             return container.GetComponent<T>();
+        }
+
+        private GameObject GetPendingObject(string url)
+        {
+            GameObject go;
+            m_pendingObjects.TryGetValue(url, out go);
+            return go;
         }
 
 
@@ -253,6 +281,8 @@ namespace CYDAVIK.Core.V1.Bundles
         /// </summary>
         public void HandleSC(ReleaseMemorySC command)
         {
+            List<string> released = new List<string>();
+
             foreach (KeyValuePair<string, AssetBundle> kvp in m_bundles)
             {
                 AssetBundle bundle = kvp.Value;
@@ -260,9 +290,16 @@ namespace CYDAVIK.Core.V1.Bundles
                 if (!IsPriorityBundle(bundle))
                 {
                     // Unload(true) also destroys assets loaded from the bundle, and the dictionary
-                    // entries are kept.
+                    // entries are removed below.
                     bundle.Unload(true);
+                    released.Add(kvp.Key);
                 }
+            }
+
+            foreach (string url in released)
+            {
+                m_bundles.Remove(url);
+                m_pendingObjects.Remove(url);
             }
         }
 
