@@ -94,10 +94,9 @@ namespace CYDAVIK.Core.V1.Doodle
                 doc.layers = new LayerContainer();
             }
 
-            // Unlike AddLayerIC, the previous selection is kept only when its id is above 0, so a
-            // selected layer with id 0 is not restored on undo.
+            // As with AddLayerIC, the previous selection is kept so it can be restored on undo.
             if (doc.layers.count > 0 
-                && doc.selectedLayerId > 0)
+                && doc.selectedLayerId >= 0)
             {
                 oldActiveLayerId = doc.GetActiveLayer().id;
             }
@@ -130,10 +129,10 @@ namespace CYDAVIK.Core.V1.Doodle
         private Layer CreateRasterizedLayer(List<OutputCommand> commandList, DrawingDocument doc, Rect rect)
         {
 
-            // Starts from a transparent texture; the text is drawn at the layer position, not at
-            // textOffset.
+            // Starts from a transparent texture; the text is drawn at textOffset inside the layer
+            // texture.
             Layer newLayer = Layer.CreateLayer(rect, null, new Color(0.5f, 0.5f, 0.5f, 0f));
-            newLayer.texture = TextureHelper.DrawText(newLayer.texture, text, (int)layerRect.position.x, (int)layerRect.position.y, ttfFont, fontTexture, fontSize, color, null);
+            newLayer.texture = TextureHelper.DrawText(newLayer.texture, text, (int)textOffset.x, (int)textOffset.y, ttfFont, fontTexture, fontSize, color, null);
             return newLayer;
         }
 
