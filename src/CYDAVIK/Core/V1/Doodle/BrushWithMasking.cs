@@ -161,12 +161,14 @@ namespace CYDAVIK.Core.V1.Doodle
             int mXmin = 0;
             int mYmin = 0;
             int mskWitdh = 1;
+            int mskHeight = 1;
             if (m_maskLayer != null)
             {
                 drawMasked = true;
                 mXmin = (int)m_maskLayer.rect.x;
                 mYmin = (int)m_maskLayer.rect.y;
                 mskWitdh = (int)m_maskLayer.rect.width;
+                mskHeight = (int)m_maskLayer.rect.height;
             }
             bool steep = false;
             if (Mathf.Abs(x0 - x1) < Mathf.Abs(y0 - y1))
@@ -193,12 +195,14 @@ namespace CYDAVIK.Core.V1.Doodle
                 {
                     // For steep lines x and y hold swapped axes, so the mask index is taken with
                     // the roles swapped back.
-                    if (drawMasked) areInsideMask = m_maskPixels[(x - mYmin) * mskWitdh + (y - mXmin)].a > 3;
+                    if (drawMasked) areInsideMask = IsInMaskRect(y - mXmin, x - mYmin, mskWitdh, mskHeight) &&
+                                                    m_maskPixels[(x - mYmin) * mskWitdh + (y - mXmin)].a > 3;
                     if (areInsideMask) texture.SetPixel(y, x, m_primaryColor);
                 }
                 else
                 {
-                    if (drawMasked) areInsideMask = m_maskPixels[(y - mYmin) * mskWitdh + (x - mXmin)].a > 3;
+                    if (drawMasked) areInsideMask = IsInMaskRect(x - mXmin, y - mYmin, mskWitdh, mskHeight) &&
+                                                    m_maskPixels[(y - mYmin) * mskWitdh + (x - mXmin)].a > 3;
                     if (areInsideMask) texture.SetPixel(x, y, m_primaryColor);
                 }
                 error += gradient;
@@ -209,6 +213,11 @@ namespace CYDAVIK.Core.V1.Doodle
                     error--;
                 }
             }
+        }
+
+        private static bool IsInMaskRect(int mx, int my, int width, int height)
+        {
+            return mx >= 0 && mx < width && my >= 0 && my < height;
         }
 
     }
