@@ -61,12 +61,14 @@ namespace CYDAVIK.Core.V1.Doodle
             int mXmin = 0;
             int mYmin = 0;
             int mWitdh = 1;
+            int mHeight = 1;
             if (m_maskLayer != null)
             {
                 drawMasked = true;
                 mXmin = (int)m_maskLayer.rect.x;
                 mYmin = (int)m_maskLayer.rect.y;
                 mWitdh = m_maskLayer.texture.width;
+                mHeight = m_maskLayer.texture.height;
             }
             bool steep = false;
             if (Mathf.Abs(x0 - x1) < Mathf.Abs(y0 - y1))
@@ -90,12 +92,14 @@ namespace CYDAVIK.Core.V1.Doodle
                 bool areInsideMask = true;
                 if (steep)
                 {
-                    if (drawMasked) areInsideMask = m_maskPixels[(x - mYmin) * mWitdh + (y - mXmin)].a > 3;
+                    if (drawMasked) areInsideMask = y - mXmin >= 0 && y - mXmin < mWitdh && x - mYmin >= 0 && x - mYmin < mHeight
+                                                    && m_maskPixels[(x - mYmin) * mWitdh + (y - mXmin)].a > 3;
                     if (areInsideMask) texture.SetPixel(y, x, m_primaryColor);
                 }
                 else
                 {
-                    if (drawMasked) areInsideMask = m_maskPixels[(y - mYmin) * mWitdh + (x - mXmin)].a > 3;
+                    if (drawMasked) areInsideMask = x - mXmin >= 0 && x - mXmin < mWitdh && y - mYmin >= 0 && y - mYmin < mHeight
+                                                    && m_maskPixels[(y - mYmin) * mWitdh + (x - mXmin)].a > 3;
                     if (areInsideMask) texture.SetPixel(x, y, m_primaryColor);
                 }
                 error += gradient;
