@@ -180,7 +180,8 @@ namespace CYDAVIK.Core.V1.Frameworks.MonoMVC.ConfigExamples
                 SipmpleElementExample castedValue = (SipmpleElementExample)value;
                 // The position and color parts must stay readable by the Vector2 and Color
                 // converters that ConvertFrom uses.
-                string returnValue = castedValue.position.x + "," + castedValue.position.y + ";" + castedValue.number + ";" + castedValue.color.r + "," + castedValue.color.g + "," + castedValue.color.b + "," + castedValue.color.a;
+                System.Globalization.CultureInfo inv = System.Globalization.CultureInfo.InvariantCulture;
+                string returnValue = castedValue.position.x.ToString(inv) + "," + castedValue.position.y.ToString(inv) + ";" + castedValue.number.ToString(inv) + ";" + castedValue.color.r.ToString(inv) + "," + castedValue.color.g.ToString(inv) + "," + castedValue.color.b.ToString(inv) + "," + castedValue.color.a.ToString(inv);
                 return returnValue;
             }
             return base.ConvertTo(context, culture, value, destinationType);
