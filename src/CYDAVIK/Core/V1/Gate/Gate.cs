@@ -144,13 +144,14 @@ namespace CYDAVIK.Core.V1.Gate {
         }
 
         /// <summary>
-        /// Disposes the native bridge but leaves the reference set, so OnApplicationFocus will not
-        /// rebuild it and later calls use the disposed object.
+        /// Disposes the native bridge and clears the reference, so OnApplicationFocus rebuilds it
+        /// when focus returns.
         /// </summary>
         public void ClearJavaObject() {
             Debug.Log("Clearing Java Object");
             if (m_javaObject != null) {
                 m_javaObject.Dispose();
+                m_javaObject = null;
             } else {
                 Debug.Log("... but there was no java object to clear");
             }
@@ -372,14 +373,16 @@ namespace CYDAVIK.Core.V1.Gate {
         }
 
         public void DidPause(string arg) {
-            // Persistent objects are hidden only when a Transmitter exists, but the PAUSE command
-            // below needs one either way.
+            // Persistent objects are hidden, and the PAUSE command below is sent, only when a
+            // Transmitter exists.
             if (Transmitter.instance != null) {
                 Transmitter.instance.ReceiveCommand(new HidePersistentObjectsSC());
             }
             m_javaObject.Call("pause", arg);
             var command = new GateSC(GateSC.GateEventType.PAUSE, arg);
-            Transmitter.instance.ReceiveCommand(command);
+            if (Transmitter.instance != null) {
+                Transmitter.instance.ReceiveCommand(command);
+            }
         }
 
         public void DidResume(string arg) {
