@@ -160,6 +160,7 @@ namespace CYDAVIK.Core.V1.Input {
                     // Unlike OnDrag, no next segment starts here; the next drag must begin on the
                     // new current dot.
                     currentIndex++;
+                    m_validDrag = false;
                 }
                 else {
                     m_validDrag = false;
