@@ -72,12 +72,12 @@ namespace CYDAVIK.Core.V1.QuestionCardFormExample
         }
 
         /// <summary>
-        /// This pauses as well, exactly as Pause does.
+        /// Resumes both the cached AudioSource and the component's audio property.
         /// </summary>
         public void UnPause()
         {
-            audioSource.Pause();
-            this.audio.Pause();
+            audioSource.UnPause();
+            this.audio.UnPause();
         }
 
         public float GetSoundLenghtByName(string soundName)
