@@ -268,12 +268,21 @@ namespace CYDAVIK.Core.V1.Scenes
             var deserializedParameters = JsonConvert.DeserializeObject<Dictionary<string, string>>(parameters);
 
             // Parameters are handed to the Gate before loading so the target screen can read them.
-            Gate.Gate.Find().pendingNavigationParameters = deserializedParameters;
+            var gate = Gate.Gate.Find();
+            if (gate == null)
+            {
+                gate = Gate.Gate.Create();
+            }
+            gate.pendingNavigationParameters = deserializedParameters;
 
             if (deserializedParameters.ContainsKey(IS_BACK_EVENT_KEY))
             {
-                // The flag is only ever set to true here and never cleared afterwards.
+                // The flag is set here and cleared by any later navigation that does not carry it.
                 isBackEvent = true;
+            }
+            else
+            {
+                isBackEvent = false;
             }
 
             if (deserializedParameters.ContainsKey(SCENE_KEY))
