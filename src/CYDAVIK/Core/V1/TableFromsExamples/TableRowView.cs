@@ -53,9 +53,9 @@ namespace CYDAVIK.Core.V1.TableFromsExamples
             this.isSelected = isSelected;
             if (text!=null) text.color = isSelected?Color.red:Color.white;
             if (textUserInput) {
-                // A fresh ColorBlock starts from defaults, so colors not set here (pressed,
-                // disabled) and the color multiplier are replaced too.
-                ColorBlock cb = new ColorBlock();
+                // Starts from the field's current ColorBlock, so colors not set here (pressed,
+                // disabled) and the color multiplier are kept.
+                ColorBlock cb = textUserInput.colors;
                 cb.highlightedColor =   isSelected?Color.yellow:Color.gray;
                 cb.normalColor = isSelected?Color.red:Color.black;
                 textUserInput.colors = cb;
