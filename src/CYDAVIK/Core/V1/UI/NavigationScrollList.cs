@@ -225,11 +225,20 @@ namespace CYDAVIK.Core.V1.UI
 		{
 			m_Orientation = orientation;
 			m_NavigationMode = navigation;
-			// Buttons assigned here are not given listeners; only the button properties and
-			// OnEnable add them.
-			m_previousButton = previousButton;
-			m_nextButton = nextButton;
-			m_selectButton = selectButton;
+			// While enabled, the button properties move the listeners to the new buttons; otherwise
+			// OnEnable adds them.
+			if (isActiveAndEnabled)
+			{
+				this.previousButton = previousButton;
+				this.nextButton = nextButton;
+				this.selectButton = selectButton;
+			}
+			else
+			{
+				m_previousButton = previousButton;
+				m_nextButton = nextButton;
+				m_selectButton = selectButton;
+			}
 			m_ItemSelectedIndex = itemSelected;
 
 			addChildItens();
@@ -378,6 +387,7 @@ namespace CYDAVIK.Core.V1.UI
 
 			selectItem(m_ItemSelectedIndex);
 			SetContentAnchoredPosition();
+			m_OnPrevious.Invoke();
 		}
 
 		private void NextButtonClicked()
@@ -394,6 +404,7 @@ namespace CYDAVIK.Core.V1.UI
 			}
 			selectItem(m_ItemSelectedIndex);
 			SetContentAnchoredPosition();
+			m_OnNext.Invoke();
 		}
 
 		private void SelectButtonClicked()
@@ -402,6 +413,7 @@ namespace CYDAVIK.Core.V1.UI
 				return;
 
 			selectItem(indexOf(m_ItemSelected));
+			m_OnSelect.Invoke();
 		}
 
 		public void selectItem(RectTransform itemObject)
@@ -419,7 +431,10 @@ namespace CYDAVIK.Core.V1.UI
 			// range; an empty list fails for any index.
 			RectTransform item = m_itensList.GetRange(itemNum, 1)[0];
 
+			bool changed = item != m_ItemSelected;
 			m_ItemSelected = item;
+			if (changed)
+				m_OnChangeSelection.Invoke(itemNum);
 		}
 
 		public int indexOf(RectTransform itemObject)
