@@ -127,6 +127,13 @@ namespace Game.Tests
             Assert.Equal(2, turns);
             Assert.Equal(1, ends);
 
+            // A tap with no drag leaves the rotation as it is.
+            var tap = new PointerEventData(EventSystem.current) { position = centre + new Vector2(0, -300) };
+            ExecuteEvents.Execute(gizmo.gameObject, tap, ExecuteEvents.pointerDownHandler);
+            ExecuteEvents.Execute(gizmo.gameObject, tap, ExecuteEvents.pointerUpHandler);
+            Assert.Equal(90f, gizmo.transform.rotation.eulerAngles.z, 1);
+            Assert.Equal(2, turns);
+
             // A drag from the middle moves the piece and leaves the rotation.
             Drag(gizmo.gameObject, centre + new Vector2(10, 0), centre + new Vector2(200, 0));
             Assert.Equal(2, moves);
@@ -144,6 +151,7 @@ namespace Game.Tests
             var data = new PointerEventData(EventSystem.current) { position = from, pressPosition = from };
             ExecuteEvents.Execute(target, data, ExecuteEvents.pointerDownHandler);
             ExecuteEvents.Execute(target, data, ExecuteEvents.beginDragHandler);
+            data.dragging = true;
             data.position = to;
             ExecuteEvents.Execute(target, data, ExecuteEvents.dragHandler);
             ExecuteEvents.Execute(target, data, ExecuteEvents.pointerUpHandler);

@@ -276,7 +276,7 @@ namespace CYDAVIK.Core.V1.UI
 			var u = eventData.position - m_pos;
 
 			m_rotationAngle = (Mathf.Atan2(u.y, u.x) - m_startAngle) * Mathf.Rad2Deg;
-			var q = Quaternion.AngleAxis(m_rotationAngle - m_startAngle, transform.forward);
+			var q = Quaternion.AngleAxis(m_rotationAngle, transform.forward);
 
 			// Only rotation about z is kept, so the gizmo stays flat in the UI plane.
 			q.y = 0;
@@ -304,9 +304,12 @@ namespace CYDAVIK.Core.V1.UI
 		{
 			PointerEventData ped = eventData as PointerEventData;
 
-			// The release point is fed through OnDrag once more so the last pointer position is
-			// applied before the end events fire.
-			OnDrag(ped);
+			// After a drag, the release point is fed through OnDrag once more so the last pointer
+			// position is applied before the end events fire.
+			if (ped.dragging)
+			{
+				OnDrag(ped);
+			}
 
 			//	Finalize piece move?
 			if (m_isPieceDraggable)
