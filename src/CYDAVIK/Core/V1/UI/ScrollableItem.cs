@@ -330,8 +330,7 @@ namespace CYDAVIK.Core.V1.UI
 
         /// <summary>
         /// Subscribes to EasyTouch here, so handlers exist only after Start; a further call to
-        /// Initialize adds every handler again and each gesture is then applied once per
-        /// subscription.
+        /// Initialize keeps a single subscription per handler, so each gesture is applied once.
         /// </summary>
         public void Start()
         {
@@ -355,6 +354,9 @@ namespace CYDAVIK.Core.V1.UI
 
 
             // Add listener to the Pinch(in/out) and Swipe Event
+            EasyTouch.On_PinchIn -= OnPinchIn;
+            EasyTouch.On_PinchOut -= OnPinchOut;
+            EasyTouch.On_Swipe -= OnSwipe;
             EasyTouch.On_PinchIn += OnPinchIn;
             EasyTouch.On_PinchOut += OnPinchOut;
             EasyTouch.On_Swipe += OnSwipe;
