@@ -68,6 +68,12 @@ namespace Game.Tests
             Assert.True(Sound("voice").GetComponent<AudioSource>().isPlaying);
             Assert.Equal(ChannelType.FX, Sound("fx").channel);
             Assert.Equal("FX", Sound("fx").transform.parent.name);
+            // A sound paused on its channel resumes by its ID; no second one is made.
+            player.PauseAudio("fx", ChannelType.FX);
+            Assert.True(Sound("fx").isPaused);
+            player.PlayAudio("fx", ChannelType.FX, Wav);
+            Assert.False(Sound("fx").isPaused);
+            Assert.Single(Sound("fx").transform.parent.GetComponentsInChildren<Sound2D>());
 
             player.PauseAudio("voice", ChannelType.NO_CHANNEL);
             Assert.True(Sound("voice").isPaused);

@@ -33,9 +33,10 @@ namespace CYDAVIK.Core.V1.UnityAudio
 			else
 			{
 				bool setupNewSound = false;
-				// On any named channel a new sound is always created from pathToClip; only
-				// NO_CHANNEL looks for an existing sound by ID to resume.
-				if( channelType != ChannelType.NO_CHANNEL ){
+				// A named channel that does not exist yet gets a new sound from pathToClip; otherwise
+				// a sound with this ID is looked for on the channel, or among the sounds without one
+				// for NO_CHANNEL, to resume.
+				if( channelType != ChannelType.NO_CHANNEL && Sound2dChannelsList.GetChannel(channelType) == null ){
 					setupNewSound = true;
 				} else {
 					Sound2dChannelController channel = Sound2dChannelsList.GetChannel(channelType);
