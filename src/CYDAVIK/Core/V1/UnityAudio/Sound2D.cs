@@ -67,7 +67,7 @@ namespace CYDAVIK.Core.V1.UnityAudio
         // [24/05/2019] 
         public ChannelType channel
         {
-            get { return m_channel.channelType; }
+            get { return m_channel != null ? m_channel.channelType : ChannelType.NO_CHANNEL; }
             set { SetChannel(value); }
         }
 
@@ -172,7 +172,8 @@ namespace CYDAVIK.Core.V1.UnityAudio
 				// Order matters: the flag is set first, then the keys array is rebuilt from the
 				// new dictionary.
 				isCheckingTimestamps = true;
-				GetTimestampKeys();
+				if (m_timestamps != null)
+					GetTimestampKeys();
 			}
 		}
 		public Timestamp lastPassedTimestamp
@@ -523,6 +524,7 @@ namespace CYDAVIK.Core.V1.UnityAudio
                         // Duration is read again here because a streamed clip's length is only
                         // reliable once the clip is ready.
                         m_duration = m_clip.length;
+                        m_totalSamples = m_clip.samples;
 
                         m_isWaitingPlayingToStart = !m_audioSrc.isPlaying;
                     }
@@ -580,10 +582,9 @@ namespace CYDAVIK.Core.V1.UnityAudio
 			}
 			else
 			{
-				// The check for the next crossing stops before the last key, which
-				// SetLastPassedTimestamp sets as the next index once the final timestamp is
-				// reached.
-				if ((m_timestampKeys.Length-1 > m_nextTimestampNum) && (sampleTime >= m_timestampKeys[ m_nextTimestampNum ]))
+				// The check for the next crossing also covers the last key, until the final
+				// timestamp has been passed.
+				if ((m_timestampKeys.Length-1 > m_nextTimestampNum || m_lastPassedTimestamp != m_timestamps[ m_timestampKeys[ m_nextTimestampNum ] ]) && (sampleTime >= m_timestampKeys[ m_nextTimestampNum ]))
 				{
 					SetLastPassedTimestamp(sampleTime);
 				}
