@@ -42,9 +42,10 @@ namespace CYDAVIK.Core.V1.Utils
             float retval = aValueDefault;
             try
             {
-                // The value is read through a long cast, so a fractional JSON number raises an
-                // exception and the default is returned, e.g. 2.5 yields the default.
-                retval = (long)aJsonData[aKey];
+                // A fractional JSON number is read as a double; any other value is read through
+                // a long cast.
+                JsonData value = aJsonData[aKey];
+                retval = value.IsDouble ? (float)(double)value : (long)value;
             }
             catch (Exception)
             {
