@@ -256,8 +256,8 @@ namespace CYDAVIK.Core.V1.WebServices
         }
 
         /// <summary>
-        /// The pending entry stays in the map after completion. On failure its callback gets an
-        /// empty string, and no callback runs on a non-success status.
+        /// The pending entry stays in the map after completion. On failure or a non-success
+        /// status its callback gets an empty string.
         /// </summary>
         public void OnApiRequestComplete(BestHTTP.HTTPRequest request, BestHTTP.HTTPResponse response) {
 
@@ -288,6 +288,15 @@ namespace CYDAVIK.Core.V1.WebServices
                         }
                     } else {
                         Debug.LogError("Request to " + request.Uri.ToString() + " returned status code " + response.StatusCode);
+                        if(request.HasHeader("callbackId"))
+                        {
+                            string callbackId = request.GetHeaderValues("callbackId")[0];
+                            if( m_pendingRequests.ContainsKey(callbackId) && m_pendingRequests[callbackId] != null ) {
+                                m_pendingRequests[callbackId].m_complete("");
+                            }
+                        } else if( m_pendingRequests.ContainsKey( request.Uri.ToString() )) {
+                            m_pendingRequests[ request.Uri.ToString() ].m_complete("");
+                        }
                     }
 
                     break;
@@ -459,7 +468,14 @@ namespace CYDAVIK.Core.V1.WebServices
 		/// </summary>
 		void OnGetLoginResponse(BestHTTP.HTTPRequest request, BestHTTP.HTTPResponse response)
 		{
-			var loginResponse = JsonConvert.DeserializeObject<ApiResponse<LoginAsPayload>>(response.DataAsText);
+			ApiResponse<LoginAsPayload> loginResponse = null;
+			try {
+				if( response != null) {
+					loginResponse = JsonConvert.DeserializeObject<ApiResponse<LoginAsPayload>>(response.DataAsText);
+				}
+			} catch (Exception e) {
+				Debug.LogException(e, this);
+			}
 			if( loginResponse != null ) {
 				
 				if( loginResponse.m_success) {
@@ -479,6 +495,12 @@ namespace CYDAVIK.Core.V1.WebServices
 				}
 			} else {
 				Debug.LogError("Failed to deserialize payload");
+				if( ClientInitialized != null) {
+					ClientInitialized(false);
+				}
+				if( UserLoggedIn != null) {
+					UserLoggedIn(false);
+				}
 			}
 		}
 
