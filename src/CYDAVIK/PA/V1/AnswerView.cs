@@ -138,15 +138,14 @@ namespace CYDAVIK.PA.V1
             }
             if (stringUserInput != null)
             {
-                // A new ColorBlock leaves its other colors and the color multiplier at zero.
-                ColorBlock cb = new ColorBlock();
+                // The field's other colors and the color multiplier are kept as they are.
+                ColorBlock cb = stringUserInput.colors;
                 cb.highlightedColor = isSelected ? Color.yellow : Color.gray;
                 cb.normalColor = isSelected ? Color.red : Color.black;
                 stringUserInput.colors = cb;
             } 
-            // Colors the text even when only the image is set, so an image without text throws
-            // here.
-            if (image != null)
+            // Colors the text when the image is set and a text component is present.
+            if (image != null && text != null)
             {
                 text.color = isSelected ? Color.red : Color.white;
             }
