@@ -198,7 +198,7 @@ namespace CYDAVIK.PA.V1
 
                     // CurrentSkill is the zero-based position of the skill ID in the skills list,
                     // or -1 when it is missing; for example skills [7, 9] with skill ID 9 give 1.
-                    CurrentSkill = System.Array.IndexOf(ExperiencePayloadData.m_assessmentSkillsInfo, CurrentSkiilID);
+                    CurrentSkill = System.Array.IndexOf(SkillsIDs, CurrentSkiilID);
                     // This needs SkillsIDs set by this load or an earlier one, otherwise it
                     // throws.
                     SkillsNumber = SkillsIDs.Length;
