@@ -81,6 +81,7 @@ namespace Game.Tests
             Assert.Equal("Completed: December 01, 2026", comprehensive.skillProgressBar.skillStateLabel.text);
             Assert.True(comprehensive.retakeAssessmentButton.gameObject.activeSelf);
             Assert.False(comprehensive.resumeAssessmentButton.gameObject.activeSelf);
+            Assert.False(comprehensive.takeAssessmentButton.gameObject.activeSelf);
 
             var skills = element.GetComponentsInChildren<TakeAssessmentIndividualSkill>(true);
             Assert.Equal(new[] { "Letter Names", "Letter Sounds" }, skills.Select(s => s.transform.Find("skillNameLabel").GetComponent<Text>().text).ToArray());
@@ -237,11 +238,11 @@ namespace Game.Tests
 
         static string Sent { get { return Gate.Find().pendingJsonParams; } }
 
-        /// <summary>The reading assessment started from its take button: confirmed, then the intro accepted.</summary>
+        /// <summary>The completed reading assessment started again from its retake button: confirmed, then the intro accepted.</summary>
         void StartAssessment()
         {
             OpenScreen();
-            Click(Navigation.GetComponentInChildren<TakeAssessmentListElement>().comprehensiveAssessment.takeAssessmentButton);
+            Click(Navigation.GetComponentInChildren<TakeAssessmentListElement>().comprehensiveAssessment.retakeAssessmentButton);
             Click(Accept(OpenModal()));
             Engine.RunUntil(() => App.PendingRequests == 0 && OpenModal() is IntroPopup, 600);
             Click(Accept(OpenModal()));
@@ -265,7 +266,7 @@ namespace Game.Tests
         public void J48_StartAnAssessment_ConfirmIntroAndTheFirstCardFromTheScreenAndBundle()
         {
             OpenScreen();
-            Click(Navigation.GetComponentInChildren<TakeAssessmentListElement>().comprehensiveAssessment.takeAssessmentButton);
+            Click(Navigation.GetComponentInChildren<TakeAssessmentListElement>().comprehensiveAssessment.retakeAssessmentButton);
             var confirm = Assert.IsType<ConfirmPopup>(OpenModal());
             Assert.Equal("Are you sure you want to do this assessment with Ann?", confirm.m_message.text);
             Click(Accept(confirm));
@@ -408,7 +409,7 @@ namespace Game.Tests
                 File.WriteAllText(bundle, File.ReadAllText(bundle).Replace("\"m_name\": \"a_cat\"", "\"m_name\": \"a_cow\""));
             });
             OpenScreen();
-            Click(Navigation.GetComponentInChildren<TakeAssessmentListElement>().comprehensiveAssessment.takeAssessmentButton);
+            Click(Navigation.GetComponentInChildren<TakeAssessmentListElement>().comprehensiveAssessment.retakeAssessmentButton);
             Click(Accept(OpenModal()));
             Engine.RunUntil(() => App.PendingRequests == 0 && OpenModal() is IntroPopup, 600);
             Click(Accept(OpenModal()));

@@ -62,7 +62,7 @@ namespace CYDAVIK.PA.V1.Lists.Assessments
             // Retake is offered after COMPLETED or CANCEL, and resume only while START.
             retakeAssessmentButton.gameObject.SetActive(data.m_assessmentStatus == AssessmentStatus.COMPLETED || data.m_assessmentStatus == AssessmentStatus.CANCEL);
             resumeAssessmentButton.gameObject.SetActive(data.m_assessmentStatus == AssessmentStatus.START);
-            takeAssessmentButton.gameObject.SetActive(!(data.m_assessmentStatus == AssessmentStatus.STOP && data.m_assessmentStatus == AssessmentStatus.CANCEL));
+            takeAssessmentButton.gameObject.SetActive(!(data.m_assessmentStatus == AssessmentStatus.COMPLETED || data.m_assessmentStatus == AssessmentStatus.CANCEL || data.m_assessmentStatus == AssessmentStatus.START));
         }
 
         #endregion
