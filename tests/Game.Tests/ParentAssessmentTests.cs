@@ -89,10 +89,12 @@ namespace Game.Tests
             Assert.Equal("PAUSED: December 05, 2026", bar.GetComponent<SkillProgressBar>().skillStateLabel.text);
             Assert.Equal(0.4f, bar.GetComponent<Slider>().value, 3);
             Assert.True(skills[0].transform.Find("resumeAssessmentButton").gameObject.activeSelf);
+            Assert.False(skills[0].transform.Find("takeAssessmentButton").gameObject.activeSelf);
             Assert.True(skills[0].transform.Find("resetButtonPanel").gameObject.activeSelf);
             // Not started: no bar, no reset.
             Assert.False(skills[1].transform.Find("progressBarPanel").gameObject.activeSelf);
             Assert.False(skills[1].transform.Find("resetButtonPanel").gameObject.activeSelf);
+            Assert.True(skills[1].transform.Find("takeAssessmentButton").gameObject.activeSelf);
         }
 
         [Fact]

@@ -88,7 +88,7 @@ namespace CYDAVIK.PA.V1.Lists.Assessments
             // Unlike the comprehensive row, retake here appears only for COMPLETED.
             retakeAssessmentButton.gameObject.SetActive(data.m_assessmentStatus == AssessmentStatus.COMPLETED);
             resumeAssessmentButton.gameObject.SetActive(data.m_assessmentStatus == AssessmentStatus.START);
-            takeAssessmentButton.gameObject.SetActive(!(data.m_assessmentStatus == AssessmentStatus.STOP && data.m_assessmentStatus == AssessmentStatus.CANCEL));
+            takeAssessmentButton.gameObject.SetActive(!(data.m_assessmentStatus == AssessmentStatus.COMPLETED || data.m_assessmentStatus == AssessmentStatus.START));
 
             // Listeners are added on every call, so each call to Initialize adds another
             // invocation per click.
