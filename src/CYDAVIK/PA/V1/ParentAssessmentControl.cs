@@ -112,14 +112,14 @@ namespace CYDAVIK.PA.V1
 
 		/// <summary>
 		/// The first instance claims the static slot, and later copies destroy their GameObject.
-		/// Initialize still runs in this frame because Destroy takes effect at the end of the
-		/// frame.
+		/// Later copies return without running Initialize.
 		/// </summary>
 		void Awake() {
 			if (instance == null) {
 				instance = this;
 			} else {
 				Destroy(gameObject);
+				return;
 			}
 			Initialize();
 		}
@@ -344,11 +344,10 @@ namespace CYDAVIK.PA.V1
 			WWW loader = new WWW(path);
 			yield return loader;
 
-			// On a download error this starts a new attempt immediately, with no delay and no
-			// limit, and ends the current one.
+			// On a download error this logs the error and ends. A later profile selection starts
+			// a new attempt.
 			if(!string.IsNullOrEmpty(loader.error)) {
 
-				StartCoroutine("AvatarLoad",path);
 				Debug.LogWarning(loader.error);
 				yield break;
 			}
@@ -1124,7 +1123,7 @@ namespace CYDAVIK.PA.V1
 
         /// <summary>
         /// Builds a recommendation subset for one assessment id. It returns an empty payload if
-        /// there are no recommendations, and the dictionary Add calls throw on duplicate keys. It
+        /// there are no recommendations, and a lesson shared by several skills is stored once. It
         /// expects m_recommendedLessons to be loaded already.
         /// </summary>
         RecommendLessonPayload FetchRecommendedLessons(string id)
@@ -1143,8 +1142,8 @@ namespace CYDAVIK.PA.V1
 
                 foreach(int lessonID in m_recommendedLessons.m_skillLessons[skillId.ToString()])
                 {
-                    lessons.m_lessonActivityInfo.Add(lessonID.ToString(), m_recommendedLessons.m_lessonActivityInfo[lessonID.ToString()]);
-                    lessons.m_lessonProgress.Add(lessonID.ToString(), m_recommendedLessons.m_lessonProgress[lessonID.ToString()]);
+                    lessons.m_lessonActivityInfo[lessonID.ToString()] = m_recommendedLessons.m_lessonActivityInfo[lessonID.ToString()];
+                    lessons.m_lessonProgress[lessonID.ToString()] = m_recommendedLessons.m_lessonProgress[lessonID.ToString()];
                 }
             }
             return lessons;
