@@ -115,11 +115,11 @@ namespace CYDAVIK.PA.V1
         public List<answerSimpleObj> m_simpleAnswers = new List<answerSimpleObj>();
 
         /// <summary>
-        /// The questionID argument is unused; this adds an answer object with every field null.
+        /// Adds an answer object carrying only the question id; the other fields stay null.
         /// </summary>
         public void AddAnswerObject(int questionID)
         {
-            m_answers.Add(new answerObj());
+            m_answers.Add(new answerObj() { m_questionID = questionID });
         }
         public void AddAnswerObject(int? questionID = null, int? answerID = null, object value = null, string type = null)
         {
