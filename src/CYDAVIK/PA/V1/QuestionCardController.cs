@@ -110,9 +110,8 @@ namespace CYDAVIK.PA.V1
 				userAnswer.id = choosed.id;
 				userAnswer.boolUserInput = choosed.isSelected;
 				userAnswer.questionID = choosed.answerQuestion.id;
-				// This test reads the new UserAnswer's own stringUserInput, so the text field is
-				// copied only when that starts non-null.
-				if (userAnswer.stringUserInput != null)
+				// The text field is copied only when the answer view has one.
+				if (choosed.stringUserInput != null)
 					userAnswer.stringUserInput = choosed.stringUserInput.text;
 				base.InitModelByViewObject(userAnswer, choosed.transform, false);
 
