@@ -279,6 +279,8 @@ namespace CYDAVIK.PA.V1
 
 					if (string.Equals(obj.GetChild(j).name, masckChildName)) {
 						obj.GetChild (i).SetParent(obj.GetChild (j), true);
+						i--;
+						break;
 					}
 				}
 			}
