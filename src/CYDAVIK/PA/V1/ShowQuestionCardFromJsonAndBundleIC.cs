@@ -183,7 +183,8 @@ namespace CYDAVIK.PA.V1
                 // Getting sound from 'screen_audio' 
                 newCard.sound = AssessmentPayloadData.Instance.ScreenAudio;
 
-                (newCard as QuestionCardMultiQuestionContainer).optionsContainer = new List<QuestionCard>(); // Container
+                if (newCard is QuestionCardMultiQuestionContainer)
+                    (newCard as QuestionCardMultiQuestionContainer).optionsContainer = new List<QuestionCard>(); // Container
                 for (int i = 0; i < AssessmentPayloadData.Instance.QuestionsNumber; i++)
                 {
                     // Answers container
@@ -205,9 +206,8 @@ namespace CYDAVIK.PA.V1
                     }
                     else
                     {
-                        // questionsImages is indexed by question position, but it only holds
-                        // textures that loaded, added in callback order. Questions without images
-                        // shift later indexes.
+                        // questionsImages is indexed by question position; entries whose textures
+                        // have not loaded stay null.
                         if (questionsImages[i] != null)
                             c.image = questionsImages[i];
                     }
@@ -238,9 +238,8 @@ namespace CYDAVIK.PA.V1
                         }
                         else
                         {
-                            // answerImages is filled in load order and skips answers without
-                            // images, so currentAnsId only lines up when every earlier answer has
-                            // an image.
+                            // answerImages is indexed by answer position; answers without images
+                            // keep a null entry.
                             a.image = answerImages[currentAnsId];
                         }
                         // Getting text from 'answer_text'
@@ -254,10 +253,10 @@ namespace CYDAVIK.PA.V1
                     // Inner cards are only collected when the prefab is a container type.
                     if (isContainer == true)
                     {
-                        (newCard as QuestionCardMultiQuestionContainer).optionsContainer.Add(c);
+                        (newCard as QuestionCardMultiQuestionContainer)?.optionsContainer.Add(c);
                     }
                 }
-                (newCard as QuestionCardMultiQuestionContainer).AddChildIntoContainer();
+                (newCard as QuestionCardMultiQuestionContainer)?.AddChildIntoContainer();
             }
 
             // Single
@@ -467,6 +466,8 @@ namespace CYDAVIK.PA.V1
         {
             questionsImages.Clear();
             answerImages.Clear();
+            questionsImages.AddRange(new Texture2D[AssessmentPayloadData.Instance.QuestionsNumber]);
+            answerImages.AddRange(new Texture2D[AssessmentPayloadData.Instance.AnswersNumber]);
 
             for (int i = 0; i < AssessmentPayloadData.Instance.QuestionsNumber; i++)
             {
@@ -475,10 +476,11 @@ namespace CYDAVIK.PA.V1
                     continue;
                 }
 
-                // Questions without an image name are skipped, so questionsImages holds fewer
-                // entries than there are questions.
+                // Questions without an image name are skipped and keep a null entry at their
+                // position in questionsImages.
+                int questionIndex = i;
                 BundleLoadTool.instance.GetBundlePackage<TextureBundlePackage>(NEW_BUNDLE_KEY + AssessmentPayloadData.Instance.CurrentSkiilID.ToString() + ".unity3d").GetAsset<Texture2D>
-                (AssessmentPayloadData.Instance.Questions[i].Image, SetQuestionImage, FailToLoadFromBundle, false);
+                (AssessmentPayloadData.Instance.Questions[i].Image, tex => SetImageAt(questionsImages, questionIndex, tex), FailToLoadFromBundle, false);
             }
 
             for (int i = 0; i < AssessmentPayloadData.Instance.AnswersNumber; i++)
@@ -488,8 +490,9 @@ namespace CYDAVIK.PA.V1
                     continue;
                 }
 
+                int answerIndex = i;
                 BundleLoadTool.instance.GetBundlePackage<TextureBundlePackage>(NEW_BUNDLE_KEY + AssessmentPayloadData.Instance.CurrentSkiilID.ToString() + ".unity3d").GetAsset<Texture2D>
-                (AssessmentPayloadData.Instance.Answers[i].Image, SetAnswerImage, FailToLoadFromBundle, false);
+                (AssessmentPayloadData.Instance.Answers[i].Image, tex => SetImageAt(answerImages, answerIndex, tex), FailToLoadFromBundle, false);
             }
         }
 
@@ -514,6 +517,17 @@ namespace CYDAVIK.PA.V1
             }
 
             questionsImages.Add(tex);
+        }
+
+        private void SetImageAt(List<Texture2D> images, int index, Texture2D tex)
+        {
+            if (tex == null)
+            {
+                var ec = ExperienceControl.Find();
+                ec.CancelAssessment();
+            }
+
+            images[index] = tex;
         }
 
         public void SetAnswerImage(Texture2D tex)
