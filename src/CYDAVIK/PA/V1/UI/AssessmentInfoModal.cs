@@ -44,6 +44,8 @@ namespace CYDAVIK.PA.V1.UI
             obj.transform.SetParent(uiLayer.modalCanvas.transform, false);
 
             modal.m_acceptButton.onClick.AddListener(modal.OnAcceptButton);
+            modal.Accept = param.m_acceptCallback;
+            modal.Cancel = param.m_cancelCallback;
             modal.m_messageText.text = param.m_message.ParseMarkup();
 
             modal.Hide();
