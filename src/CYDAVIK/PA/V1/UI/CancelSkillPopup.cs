@@ -27,6 +27,7 @@ namespace CYDAVIK.PA.V1.UI
         {
             // The prefab must sit in a Resources folder under this exact name.
             var cancelSkillPopupGameObj = (GameObject)UnityEngine.Object.Instantiate(Resources.Load(PREFAB_NAME));
+            cancelSkillPopupGameObj.name = PREFAB_NAME;
             var cancelSkillPopup = cancelSkillPopupGameObj.GetComponent<CancelSkillPopup>();
             cancelSkillPopupGameObj.transform.SetParent(uiLayer.modalCanvas.transform, false);
 
