@@ -242,6 +242,7 @@ namespace CYDAVIK.PA.V1.UI
 		{
 			// change control button action
 			m_ControlBtn.onClick.RemoveListener(Open);
+			m_ControlBtn.onClick.AddListener(Close);
 
 			m_ItemContainer.gameObject.SetActive(true);
 
