@@ -62,7 +62,7 @@ namespace CYDAVIK.PA.V1.UI
 
 			if (GetComponent<Graphic>() != null)
 			{
-				m_mat = new Material(Shader.Find("CYDAVIK/UIImageMask"));
+				if (m_mat == null) m_mat = new Material(Shader.Find("CYDAVIK/UIImageMask"));
 				m_graphic = GetComponent<Graphic>();
 				m_graphic.material = m_mat;
 			}
