@@ -29,6 +29,8 @@ namespace CYDAVIK.PA.V1
 
 				for (int i = 0; i < parentView.transform.childCount; i++) {
 					answerBuilderParent = parentView.transform.GetChild (i).GetComponent<LayoutGroup> ();
+					if (answerBuilderParent != null)
+						break;
 				}
 
 				if(answerBuilderParent == null)
