@@ -94,8 +94,8 @@ namespace CYDAVIK.Puzzles.V1.Audio
                 for (int i = 0; i < separatedOnwords.Length; i++)
                 {
                     // A lone "-" is merged into the following word; a trailing lone "-" at the end
-                    // of a line would index past the array.
-                    if (separatedOnwords[i].Length == 1 && separatedOnwords[i].Contains("-"))
+                    // of a line is kept as its own word.
+                    if (separatedOnwords[i].Length == 1 && separatedOnwords[i].Contains("-") && i + 1 < separatedOnwords.Length)
                     {
                         separatedOnwords[i + 1] = separatedOnwords[i] + " " + separatedOnwords[i + 1];
                         separatedOnwords[i] = separatedOnwords[i + 1];
