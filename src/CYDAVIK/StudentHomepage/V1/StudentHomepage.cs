@@ -184,7 +184,7 @@ namespace CYDAVIK.StudentHomepage.V1
             {
                 StudentHomepageButtonViewController[] buttons = m_layout.GetComponentsInChildren<StudentHomepageButtonViewController>();
                 foreach (StudentHomepageButtonViewController button in buttons)
-					button.Init(m_schoolType, m_location);
+					button.Init(m_schoolType, location);
             }
 		}
         #endregion
