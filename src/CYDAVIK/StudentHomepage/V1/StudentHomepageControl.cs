@@ -148,9 +148,9 @@ namespace CYDAVIK.StudentHomepage.V1
 				Client.Create ();
 			}
 
-			// In local payload mode the wait is skipped, so requests may start before the client
-			// exists.
-			if (!m_useLocalPayloadInfo) {
+			// The requests below need the client, so the wait also applies in local payload mode
+			// while the client does not exist yet.
+			if (!m_useLocalPayloadInfo || Client.instance == null) {
 				while (Client.instance == null) {
 					yield return null;
 				}
