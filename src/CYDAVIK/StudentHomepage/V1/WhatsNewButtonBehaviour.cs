@@ -81,9 +81,8 @@ namespace CYDAVIK.StudentHomepage.V1
 
         public override bool isPayloadValid
         {
-            // m_whatsNewInfo and m_newsIds are dereferenced without null checks; only the records
-            // dictionary is checked.
-            get { return payload != null && payload.m_whatsNewInfo.m_newsIds.Length > 0 && payload.m_whatsNewInfo.m_newsInfoRecords != null; }
+            // m_whatsNewInfo, m_newsIds and the records dictionary are all checked before use.
+            get { return payload != null && payload.m_whatsNewInfo != null && payload.m_whatsNewInfo.m_newsIds != null && payload.m_whatsNewInfo.m_newsIds.Length > 0 && payload.m_whatsNewInfo.m_newsInfoRecords != null; }
         }
 
         public override int carouselDotNumber
