@@ -466,8 +466,8 @@ namespace CYDAVIK.SubjectPage.ActivityGroup {
         /// </summary>    
         public void StartDownloadIcons()
         {
-            // Blocks the calling thread until every batch has finished, so a long download freezes
-            // the frame it is called from.
+            // Returns at once; the batches run on pool threads and the results are handled in a
+            // coroutine once every batch has finished.
             if (m_downloadQueue != null && m_downloadQueue.Count > 0)
             {
                 List<ManualResetEvent> manualResetEvents = new List<ManualResetEvent>();
@@ -510,20 +510,7 @@ namespace CYDAVIK.SubjectPage.ActivityGroup {
                     ThreadPool.QueueUserWorkItem(activityThreadObject.ThreadPoolCallback, new ActivityContext(new List<Activity>(mainList)));  
                 }
                 // Wait for threads
-                WaitHandle.WaitAll(manualResetEvents.ToArray());
-                Debug.Log("ActivityManager Download Complete");
-
-                // Order matters: the activities are registered, the list is saved, and icons are
-                // read from disk before listeners are told the downloads are done.
-                AddActivities(m_downloadQueue);
-                SaveManifest();
-                LoadIconsFromDisk(m_downloadQueue);
-
-                for (int i = 0; i < m_downloadQueue.Count; i++) {
-                    // m_downloadQueue is never cleared here, so calling this method again sends
-                    // the same activities again.
-                    IconDownloadComplete (m_downloadQueue [i]);
-                }
+                StartCoroutine(WaitForDownloads(manualResetEvents));
             }
             else
             {
@@ -531,6 +518,30 @@ namespace CYDAVIK.SubjectPage.ActivityGroup {
             }
             
 
+        }
+
+        private IEnumerator WaitForDownloads(List<ManualResetEvent> manualResetEvents)
+        {
+            for (int e = 0; e < manualResetEvents.Count; e++)
+            {
+                while (!manualResetEvents[e].WaitOne(0))
+                {
+                    yield return null;
+                }
+            }
+            Debug.Log("ActivityManager Download Complete");
+
+            // Order matters: the activities are registered, the list is saved, and icons are
+            // read from disk before listeners are told the downloads are done.
+            AddActivities(m_downloadQueue);
+            SaveManifest();
+            LoadIconsFromDisk(m_downloadQueue);
+
+            for (int i = 0; i < m_downloadQueue.Count; i++) {
+                // m_downloadQueue is never cleared here, so calling this method again sends
+                // the same activities again.
+                IconDownloadComplete (m_downloadQueue [i]);
+            }
         }
 
         #endregion Download Icons
