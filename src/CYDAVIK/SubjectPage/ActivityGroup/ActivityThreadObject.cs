@@ -117,9 +117,9 @@ namespace CYDAVIK.SubjectPage.ActivityGroup
                                     }
                                 }
                             }
-                            catch (WebException ex)
+                            catch (Exception ex)
                             {
-                                // Only WebException is caught here. The loop then moves on with
+                                // Any download failure is caught here. The loop then moves on with
                                 // buffer still null, so nothing is written for this activity.
                                 Debug.LogException(ex);
                             }
