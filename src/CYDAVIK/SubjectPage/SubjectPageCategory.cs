@@ -182,12 +182,17 @@ namespace CYDAVIK.SubjectPage
 		}
 
 		/// <summary>
-		/// Needs m_categoryData to be set and m_labelImage to be at least 2 characters long, or
-		/// Remove throws. Called both from Configure and for every language change from
-		/// TranslationManager.
+		/// Does nothing until m_categoryData is set, and needs m_labelImage to be at least 2
+		/// characters long, or Remove throws. Called both from Configure and for every language
+		/// change from TranslationManager.
 		/// </summary>
 		private void ToggleTranslation(Language language)
         {
+			if (m_categoryData == null)
+			{
+				return;
+			}
+
 			//ToggleVisibility
 			m_categoryText.gameObject.SetActive(false);
 			m_categoryTextImage.gameObject.SetActive(true);
