@@ -256,10 +256,10 @@ namespace Game.Tests
             Engine.RunUntil(() => Categories.Length > 0 && App.PendingRequests == 0, 3000);
             Engine.RunFrames(40);
 
-            // A page file that does not load: logged, and the activities never come.
+            // A page file that does not load: logged, and the loading still ends with the pages that did.
             Assert.True(Logged("Request state isn't valid!"));
-            Assert.False(Logged("Download completed!"));
-            Assert.Empty(GameObject.Find("Grid").GetComponentsInChildren<ActivityButton>());
+            Assert.True(Logged("Download completed!"));
+            Assert.NotEmpty(GameObject.Find("Grid").GetComponentsInChildren<ActivityButton>());
             // No session kept yet: the first category is the one shown.
             Assert.Null(Object.FindObjectOfType<SessionManager>().LoadSessionData("en-tk-mu-kind"));
             Assert.Equal(3, Categories.Length);

@@ -749,6 +749,7 @@ namespace CYDAVIK.SubjectPage
 				m_loadingPageIDs.Add(pageId);
 				Debug.Log("Page Data URL: " + url);
 				HTTPRequest request = new HTTPRequest(new Uri(url), HTTPMethods.Get, OnPageDataLoaded);
+				request.Tag = pageId;
 				request.Send();
 			} else {
 				Debug.LogWarning("the page files did not contain id " + pageId);
@@ -963,6 +964,7 @@ namespace CYDAVIK.SubjectPage
 			if (response == null)
 			{
 				Debug.LogError("Request is null! GameObject: " + name);
+				OnPageDataFailed(originalRequest);
 			}
 			else
 			{
@@ -999,17 +1001,31 @@ namespace CYDAVIK.SubjectPage
 						else
 						{
 							Debug.LogError("Could not get the Activity Group Info from the response! GameObject: " + name);
+							OnPageDataFailed(originalRequest);
 						}
 					}
 					else
 					{
 						Debug.LogError("Request state isn't valid! GameObject: " + name + " state: " + originalRequest.State + " code: " + response.StatusCode);
+						OnPageDataFailed(originalRequest);
 					}
 				}
 				else
 				{
 					Debug.LogError("original request is null! GameObject: " + name);
 				}
+			}
+		}
+
+		private void OnPageDataFailed(HTTPRequest originalRequest)
+		{
+			if (originalRequest != null && m_loadingPageIDs != null)
+			{
+				m_loadingPageIDs.Remove(originalRequest.Tag as string);
+			}
+			if (m_loadingRoutine == null)
+			{
+				m_loadingRoutine = StartCoroutine(DataLoaded());
 			}
 		}
 
