@@ -49,6 +49,9 @@ namespace CYDAVIK.SubjectPagesKeyboard.V1.Audio {
     }
 
     public void Play() {
+      if (audioCoreOn && currentSoundId != null) {
+        AudioPlayerController.Find().StopAudio(currentSoundId);
+      }
       audioCoreOn = false;
       playing = true;
       AudioSource audioSource = GetComponent<AudioSource>();
