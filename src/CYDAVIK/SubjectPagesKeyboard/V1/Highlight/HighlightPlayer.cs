@@ -41,9 +41,14 @@ namespace CYDAVIK.SubjectPagesKeyboard.V1.Highlight {
       }
 
       // Stop highlighting notes that finished
-      while (m_currentHighlightedNotes.Count > 0 && m_currentHighlightedNotes.Peek ().End < time) {
-        m_keyboardManager.ClearHighlight (m_currentHighlightedNotes.Peek ().Id);
-        m_currentHighlightedNotes.Dequeue ();
+      int highlightedCount = m_currentHighlightedNotes.Count;
+      for (int i = 0; i < highlightedCount; i++) {
+        JsonNote note = m_currentHighlightedNotes.Dequeue ();
+        if (note.End < time) {
+          m_keyboardManager.ClearHighlight (note.Id);
+        } else {
+          m_currentHighlightedNotes.Enqueue (note);
+        }
       }
 
       // Start highlighting notes that have began playing on the sound
