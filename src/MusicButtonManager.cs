@@ -65,6 +65,7 @@ public class MusicButtonManager : MonoBehaviour {
 					m_musicButtons.Add( tempMusicButton.GetComponent<MusicPlayButton>());
 				}
 
+				m_musicButtons [index2].gameObject.SetActive (true);
 				m_musicButtons [index2].LoadMusicEntry (jsonSongInfo);
 				index2++;
 
