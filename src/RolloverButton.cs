@@ -25,6 +25,7 @@ class RolloverButton : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IP
     {
         // The hold check fires 0.5 seconds after every press; it does nothing if the pointer was
         // released or left first.
+        CancelInvoke("TapAndHold");
         Invoke("TapAndHold", 0.5f);
         m_pressed = true;
         // Cleared on every press, so a hold on an earlier press does not block this click.
