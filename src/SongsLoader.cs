@@ -110,7 +110,17 @@ public class SongsLoader : MonoBehaviour {
 		foreach (KeyValuePair<string, WWW> entry in wwwDict) {
 			yield return entry.Value;
 
+			if (!string.IsNullOrEmpty (entry.Value.error)) {
+				Debug.LogError ("Error downloading song json: " + entry.Value.error);
+				continue;
+			}
+
 			JsonSongInfo songInfo = JsonConvert.DeserializeObject<JsonSongInfo>(entry.Value.text);
+
+			if (songInfo == null) {
+				Debug.LogError ("Error reading song json: " + entry.Value.url);
+				continue;
+			}
 
 			// Makes musicPath relative to the song file's URL, keeping everything up to and
 			// including the last slash. For example, ".../songs/a.json" with "a.mp3" gives
@@ -122,8 +132,8 @@ public class SongsLoader : MonoBehaviour {
 			m_songInfoList.Add(songInfo);
 		}
 
-		// This runs only after every request has been awaited; a failed request still reaches the
-		// deserialize step.
+		// This runs only after every request has been awaited; a failed or empty request is
+		// skipped.
 		m_musicButtonManager.Initialize (m_songInfoList);
 	}
 }

@@ -119,10 +119,10 @@ namespace Game.Tests
             Assert.Equal(played, CallCount("playSound"));
             Assert.True(Logged("No key with name Note_a was found in the sound notes dictionary."));
 
-            // A song whose file is missing stops the list being built: no song button shows.
-            Engine.RunUntil(() => Logged("NullReferenceException"), 1000);
-            Assert.True(Logged("NullReferenceException"));
-            Assert.Equal(0, ButtonCount());
+            // A song whose file is missing is left out: the other song's button shows.
+            Engine.RunUntil(() => ButtonCount() == 1, 1000);
+            Assert.True(Logged("Error downloading song json"));
+            Assert.Equal(1, ButtonCount());
         }
     }
 }
