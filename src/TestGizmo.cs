@@ -3,7 +3,7 @@ using UnityEngine.EventSystems;
 
 /// <summary>
 /// Rotates this transform about its forward axis by dragging around its screen position, composed
-/// onto the rotation captured in Start.
+/// onto the rotation captured in Start or at the end of the previous drag.
 /// </summary>
 public class TestGizmo : MonoBehaviour, IDragHandler, IBeginDragHandler, IEndDragHandler {
 	
@@ -24,6 +24,7 @@ public class TestGizmo : MonoBehaviour, IDragHandler, IBeginDragHandler, IEndDra
 	}
 
 	public void OnEndDrag(PointerEventData ped){
+		originalRotation = transform.rotation;
 		angle = 0f;
 		startAngle = 0f;
 	}
@@ -31,8 +32,8 @@ public class TestGizmo : MonoBehaviour, IDragHandler, IBeginDragHandler, IEndDra
 	public void InputIsDown(PointerEventData ped){
 		pos = transform.position;
 		Vector2 inputPos = ped.position - pos;
-		// The previous angle is subtracted so a new drag continues from the last drag angle
-		// instead of snapping; OnEndDrag resets it to zero first.
+		// OnEndDrag keeps the last drag's rotation in originalRotation and resets the angle to zero,
+		// so a new drag continues from where the last one ended instead of snapping.
 		startAngle = Mathf.Atan2( inputPos.y, inputPos.x ) - ( angle * Mathf.Deg2Rad );
 	}
 
