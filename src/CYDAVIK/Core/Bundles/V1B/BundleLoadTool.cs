@@ -310,8 +310,8 @@ namespace CYDAVIK.Core.Bundles.V1B
                 m_partialSuccessCallbacks[pkg.m_packageName] = partialSuccess;
                 m_failureCallbacks[pkg.m_packageName] = fail;
 
-                // BundleManager exits without a callback when the same URL is already downloading,
-                // so that package reports neither success nor failure here.
+                // BundleManager waits for a download of the same URL that is already running, so
+                // every package reports success or failure.
                 yield return StartCoroutine(m_manager.DownloadBundle(pkg, DownloadFinished, DownloadFailed));
             }
         }

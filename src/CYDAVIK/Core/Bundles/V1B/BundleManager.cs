@@ -52,6 +52,9 @@ namespace CYDAVIK.Core.Bundles.V1B
         {
             // Reuse the bundle if it is already loaded
             AssetBundle bundle = null;
+            // Wait for a download of the same URL that is already in progress.
+            while(m_downloads.Contains(data.m_url))
+                yield return null;
             // A bundle already loaded for this URL is reused without downloading it again.
             if(m_bundles.ContainsKey(data.m_url))
             {
