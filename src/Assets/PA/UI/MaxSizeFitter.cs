@@ -25,21 +25,6 @@ namespace Assets.PA.UI
         // True while the layout pass of this fitter sets and clamps the size.
         private bool m_isFitting;
 
-        private void ClampToMaxSize()
-        {
-            RectTransform rt = (RectTransform)transform;
-            Vector2 size = rt.sizeDelta;
-            if (m_isMaxSizeUse && m_MaxWidth != 0 && size.x > m_MaxWidth)
-            {
-                size.x = m_MaxWidth;
-            }
-            if (m_isMaxSizeUse && m_maxHeight != 0 && size.y > m_maxHeight)
-            {
-                size.y = m_maxHeight;
-            }
-            rt.sizeDelta = size;
-        }
-
         //////////////////////////////////////////////////////////////
         //  public section
 
@@ -137,11 +122,16 @@ namespace Assets.PA.UI
             {
                 return;
             }
-            //now set the new size (what ever it could be)
-            RectTransform rt = (RectTransform)transform;
             // The base fitter must set its size first; clamping before it would be overwritten by
             // the fitted size.
             base.OnRectTransformDimensionsChange();
+            ClampToMaxSize();
+        }
+
+        private void ClampToMaxSize()
+        {
+            //now set the new size (what ever it could be)
+            RectTransform rt = (RectTransform)transform;
             Vector2 size = rt.sizeDelta;
 
             //change the x value if it already exceeded the max value
