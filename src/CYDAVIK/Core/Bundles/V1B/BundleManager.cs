@@ -62,10 +62,6 @@ namespace CYDAVIK.Core.Bundles.V1B
             }
             else
             {
-                //Don't start a new coroutine if this bundle is already in progress somewhere
-                if(m_downloads.Contains(data.m_url))
-                    yield break;
-
                 m_downloads.Add(data.m_url);
 
                 WWW www;

@@ -100,13 +100,6 @@ namespace CYDAVIK.Core.V1.Bundles
             else
             {
 
-                if (m_downloads.Contains(data.m_url))
-                {
-                    // A download of the same URL is already in progress, so this call ends with
-                    // neither success nor failure.
-                    yield break;
-                }
-
                 m_downloads.Add(data.m_url);
 
                 WWW www = null;
