@@ -182,8 +182,7 @@ namespace CYDAVIK.Core.V1.Bundles
             {
                 OnSuccess();
             }
-            else if(m_bundledSystem.packages.Count + failedPackages.Count == manifest.m_packages.Count
-                && !failedPackages.Exists(p => p.m_isRequired && m_bundledSystem.metadata.m_isRequired))
+            else if(IsPartiallyLoaded())
             {
                 OnPartialSuccess();
             }
@@ -207,11 +206,20 @@ namespace CYDAVIK.Core.V1.Bundles
             // checked once it is counted.
             failedPackages.Add(meta);
 
-            if (m_bundledSystem.packages.Count + failedPackages.Count == manifest.m_packages.Count
-                && !failedPackages.Exists(p => p.m_isRequired && m_bundledSystem.metadata.m_isRequired))
+            if (IsPartiallyLoaded())
             {
                 OnPartialSuccess();
             }
+        }
+
+        /// <summary>
+        /// Every listed package has either loaded or failed, and no failure was reported through
+        /// OnFail.
+        /// </summary>
+        private bool IsPartiallyLoaded()
+        {
+            return m_bundledSystem.packages.Count + failedPackages.Count == manifest.m_packages.Count
+                && !failedPackages.Exists(p => p.m_isRequired && m_bundledSystem.metadata.m_isRequired);
         }
 
         private void OnDestroy()
