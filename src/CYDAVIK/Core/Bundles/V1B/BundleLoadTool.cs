@@ -328,18 +328,13 @@ namespace CYDAVIK.Core.Bundles.V1B
             // Partial success is reported once the loaded and failed counts add up to the
             // container's package count and at least one package failed; otherwise success is
             // called for each package.
-            Action callback;
             if(m_bundledSystemContainer != null && failedPackages.Count > 0 && m_bundlePackageTable.Count + failedPackages.Count == m_bundledSystemContainer.m_manifest.m_packages.Count)
             {                
-                if(!m_partialSuccessCallbacks.TryGetValue(package.metadata.m_packageName, out callback))
-                    callback = OnPartialSuccess;
-                callback();
+                CallbackFor(m_partialSuccessCallbacks, package.metadata.m_packageName, OnPartialSuccess)();
             }
             else
             {
-                if(!m_successCallbacks.TryGetValue(package.metadata.m_packageName, out callback))
-                    callback = OnSuccess;
-                callback();
+                CallbackFor(m_successCallbacks, package.metadata.m_packageName, OnSuccess)();
             }   
         }
 
@@ -357,13 +352,20 @@ namespace CYDAVIK.Core.Bundles.V1B
             {
                 if(m_bundledSystemContainer == null || m_bundledSystemContainer.m_manifest.m_metadata.m_isRequired)
                 {
-                    Action callback;
-                    if(!m_failureCallbacks.TryGetValue(meta.m_packageName, out callback))
-                        callback = OnFail;
-                    callback();
+                    CallbackFor(m_failureCallbacks, meta.m_packageName, OnFail)();
                 }
             }
             failedPackages.Add(meta);           
+        }
+
+        /// <summary>
+        /// The package's own callback from the container path, or the shared one for a package
+        /// without an entry.
+        /// </summary>
+        private static Action CallbackFor(Dictionary<string, Action> callbacks, string packageName, Action shared)
+        {
+            Action callback;
+            return callbacks.TryGetValue(packageName, out callback) ? callback : shared;
         }
 
         private void OnDestroy()
