@@ -288,15 +288,7 @@ namespace CYDAVIK.Core.V1.WebServices
                         }
                     } else {
                         Debug.LogError("Request to " + request.Uri.ToString() + " returned status code " + response.StatusCode);
-                        if(request.HasHeader("callbackId"))
-                        {
-                            string callbackId = request.GetHeaderValues("callbackId")[0];
-                            if( m_pendingRequests.ContainsKey(callbackId) && m_pendingRequests[callbackId] != null ) {
-                                m_pendingRequests[callbackId].m_complete("");
-                            }
-                        } else if( m_pendingRequests.ContainsKey( request.Uri.ToString() )) {
-                            m_pendingRequests[ request.Uri.ToString() ].m_complete("");
-                        }
+                        CompleteWithEmptyReply(request);
                     }
 
                     break;
@@ -326,32 +318,33 @@ namespace CYDAVIK.Core.V1.WebServices
 
                         request.SetHeader("attempts", attempts.ToString());
                         request.Send();
-                    } else if(request.HasHeader("callbackId"))
-                    {
-                        List<string> headers = request.GetHeaderValues("callbackId");
-                        string callbackId = headers[0];
-                        if( m_pendingRequests.ContainsKey(callbackId) ) {
-                            m_pendingRequests[callbackId].m_complete("");
-                        }
-                    } else if( m_pendingRequests.ContainsKey( request.Uri.ToString() )) {
-                        m_pendingRequests[ request.Uri.ToString() ].m_complete("");
+                    } else {
+                        CompleteWithEmptyReply(request);
                     }
                     break;
                 // Any other state, such as an error or abort, completes the callback with an empty
                 // string.
                 default:
-                    if(request.HasHeader("callbackId"))
-                    {
-                        List<string> headers = request.GetHeaderValues("callbackId");
-                        string callbackId = headers[0];
-                        if( m_pendingRequests.ContainsKey(callbackId) ) {
-                            m_pendingRequests[callbackId].m_complete("");
-                        }
-
-                    } else if( m_pendingRequests.ContainsKey( request.Uri.ToString() )) {
-                        m_pendingRequests[ request.Uri.ToString() ].m_complete("");
-                    }
+                    CompleteWithEmptyReply(request);
                     break;
+            }
+        }
+
+        /// <summary>
+        /// Completes the request's pending callback, found by its callbackId header or else by its
+        /// URL, with an empty string.
+        /// </summary>
+        private void CompleteWithEmptyReply(BestHTTP.HTTPRequest request) {
+            if(request.HasHeader("callbackId"))
+            {
+                List<string> headers = request.GetHeaderValues("callbackId");
+                string callbackId = headers[0];
+                if( m_pendingRequests.ContainsKey(callbackId) ) {
+                    m_pendingRequests[callbackId].m_complete("");
+                }
+
+            } else if( m_pendingRequests.ContainsKey( request.Uri.ToString() )) {
+                m_pendingRequests[ request.Uri.ToString() ].m_complete("");
             }
         }
 
