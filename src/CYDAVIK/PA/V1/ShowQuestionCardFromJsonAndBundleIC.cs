@@ -506,21 +506,9 @@ namespace CYDAVIK.PA.V1
             ec.CancelAssessment();
         }
 
-        public void SetQuestionImage(Texture2D tex)
-        {
-            // A null texture cancels the assessment but is still added, which keeps later list
-            // indexes aligned.
-            if (tex == null)
-            {
-                var ec = ExperienceControl.Find();
-                ec.CancelAssessment();
-            }
-
-            questionsImages.Add(tex);
-        }
-
         private void SetImageAt(List<Texture2D> images, int index, Texture2D tex)
         {
+            // A null texture cancels the assessment but is still stored at its position.
             if (tex == null)
             {
                 var ec = ExperienceControl.Find();
@@ -528,17 +516,6 @@ namespace CYDAVIK.PA.V1
             }
 
             images[index] = tex;
-        }
-
-        public void SetAnswerImage(Texture2D tex)
-        {
-            if (tex == null)
-            {
-                var ec = ExperienceControl.Find();
-                ec.CancelAssessment();
-            }
-
-            answerImages.Add(tex);
         }
 
         private T LoadData<T>(string data) where T : Payload
