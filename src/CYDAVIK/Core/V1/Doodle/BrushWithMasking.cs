@@ -215,10 +215,5 @@ namespace CYDAVIK.Core.V1.Doodle
             }
         }
 
-        private static bool IsInMaskRect(int mx, int my, int width, int height)
-        {
-            return mx >= 0 && mx < width && my >= 0 && my < height;
-        }
-
     }
 }

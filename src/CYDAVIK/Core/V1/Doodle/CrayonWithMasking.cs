@@ -92,14 +92,14 @@ namespace CYDAVIK.Core.V1.Doodle
                 bool areInsideMask = true;
                 if (steep)
                 {
-                    if (drawMasked) areInsideMask = y - mXmin >= 0 && y - mXmin < mWitdh && x - mYmin >= 0 && x - mYmin < mHeight
-                                                    && m_maskPixels[(x - mYmin) * mWitdh + (y - mXmin)].a > 3;
+                    if (drawMasked) areInsideMask = IsInMaskRect(y - mXmin, x - mYmin, mWitdh, mHeight) &&
+                                                    m_maskPixels[(x - mYmin) * mWitdh + (y - mXmin)].a > 3;
                     if (areInsideMask) texture.SetPixel(y, x, m_primaryColor);
                 }
                 else
                 {
-                    if (drawMasked) areInsideMask = x - mXmin >= 0 && x - mXmin < mWitdh && y - mYmin >= 0 && y - mYmin < mHeight
-                                                    && m_maskPixels[(y - mYmin) * mWitdh + (x - mXmin)].a > 3;
+                    if (drawMasked) areInsideMask = IsInMaskRect(x - mXmin, y - mYmin, mWitdh, mHeight) &&
+                                                    m_maskPixels[(y - mYmin) * mWitdh + (x - mXmin)].a > 3;
                     if (areInsideMask) texture.SetPixel(x, y, m_primaryColor);
                 }
                 error += gradient;

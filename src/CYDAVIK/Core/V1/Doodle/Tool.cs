@@ -24,6 +24,14 @@ namespace CYDAVIK.Core.V1.Doodle
         {
         }
 
+        /// <summary>
+        /// Whether the point, relative to the mask's corner, lies on the mask, so its pixel can be read.
+        /// </summary>
+        protected static bool IsInMaskRect(int mx, int my, int width, int height)
+        {
+            return mx >= 0 && mx < width && my >= 0 && my < height;
+        }
+
         public Tool(int id, int size)
         {
             this.id = id;
