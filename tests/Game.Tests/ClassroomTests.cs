@@ -1,6 +1,10 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+using System.Threading.Tasks;
 using CYDAVIK.Classroom.SubjectPage;
 using CYDAVIK.Classroom.V1;
 using CYDAVIK.Core.V1.Gate;
@@ -168,6 +172,70 @@ namespace Game.Tests
             Engine.ApplicationPause(false);
             Assert.False(PlayerPrefs.HasKey("lastClassroomType"));
             Assert.False(PlayerPrefs.HasKey("lastClassroomTeacher"));
+        }
+
+        /// <summary>Stands between the app and the game server, holding back the files of one name until released.</summary>
+        sealed class LateServer : IDisposable
+        {
+            static readonly HttpClient s_client = new HttpClient();
+            readonly HttpListener m_listener = new HttpListener();
+            readonly TaskCompletionSource<bool> m_released = new TaskCompletionSource<bool>();
+            public readonly string Url;
+
+            public LateServer(string server, string heldFile)
+            {
+                var probe = new TcpListener(IPAddress.Loopback, 0);
+                probe.Start(); Url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port; probe.Stop();
+                m_listener.Prefixes.Add(Url + "/");
+                m_listener.Start();
+                Task.Run(async () =>
+                {
+                    while (m_listener.IsListening)
+                    {
+                        HttpListenerContext context;
+                        try { context = await m_listener.GetContextAsync(); }
+                        catch (Exception) { return; }
+                        _ = Task.Run(async () =>
+                        {
+                            if (context.Request.Url.AbsolutePath.EndsWith(heldFile)) await m_released.Task;
+                            var request = new HttpRequestMessage(new HttpMethod(context.Request.HttpMethod), server + context.Request.Url.PathAndQuery);
+                            if (context.Request.HasEntityBody) request.Content = new StreamContent(context.Request.InputStream);
+                            using (var reply = await s_client.SendAsync(request))
+                            {
+                                context.Response.StatusCode = (int)reply.StatusCode;
+                                await reply.Content.CopyToAsync(context.Response.OutputStream);
+                            }
+                            context.Response.Close();
+                        });
+                    }
+                });
+            }
+
+            public void Release() { m_released.TrySetResult(true); }
+
+            public void Dispose() { Release(); m_listener.Close(); }
+        }
+
+        [Fact]
+        public void Classroom_TheGradeBundleBeforeTheAssetsBundle_TheRoomIsBuiltWhenBothHaveLoaded()
+        {
+            using (var server = new LateServer(Server.Url, "Classroom_Assets.unity3d"))
+            {
+                App = PhoneApp.Start(server.Url);
+                // The start-up ends only once the room is ready, so it is not waited for here.
+                LoadAppInitScene();
+                PhoneApp.SendMessageToGame("AppInit", "ClassroomMain");
+                Assert.True(Engine.RunUntil(() => Logged("Classroom_Kinder.unity3d bundle type"), 3000));
+                Engine.RunFrames(10);
+                Assert.True(ClassroomControl.ClassroomInstance == null);
+
+                server.Release();
+                Assert.True(Engine.RunUntil(() => ClassroomControl.ClassroomInstance != null && ClassroomControl.ClassroomInstance.GetComponentInChildren<Teacher>() != null && App.PendingRequests == 0, 3000));
+                Assert.DoesNotContain(Engine.Log, l => l.StartsWith("[Exception]"));
+                Assert.NotNull(Room.parent.GetComponent<ClassroomControl>());
+                Assert.Equal("Level03", Room.Find("Level").GetComponent<Image>().sprite.name);
+                Assert.NotNull(Room.Find("TeacherPlaceholder/TeacherCaucasianK(Clone)"));
+            }
         }
 
         [Fact]

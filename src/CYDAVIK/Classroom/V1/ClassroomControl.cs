@@ -448,13 +448,20 @@ namespace CYDAVIK.Classroom.V1
 
             BundleLoadTool.instance.LoadBundle( bsContainer
                                                 , bundlePath
-                                                , new System.Action( () => { UnityEngine.Debug.Log( string.Empty ); } )
+                                                , new System.Action( () =>
+                                                  {
+                                                      if (m_classroom == null && m_onClassroomBundleComplete != null && isClassroomBundleLoaded(m_classroomType))
+                                                      {
+                                                          m_onClassroomBundleComplete();
+                                                      }
+                                                  } )
                                                 , new System.Action( () => { UnityEngine.Debug.Log( "Partial success" ); } )
                                                 , OnBundleLoadFail );
 
             // Classroom info is requested right after the shared assets bundle load starts,
-            // without waiting for it to finish. The room is only built later, once the
-            // grade-specific bundle finishes loading.
+            // without waiting for it to finish. The room is first built by whichever of the two
+            // bundles finishes last: the grade bundle, or this one when the grade bundle is
+            // already loaded.
             RequestClassroomInfo();
         }
 
@@ -688,6 +695,12 @@ namespace CYDAVIK.Classroom.V1
         {
 			if (m_classroom == null)
 			{
+				// The first build also needs the shared assets bundle; while it is loading, its
+				// own completion builds the room.
+				if (BundleLoadTool.instance.GetBundlePackage<BundlePackage>(Classroom.BUNDLE_ASSETS_PACKAGE_NAME) == null)
+				{
+					return;
+				}
 				CreateClassroom();
 			}
 			else
