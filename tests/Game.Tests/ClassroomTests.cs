@@ -31,10 +31,13 @@ namespace Game.Tests
             StartApp(startOn);
             if (startOn != "ClassroomMain") PhoneApp.SendMessageToGame("Navigate", "ClassroomMain");
             new GameObject("EventSystem").AddComponent<EventSystem>();
-            Engine.RunUntil(() => ClassroomControl.ClassroomInstance != null && ClassroomControl.ClassroomInstance.GetComponentInChildren<Teacher>() != null && App.PendingRequests == 0, 3000);
+            Engine.RunUntil(RoomBuilt, 3000);
             Engine.RunFrames(5);
             return ClassroomControl.ClassroomInstance;
         }
+
+        /// <summary>The room stands with its teacher, and no request is waiting for its reply.</summary>
+        bool RoomBuilt() { return ClassroomControl.ClassroomInstance != null && ClassroomControl.ClassroomInstance.GetComponentInChildren<Teacher>() != null && App.PendingRequests == 0; }
 
         static Transform Room { get { return ClassroomControl.ClassroomInstance.transform; } }
 
@@ -230,7 +233,7 @@ namespace Game.Tests
                 Assert.True(ClassroomControl.ClassroomInstance == null);
 
                 server.Release();
-                Assert.True(Engine.RunUntil(() => ClassroomControl.ClassroomInstance != null && ClassroomControl.ClassroomInstance.GetComponentInChildren<Teacher>() != null && App.PendingRequests == 0, 3000));
+                Assert.True(Engine.RunUntil(RoomBuilt, 3000));
                 Assert.DoesNotContain(Engine.Log, l => l.StartsWith("[Exception]"));
                 Assert.NotNull(Room.parent.GetComponent<ClassroomControl>());
                 Assert.Equal("Level03", Room.Find("Level").GetComponent<Image>().sprite.name);
