@@ -268,9 +268,9 @@ public class ScrollSnapRect : MonoBehaviour, IEventSystemHandler, IDragHandler, 
         if (m_pageSelectionImages.Count > 0)
         {
             //check if we are at the start or the end page and disable buttons accordingly            
-            if (aPageIndex == m_startingPage)
+            if (aPageIndex == 0)
             {
-                // On the starting page every dot is reset and the first dot is lit.
+                // On the first page every dot is reset and the first dot is lit.
                 foreach (Image pageSelectionImage in m_pageSelectionImages)
                 {
                     pageSelectionImage.color = m_unselectedColor;
@@ -312,9 +312,9 @@ public class ScrollSnapRect : MonoBehaviour, IEventSystemHandler, IDragHandler, 
     /// <param name="aPageIndex">page you wish to navigate to</param>
     private void SetPageSelectionSwiped(int aPageIndex)
     {
-        // m_currentPage only changes on release, so during a drag this compares against the page
-        // the drag started from.
-        if(m_currentPage != aPageIndex)
+        // Compared with the page whose dot is lit, so a drag is tracked once each time it reaches
+        // another page.
+        if(m_previousPageSelectedIndex != aPageIndex)
         { 
             m_swipeAnalytics.TrackAnalyticsEvent();
         }

@@ -49,6 +49,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void LegacyBundles_TheToolLoadsAManifestOnItsOwn()
+        {
+            var manifest = JsonConvert.DeserializeObject<CYDAVIK.Core.V1.Bundles.BundledSystemContainer>(
+                File.ReadAllText(Path.Combine(Server.DataDir, "cdn", "bundles", "legacy", "Layout.json"))).m_manifest;
+            manifest.m_packages[0].m_url = Server.Url + "/cdn/bundles/legacy/Layout.unity3d";
+            bool ok = false;
+            var tool = CYDAVIK.Core.V1.Bundles.BundleLoadTool.instance;
+            tool.LoadAllBundles(manifest, () => ok = true, null, null);
+            Engine.RunUntil(() => ok, 500);
+            Assert.NotNull(tool.bundledSystem.GetBundlePackage<CYDAVIK.Core.V1.Bundles.LayoutBundlePackage>("Layout.unity3d"));
+        }
+
+        [Fact]
         public void LegacyBundles_ReportAFailedManifest()
         {
             bool failed = false;

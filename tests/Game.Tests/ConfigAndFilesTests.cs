@@ -26,6 +26,8 @@ namespace Game.Tests
             Assert.Equal("tester", config.username);
             Assert.Equal("7", config.userId);
             Assert.False(config.manualLogin);
+            // manualInit is not in the file: it keeps its default.
+            Assert.True(config.manualInit);
 
             config.url = "http://saved";
             config.ConfigSave();

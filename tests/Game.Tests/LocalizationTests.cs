@@ -167,6 +167,8 @@ namespace Game.Tests
                 Assert.True(File.Exists(Path.Combine(Application.streamingAssetsPath, "drawingmodel", "initialdocs_a", "model", "main.json")));
                 Assert.False(File.Exists(Path.Combine(Application.streamingAssetsPath, "paintbymodel", "initialdocs_a", "doc_1", "main.json")));
                 Assert.Contains(Engine.Log, l => l.Contains("WWW Error: 404"));
+                // Completion comes once, after the last file, with the one that failed.
+                Assert.Equal("[Log] falied  file  1 of 3", Engine.Log.Single(l => l.Contains("falied  file")));
             }
             finally
             {

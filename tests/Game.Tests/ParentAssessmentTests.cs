@@ -98,6 +98,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J45_AMasterGroupWithNoAssessmentOfItsOwn_BothTabsListItsSkills()
+        {
+            ServeCopy(dir =>
+            {
+                foreach (var name in new[] { "user_get_assessment_info.json", "user_get_assessment_skill_results.json" })
+                {
+                    var file = Path.Combine(dir, "api", name);
+                    var json = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(file));
+                    ((Newtonsoft.Json.Linq.JObject)json["payload"]["group_assessments"]).Remove("10");
+                    File.WriteAllText(file, json.ToString());
+                }
+            });
+            OpenScreen();
+            Assert.Equal(2, Navigation.GetComponentsInChildren<TakeAssessmentIndividualSkill>(true).Length);
+            ShowTab(1);
+            Assert.Equal(2, Navigation.GetComponentsInChildren<ResultAssessmentIndividualSkill>(true).Length);
+        }
+
+        [Fact]
         public void J46_ResultsTab_AttemptsBarsLabelsAndTheMoreToggle()
         {
             OpenScreen();
@@ -379,8 +398,9 @@ namespace Game.Tests
             Assert.Equal("[600]", Sent);
             NextCard(card);
             Assert.Equal(1, CallCount("requestApiPayload user_skip_assessment_skill"));
-            // The next skill's first card.
+            // The next skill's first card, the skill left behind kept as the previous one.
             Assert.Equal("3 of 3", Progress);
+            Assert.Equal(201, AssessmentPayloadData.Instance.PreviousSkillID);
 
             // Back asks first; accepting closes the experience and reloads the assessments.
             int reloads = CallCount("requestApiPayload user_get_assessment_info");

@@ -80,7 +80,7 @@ namespace Game.Tests
             ServeCopy(dir =>
             {
                 File.Delete(Path.Combine(dir, "api", "download_assets.json"));
-                File.WriteAllText(Path.Combine(dir, "api", "unity_get_bundles.json"), "{\"success\":false,\"payload\":{}}");
+                File.Delete(Path.Combine(dir, "api", "unity_get_bundles.json"));
             });
 
             var appInit = StartApp("ClassroomMain");

@@ -42,8 +42,8 @@ namespace Game.Tests
 
         static ScrollSnapRect Carousel(StudentHomepageButtonType type) { return ButtonOf(type).GetComponentInChildren<ScrollSnapRect>(); }
 
-        /// <summary>A quick swipe of the carousel's pages by dx, as the scroll rect moves them.</summary>
-        static void Swipe(ScrollSnapRect carousel, float dx)
+        /// <summary>A quick swipe of the carousel's pages by dx, as the scroll rect moves them, held there for the given frames.</summary>
+        static void Swipe(ScrollSnapRect carousel, float dx, int heldFrames = 0)
         {
             var data = new PointerEventData(EventSystem.current);
             ExecuteEvents.Execute(carousel.gameObject, data, ExecuteEvents.beginDragHandler);
@@ -51,6 +51,8 @@ namespace Game.Tests
             Engine.Step();
             data.delta = new Vector2(dx, 0);
             ExecuteEvents.Execute(carousel.gameObject, data, ExecuteEvents.dragHandler);
+            data.delta = Vector2.zero;
+            for (int i = 0; i < heldFrames; i++) { Engine.Step(); ExecuteEvents.Execute(carousel.gameObject, data, ExecuteEvents.dragHandler); }
             ExecuteEvents.Execute(carousel.gameObject, data, ExecuteEvents.endDragHandler);
             Engine.RunFrames(60);
         }
@@ -112,7 +114,10 @@ namespace Game.Tests
             Engine.RunFrames(60);
             Assert.Equal(1, carousel.currentPage);
             Assert.Equal(new[] { Color.gray, Color.white }, Dots(StudentHomepageButtonType.THINGS_TO_DO));
-            Swipe(carousel, 150);
+            // Held over the page for some frames, the swipe is tracked once on reaching it and once on release.
+            int swipes = App.Calls.Count(c => c.Contains("things_to_do swipe"));
+            Swipe(carousel, 200, 3);
+            Assert.Equal(swipes + 2, App.Calls.Count(c => c.Contains("things_to_do swipe")));
             Assert.Equal(0, carousel.currentPage);
             Assert.Equal(new[] { Color.white, Color.gray }, Dots(StudentHomepageButtonType.THINGS_TO_DO));
 

@@ -134,10 +134,15 @@ namespace Game.Tests
             Assert.Equal(90f, gizmo.transform.rotation.eulerAngles.z, 1);
             Assert.Equal(2, turns);
 
+            // Outside the open radius, even near the middle, a drag turns.
+            Drag(gizmo.gameObject, centre + new Vector2(30, 0), centre + new Vector2(0, 30));
+            Assert.Equal(180f, gizmo.transform.rotation.eulerAngles.z, 1);
+            Assert.Equal(4, turns);
+
             // A drag from the middle moves the piece and leaves the rotation.
-            Drag(gizmo.gameObject, centre + new Vector2(10, 0), centre + new Vector2(200, 0));
+            Drag(gizmo.gameObject, centre + new Vector2(5, 0), centre + new Vector2(200, 0));
             Assert.Equal(2, moves);
-            Assert.Equal(2, turns);
+            Assert.Equal(4, turns);
             Assert.True(gizmo.GetComponentInChildren<Image>().enabled);
 
             // A tap elsewhere takes the selection away: the gizmo hides.

@@ -213,9 +213,10 @@ namespace CYDAVIK.DalneTia
 			m_totalBundleCount = m_bundles.Length;
 			
 			GatePackage<ApiResponse<MultiBundlePathPayload>, MultiBundlePathPayload> package = JsonConvert.DeserializeObject<GatePackage<ApiResponse<MultiBundlePathPayload>, MultiBundlePathPayload>>(payload);
-			ApiResponse<MultiBundlePathPayload> response = package.m_response;
+			ApiResponse<MultiBundlePathPayload> response = package != null ? package.m_response : null;
 			
-			if ( !response.m_success )
+			// An empty reply, as the client gives for a failed request, has no response.
+			if ( response == null || !response.m_success )
 			{
 				Debug.LogError ("Request for bundles was unsuccessful");
 				// The start goes on without bundles.

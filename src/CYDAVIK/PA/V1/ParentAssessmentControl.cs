@@ -396,9 +396,10 @@ namespace CYDAVIK.PA.V1
 				GroupInfoPayload masterSkillInfo = m_assessmentData.m_memberInfo[masterID.ToString()];
 
 				TakeAssessmentListElement assessmentElement = TakeAssessmentListElement.Create(m_navigationContainer.transform);
-				// The accordion's id is the first assessment in the master group. The state
-				// handler parses it back to remember which element is open across rebuilds.
-				assessmentElement.Initialize(masterSkillInfo.m_groupName, m_assessmentData.m_groupAssessments[masterID.ToString()][0].ToString());
+				// The accordion's id is the first assessment in the master group, or the group's own
+				// id when it has none. The state handler parses it back to remember which element
+				// is open across rebuilds.
+				assessmentElement.Initialize(masterSkillInfo.m_groupName, m_assessmentData.m_groupAssessments.ContainsKey(masterID.ToString()) ? m_assessmentData.m_groupAssessments[masterID.ToString()][0].ToString() : masterID.ToString());
 				assessmentElement.OnStateChange += (UICollapsibleAccordion.State state) => {
 					if (state == UICollapsibleAccordion.State.Expanded) {
 						m_expandedAssessmentId = int.Parse(assessmentElement.assessmentId);
@@ -514,7 +515,7 @@ namespace CYDAVIK.PA.V1
                 GroupInfoPayload masterSkillInfo = m_resultsInfo.m_groupInfo[masterID.ToString()];
 
 				ResultAssessmentListElement resultAssessmentElement = ResultAssessmentListElement.Create(m_navigationContainer.transform);
-				resultAssessmentElement.Initialize(masterSkillInfo.m_groupName, m_resultsInfo.m_groupAssessments[masterID.ToString()][0].ToString());
+				resultAssessmentElement.Initialize(masterSkillInfo.m_groupName, m_resultsInfo.m_groupAssessments.ContainsKey(masterID.ToString()) ? m_resultsInfo.m_groupAssessments[masterID.ToString()][0].ToString() : masterID.ToString());
 				resultAssessmentElement.OnStateChange += (UICollapsibleAccordion.State state) => {
 					if (state == UICollapsibleAccordion.State.Expanded) {
 						m_expandedResultId = int.Parse(resultAssessmentElement.assessmentId);

@@ -102,10 +102,9 @@ namespace CYDAVIK.PA.V1
 
         protected override void ContinueLoadProcess()
         {
-            AssessmentPayloadData.Instance.LoadAssessmentData(AssessmentPayloadData.Instance.ParseData(ApiDataString));
-            // Recorded after the new data is loaded, so PreviousSkillID holds the skill now in
-            // progress.
+            // Recorded before the new data is loaded, so PreviousSkillID holds the skill just left.
             AssessmentPayloadData.Instance.PreviousSkillID = AssessmentPayloadData.Instance.CurrentSkiilID;
+            AssessmentPayloadData.Instance.LoadAssessmentData(AssessmentPayloadData.Instance.ParseData(ApiDataString));
             LoadImagesFromBundle();
             CreateQuestionFromAPI(ApiDataString);
         }

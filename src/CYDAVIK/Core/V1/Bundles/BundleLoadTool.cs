@@ -149,11 +149,13 @@ namespace CYDAVIK.Core.V1.Bundles
         }
 
         /// <summary>
-        /// This overload starts all downloads at once and leaves m_bundledSystem unchanged, so it
-        /// must already be set before completion handlers run.
+        /// This overload starts all downloads at once, into a new bundled system made of the
+        /// manifest and its metadata, or default metadata when it carries none.
         /// </summary>
         public void LoadAllBundles(BundledSystemManifest man, Action success, Action partialSuccess, Action fail)
         {
+            m_bundledSystem = new BundledSystem();
+            m_bundledSystem.Initialize(man, man.m_metadata ?? new BundledSystemMetadata());
             m_manifest = man;
 
             OnSuccess = success;

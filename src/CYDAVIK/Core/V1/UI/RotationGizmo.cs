@@ -190,10 +190,10 @@ namespace CYDAVIK.Core.V1.UI
 
 		public void OnBeginDrag(PointerEventData ped)
 		{
-			// The press distance is compared with the radius squared, so with m_openRadius 8 a
-			// press within 64 screen pixels of the centre moves the piece instead of rotating it.
+			// With m_openRadius 8 a press within 8 screen pixels of the centre moves the piece
+			// instead of rotating it.
 			float distance = Mathf.Sqrt(Mathf.Pow(ped.pressPosition.x - m_center.x, 2) + Mathf.Pow(ped.pressPosition.y - m_center.y, 2));
-			float radius = Mathf.Pow(m_openRadius, 2);
+			float radius = m_openRadius;
 
 			m_isPieceDraggable = (distance <= radius);
 

@@ -6,10 +6,10 @@ namespace CYDAVIK.Core.V1.Utils
 	public static class MathExtensions
 	{
 		/// <summary>
-		/// The float is passed by value, so the result is discarded and the caller's variable is
-		/// unchanged. For example e=5, min=0, max=10 computes 0.5 and drops it.
+		/// The float is passed by reference, so the caller's variable takes the result. For
+		/// example e=5, min=0, max=10 sets e to 0.5.
 		/// </summary>
-		public static void Normalize(this float e, float minValue, float maxValue)
+		public static void Normalize(this ref float e, float minValue, float maxValue)
 		{
 			e = (e - minValue) / (maxValue - minValue);
 		}

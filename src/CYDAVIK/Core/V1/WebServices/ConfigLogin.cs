@@ -89,10 +89,10 @@ namespace CYDAVIK.Core.V1.WebServices
             m_url = JsonDataUtil.StringGet(aJsonData, JSON_KEY_URL, m_url);
             m_username = JsonDataUtil.StringGet(aJsonData, JSON_KEY_USERNAME, m_username);
             m_password = JsonDataUtil.StringGet(aJsonData, JSON_KEY_PASSWORD, m_password);
-            // Only the exact string "true" counts. The default comes from bool.ToString, which
-            // gives "True", so a missing key turns the flag false.
-            m_manuaLogin = JsonDataUtil.StringGet(aJsonData, JSON_KEY_MANUAL_LOGIN, m_manuaLogin.ToString()) == "true"? true: false;
-            m_manualInit = JsonDataUtil.StringGet(aJsonData, JSON_KEY_MANUAL_INIT, m_manualInit.ToString()) == "true"? true: false;            
+            // Only the exact string "true" counts. The default is the flag's own value in lower
+            // case, so a missing key keeps the flag as it is.
+            m_manuaLogin = JsonDataUtil.StringGet(aJsonData, JSON_KEY_MANUAL_LOGIN, m_manuaLogin.ToString().ToLower()) == "true"? true: false;
+            m_manualInit = JsonDataUtil.StringGet(aJsonData, JSON_KEY_MANUAL_INIT, m_manualInit.ToString().ToLower()) == "true"? true: false;            
         }
 
         /// <summary>

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using CYDAVIK.Core.V1.Frameworks.Serialization;
 using UnityEngine;
 
@@ -109,27 +110,37 @@ namespace CYDAVIK.Core.V1.Frameworks.MonoMVC
 										// file is written twice to the same path.
 										FileSystem.instance.SaveBytesToFile(DocumentFolderType.STREAMING_ASSETS, nameAndSubpaths, loadedBytes2);
 
+										fileLoadedOK++;
 										if (progressCallback != null)
 									 {
 										 // The first value is files finished so far, whether they
 										 // succeeded or failed, and the second is the total. For
 										 // example, 2 OK and 1 failed out of 5 gives (3, 5).
-										 progressCallback(new Point(++fileLoadedOK + fileLoadedFail, fileCount));
+										 progressCallback(new Point(fileLoadedOK + fileLoadedFail, fileCount));
+									 }
+										if (compliteCallback != null && fileLoadedOK + fileLoadedFail == fileCount)
+									 {
+										 compliteCallback(new Point(fileLoadedFail, fileCount));
 									 }
 							 },
 							loadedText3 =>
 							 {
 								 // Is Not saving - only exclude from packege and save logs
+								 fileLoadedFail++;
 								 if (progressCallback != null)
 								 {
-									 progressCallback(new Point(++fileLoadedFail + fileLoadedOK, fileCount));
+									 progressCallback(new Point(fileLoadedOK + fileLoadedFail, fileCount));
+								 }
+								 if (compliteCallback != null && fileLoadedOK + fileLoadedFail == fileCount)
+								 {
+									 compliteCallback(new Point(fileLoadedFail, fileCount));
 								 }
 							 });
 					}
 
-					// This fires right after the requests are sent, not after they finish, so the
-					// failure count it reports is whatever has arrived by then, often 0.
-					if (compliteCallback != null)
+					// Each file's callback reports completion after the last one; an empty list
+					// completes here.
+					if (compliteCallback != null && fileCount == 0)
 					{
 						compliteCallback(new Point(fileLoadedFail, fileCount));
 					}
@@ -139,8 +150,7 @@ namespace CYDAVIK.Core.V1.Frameworks.MonoMVC
 			}
 
 		/// <summary>
-		/// The text variant of UpdateAllConfigFiles, with the same counting and the same early
-		/// completion callback.
+		/// The text variant of UpdateAllConfigFiles, with the same counting and completion callback.
 		/// </summary>
 		public static void UpdateAllTextConfigFiles(Action<Point> progressCallback, Action<Point> compliteCallback, Action<string> failCallback)
 		{
@@ -172,22 +182,32 @@ namespace CYDAVIK.Core.V1.Frameworks.MonoMVC
 										string nameAndSubpaths = Path.Combine(Path.Combine(Path.Combine(info.modelName, info.subFolderName), info.documentName), info.fileName);
 								 FileSystem.instance.SaveFile(DocumentFolderType.STREAMING_ASSETS, nameAndSubpaths, loadedText2);
 
+								 fileLoadedOK++;
 								 if (progressCallback != null)
 								 {
-									 progressCallback(new Point(++fileLoadedOK + fileLoadedFail, fileCount));
+									 progressCallback(new Point(fileLoadedOK + fileLoadedFail, fileCount));
+								 }
+								 if (compliteCallback != null && fileLoadedOK + fileLoadedFail == fileCount)
+								 {
+									 compliteCallback(new Point(fileLoadedFail, fileCount));
 								 }
 							 },
 							loadedText3 =>
 							 {
 								 // Is Not saving - only exclude from packege and save logs
+								 fileLoadedFail++;
 								 if (progressCallback != null)
 								 {
-									 progressCallback(new Point(++fileLoadedFail + fileLoadedOK, fileCount));
+									 progressCallback(new Point(fileLoadedOK + fileLoadedFail, fileCount));
+								 }
+								 if (compliteCallback != null && fileLoadedOK + fileLoadedFail == fileCount)
+								 {
+									 compliteCallback(new Point(fileLoadedFail, fileCount));
 								 }
 							 });
 					}
 
-					if (compliteCallback != null)
+					if (compliteCallback != null && fileCount == 0)
 					{
 						compliteCallback(new Point(fileLoadedFail, fileCount));
 					}
@@ -196,15 +216,14 @@ namespace CYDAVIK.Core.V1.Frameworks.MonoMVC
 		}
 
 		/// <summary>
-		/// Only files that the local list reports as needing an update are fetched. With no local
-		/// list, every remote file is fetched. fileCount still includes the skipped files, so
-		/// progress may never reach the total.
+		/// Only files that the local list reports as needing an update are fetched and counted.
+		/// With no local list, every remote file is fetched.
 		/// </summary>
 		public static void UpdateConfigFilesIfHashChanged(FileInfoContainer localFileInfoContainer, FileInfoContainer remoteFileInfoContainer,Action<Point> progressCallback, Action<Point> compliteCallback, Action<string> failCallback)
 		{
 			int fileLoadedOK = 0;
 			int fileLoadedFail = 0;
-			int fileCount = remoteFileInfoContainer.children.Values.Count;
+			int fileCount = remoteFileInfoContainer.children.Values.Count(info => localFileInfoContainer == null || localFileInfoContainer.DoesSameFileNeedToBeUpdated((FileInfo)info));
 
 			foreach (FileInfo info in remoteFileInfoContainer.children.Values)
 			{
@@ -229,23 +248,32 @@ namespace CYDAVIK.Core.V1.Frameworks.MonoMVC
 							 string nameAndSubpaths = Path.Combine(Path.Combine(Path.Combine(info.modelName, info.subFolderName), info.documentName), info.fileName);
 							 FileSystem.instance.SaveBytesToFile(DocumentFolderType.STREAMING_ASSETS, nameAndSubpaths, loadedBytes2);
 
+							 fileLoadedOK++;
 							 if (progressCallback != null)
 							 {
-								 progressCallback(new Point(++fileLoadedOK + fileLoadedFail, fileCount));
+								 progressCallback(new Point(fileLoadedOK + fileLoadedFail, fileCount));
+							 }
+							 if (compliteCallback != null && fileLoadedOK + fileLoadedFail == fileCount)
+							 {
+								 compliteCallback(new Point(fileLoadedFail, fileCount));
 							 }
 						 },
 						loadedText3 =>
 						 {
                             // Is Not saving - only exclude from packege and save logs
+                            fileLoadedFail++;
                             if (progressCallback != null)
 							 {
-								 progressCallback(new Point(++fileLoadedFail + fileLoadedOK, fileCount));
+								 progressCallback(new Point(fileLoadedOK + fileLoadedFail, fileCount));
+							 }
+                            if (compliteCallback != null && fileLoadedOK + fileLoadedFail == fileCount)
+							 {
+								 compliteCallback(new Point(fileLoadedFail, fileCount));
 							 }
 						 });
 			}
 
-			// This also fires before any download completes.
-			if (compliteCallback != null)
+			if (compliteCallback != null && fileCount == 0)
 			{
 				compliteCallback(new Point(fileLoadedFail, fileCount));
 			}
